@@ -330,7 +330,7 @@ public class undelete_rec
 }
 
 
-public class LLData
+public partial class LLData
 {
 	
 	// This is the one and only LLData object

@@ -43,19 +43,19 @@ internal partial class Module1
                     break;
                 }
                 byte b = *ptr;
-                num2 = (ushort)(num2 + aqw(b) * 16);
+                num2 = (ushort)(num2 + HexDigitToValue(b) * 16);
                 ptr++;
                 byte b2 = *ptr;
-                num2 += aqw(b2);
+                num2 += HexDigitToValue(b2);
                 ptr++;
             }
             // Negating makes data plus checksum add up to zero in the low byte, the test
-            // VerifyHexChecksum applies. Example: a sum of 44 (0x2C) gives 0xFFD4, so aqx gets 13
+            // VerifyHexChecksum applies. Example: a sum of 44 (0x2C) gives 0xFFD4, so ValueToHexDigit gets 13
             // and then 4.
             num2 = (ushort)(-num2);
-            *ptr = aqx((ushort)((num2 & 240U) / 16U));
+            *ptr = ValueToHexDigit((ushort)((num2 & 240U) / 16U));
             ptr++;
-            *ptr = aqx((ushort)(num2 & 15U));
+            *ptr = ValueToHexDigit((ushort)(num2 & 15U));
             ptr++;
             *(sbyte*)ptr = 0;
             result = 0;
@@ -81,7 +81,7 @@ internal partial class Module1
         {
             // The stored checksum seeds the running sum, so a correct message ends at a multiple
             // of 256. Example: data summing to 0x2C plus a stored 0xD4 gives 0x100.
-            ushort num2 = (ushort)(aqw(szBuff[num - 2]) * 16 + aqw(szBuff[num - 1]));
+            ushort num2 = (ushort)(HexDigitToValue(szBuff[num - 2]) * 16 + HexDigitToValue(szBuff[num - 1]));
             // Drops the two checksum characters before counting data pairs, so the loop below
             // stops exactly where the checksum starts.
             num = (ushort)((num - 2) / 2);
@@ -95,10 +95,10 @@ internal partial class Module1
                     break;
                 }
                 byte b = *ptr;
-                num2 = (ushort)(num2 + aqw(b) * 16);
+                num2 = (ushort)(num2 + HexDigitToValue(b) * 16);
                 ptr++;
                 byte b2 = *ptr;
-                num2 += aqw(b2);
+                num2 += HexDigitToValue(b2);
                 ptr++;
             }
             // Only the low byte is compared because the checksum was made from the low byte alone.

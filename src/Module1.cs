@@ -855,7 +855,7 @@ internal partial class Module1
 		{
 			if (inst.getInst_type() == 2 && inst.getInst_up() != null)
 			{
-				aqh(inst, adjusted);
+				AdjustLevelBelowUp(inst, adjusted);
 			}
 			if (inst.getInst_type() == 1)
 			{

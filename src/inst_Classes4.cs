@@ -576,7 +576,7 @@ public class inst_up_down_counter  : clsInstruction
         dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.COUNT_UP), InstrTyp.COUNT_UP);
     }
 
-    protected override void FillInstrValueCombo(DlgInstrValues dlg, Boolean bNewVal)
+    protected override unsafe void FillInstrValueCombo(DlgInstrValues dlg, Boolean bNewVal)
     {
 
         // add all counters, up/down based on type
@@ -598,7 +598,7 @@ public class inst_up_down_counter  : clsInstruction
 
         // Module1.AddCountCmds is handed to TraverseAllInsts as the callback, with iInstrType as
         // the code it is given; this happens before the unset counter values are added.
-        Module1.TraverseAllInsts(Module1.AddCountCmds, iInstrType, 0);  // add all insts of other dir
+        Module1.TraverseAllInsts(&Module1.AddCountCmds, iInstrType, 0);  // add all insts of other dir
 
 
         // s becomes the fallback selection for an existing counter whose current value cannot be
