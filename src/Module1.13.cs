@@ -5,7 +5,7 @@ using System;
 
 partial class Module1
 {
-    internal static void EndNetConnect(uint nSocket) { throw new NotImplementedException("[link]"); }
+    internal static void EndNetConnect(uint nSocket) { if (nSocket != 0) throw new NotImplementedException("[link]"); }
     internal static unsafe int send(uint nSocket, sbyte* szPacket, int iStrLen, int flags) { throw new NotImplementedException("[link]"); }
     internal static bool GetCtrlPgmRdyInfo() { throw new NotImplementedException("[link]"); }
     internal static bool PrepareToLoad() { throw new NotImplementedException("[link]"); }
