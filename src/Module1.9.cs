@@ -352,11 +352,11 @@ partial class Module1
             }
             if (inst.hasDisplayPrompt())
             {
-                DrawPromptValue(col, &row, rt_side, inst.getDisplayPrompt(), GetValRecText(inst, 0, valOffset));
+                DrawPromptValue(col, &row, rt_side, inst.getDisplayPrompt(), GetValRecText(inst, 0));
             }
             for (int iParam = 1; iParam <= last; iParam++)
             {
-                DrawPromptValue(col, &row, rt_side, inst.getOperPrompt(iParam), GetValRecText(inst, iParam, valOffset));
+                DrawPromptValue(col, &row, rt_side, inst.getOperPrompt(iParam), GetValRecText(inst, iParam));
             }
             if (row + 1 <= getNumDisplayRows())
             {
@@ -395,7 +395,7 @@ partial class Module1
     /// <summary>
     /// The operand's text in a box: its name, and while monitoring " = " and its value.
     /// </summary>
-    internal static unsafe string GetValRecText(clsInstruction inst, int iParam, int valOffset)
+    internal static unsafe string GetValRecText(clsInstruction inst, int iParam)
     {
         if (!inst.hasEntry(iParam))
         {
@@ -403,7 +403,7 @@ partial class Module1
         }
         val_rec v = inst.getInstValRec(iParam);
         int type = v.get_array_type();
-        int idx = v.get_array_index() + valOffset;
+        int idx = v.get_array_index();
         int i_val = 0;
         float r_val = 0;
         bool b_val = false, locked = false;

@@ -86,8 +86,8 @@ namespace LL2
             this.InitializeComponent();
             this.screenBox_Resize(this, EventArgs.Empty);
             new LLData();
-            this.FillInstTypeMenu(this.miAppendInst, delegate (int t) { LLData.pLLData.append_inst(t, true); });
-            this.FillInstTypeMenu(this.miInsertInst, delegate (int t) { LLData.pLLData.insert_inst(t, true); });
+            this.FillInstTypeMenu(this.miAppendInst, delegate (int t) { return LLData.pLLData.append_inst(t, true); });
+            this.FillInstTypeMenu(this.miInsertInst, delegate (int t) { return LLData.pLLData.insert_inst(t, true); });
             LLData.pLLData.LLInitBeginningApp();
             Module1.EnterEditMode();
             LLData.pLLData.LLInitScreenAndDisplay();
@@ -151,25 +151,25 @@ namespace LL2
             this.miEditMode = this.AddItem(edit, "Edit &Mode", Keys.F2, this.miEditMode_Click);
             this.notMonitorItems.Add(this.miEditMode);
             edit.DropDownItems.Add(new ToolStripSeparator());
-            this.AddItem(edit, "&Edit Instruction", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.EditCurInst(); }); });
+            this.AddItem(edit, "&Edit Instruction", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.EditCurInst(); }); });
             this.miAppendInst = this.AddMenu(edit.DropDownItems, "&Append Instruction");
             this.miInsertInst = this.AddMenu(edit.DropDownItems, "&Insert Instruction");
             this.editItems.Add(this.miAppendInst);
             this.editItems.Add(this.miInsertInst);
             this.editItems.Add(this.AddItem(edit, "&Branch", Keys.Control | Keys.B, delegate (object sender, EventArgs e) {
-                this.EditCmd(delegate { LLData.pLLData.process_branch_case(this.bCurInstSelectedExactly, LLData.pLLData.colLeftOfFirstInst(this.iLastClickCol)); }); }));
-            this.editItems.Add(this.AddItem(edit, "&Start Branch Down", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.branch_dn((int)LLData.inst.startbranch); }); }));
-            this.editItems.Add(this.AddItem(edit, "E&nd Branch Down", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.branch_dn((int)LLData.inst.endbranch); }); }));
-            this.editItems.Add(this.AddItem(edit, "&Delete Instruction", Keys.Delete, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.delete_cur_inst(); }); }));
+                this.EditCmd(delegate { LLData.pLLData.process_branch_case(this.bCurInstSelectedExactly, LLData.pLLData.colLeftOfFirstInst(this.iLastClickCol)); return true; }); }));
+            this.editItems.Add(this.AddItem(edit, "&Start Branch Down", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.branch_dn((int)LLData.inst.startbranch); return true; }); }));
+            this.editItems.Add(this.AddItem(edit, "E&nd Branch Down", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.branch_dn((int)LLData.inst.endbranch); return true; }); }));
+            this.editItems.Add(this.AddItem(edit, "&Delete Instruction", Keys.Delete, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.delete_cur_inst(); return true; }); }));
             edit.DropDownItems.Add(new ToolStripSeparator());
-            this.editItems.Add(this.AddItem(edit, "Append &Rung", Keys.Control | Keys.R, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.append_rung(false); }); }));
-            this.editItems.Add(this.AddItem(edit, "Insert R&ung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.insert_rung(false); }); }));
-            this.editItems.Add(this.AddItem(edit, "Append &Comment Rung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.append_rung(true)); }); }));
-            this.editItems.Add(this.AddItem(edit, "Insert Comment Run&g", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.insert_rung(true)); }); }));
+            this.editItems.Add(this.AddItem(edit, "Append &Rung", Keys.Control | Keys.R, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.append_rung(false) != null; }); }));
+            this.editItems.Add(this.AddItem(edit, "Insert R&ung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.insert_rung(false) != null; }); }));
+            this.editItems.Add(this.AddItem(edit, "Append &Comment Rung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.append_rung(true)); return true; }); }));
+            this.editItems.Add(this.AddItem(edit, "Insert Comment Run&g", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.insert_rung(true)); return true; }); }));
             this.editItems.Add(this.AddItem(edit, "Edi&t Comment", Keys.None, delegate (object sender, EventArgs e) {
-                this.EditCmd(delegate { if (LLData.pLLData.theScreen.getCur_rung().isCommentRung()) LLData.pLLData.edit_comment(LLData.pLLData.theScreen.getCur_rung()); }); }));
+                this.EditCmd(delegate { return LLData.pLLData.theScreen.getCur_rung().isCommentRung() && LLData.pLLData.edit_comment(LLData.pLLData.theScreen.getCur_rung()); }); }));
             this.editItems.Add(this.AddItem(edit, "De&lete Rung", Keys.Control | Keys.Delete, this.miDeleteRung_Click));
-            this.miUndelete = this.AddItem(edit, "&Undelete Rung", Keys.Control | Keys.Z, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.theUndeleteRec.restore_UndeleteRung(); }); });
+            this.miUndelete = this.AddItem(edit, "&Undelete Rung", Keys.Control | Keys.Z, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.theUndeleteRec.restore_UndeleteRung(); }); });
 
             ToolStripMenuItem search = this.AddMenu(this.menuStrip.Items, "&Search");
             this.AddItem(search, "&Find...", Keys.Control | Keys.F, delegate (object sender, EventArgs e) { Module1.do_search_string(true); });
@@ -262,23 +262,26 @@ namespace LL2
         /// <summary>
         /// One item per instruction type (3 to 41), named as the instruction names itself.
         /// </summary>
-        private void FillInstTypeMenu(ToolStripMenuItem menu, Action<int> command)
+        private void FillInstTypeMenu(ToolStripMenuItem menu, Func<int, bool> command)
         {
             for (int type = 3; type <= 41; type++)
             {
                 int t = type;
                 this.AddItem(menu, clsInstruction.InstructionFactory(t).getInstrName(), Keys.None,
-                    delegate (object sender, EventArgs e) { this.EditCmd(delegate { command(t); }); });
+                    delegate (object sender, EventArgs e) { this.EditCmd(delegate { return command(t); }); });
             }
         }
 
         /// <summary>
-        /// Runs an editing command, marks the ladder changed and redraws it.
+        /// Runs an editing command, marks the ladder changed when the command reports a change,
+        /// and redraws it.
         /// </summary>
-        private void EditCmd(Action command)
+        private void EditCmd(Func<bool> command)
         {
-            command();
-            LLData.pLLData.SetAppChanged();
+            if (command())
+            {
+                LLData.pLLData.SetAppChanged();
+            }
             LLData.pLLData.RedrawScreen();
         }
 
@@ -315,6 +318,8 @@ namespace LL2
             }
             return new string(line);
         }
+
+        internal byte ScreenAttr(int row, int col) { return this.screenAttrs[row, col]; }
 
         public void gotorc(int row, int col)
         {
@@ -762,7 +767,7 @@ namespace LL2
                 dlg.Filter = "Ladder files (*.ll)|*.ll|All files (*.*)|*.*";
                 if (dlg.ShowDialog(this) == DialogResult.OK)
                 {
-                    this.EditCmd(delegate { this.ImportLL(dlg.FileName); });
+                    this.EditCmd(delegate { this.ImportLL(dlg.FileName); return true; });
                 }
             }
         }
@@ -813,6 +818,7 @@ namespace LL2
                 {
                     LLData.pLLData.theUndeleteRec.set_UndeleteRung(rung, prev, false);
                 }
+                return (prev != null);
             });
         }
 

@@ -144,4 +144,31 @@ public class ScreenTests
             Assert.Contains("(OBTANIX", form.ScreenLine(1));
         }
     }
+
+    [Fact]
+    public unsafe void MonitoringShowsTrueInReverseLockedInLockColourAndBoxValues()
+    {
+        using (LLForm form = new LLForm())
+        {
+            clsInstruction a = Inst(3, 0), add = clsInstruction.InstructionFactory(15);
+            for (int k = 0; k < 3; k++) add.setInstValRec(k, LLData.pLLData.ll_i_ValRecs[k]);
+            Right(a, add);
+            LLData.pLLData.theScreen.getCur_rung().setRung_firstinst(a);
+            LLData.pLLData.ll_i_Vals[1] = 7;
+            LLData.pLLData.ll_b_Vals[0] = 1;
+            Module1.setIsMonitoring(true);
+            LLData.pLLData.RedrawScreen();
+            byte normal = form.ScreenAttr(3, 2), on = form.ScreenAttr(3, 5);
+            Assert.Equal((normal >> 4) | ((normal & 15) << 4), on);
+            Assert.Contains("LI[1] = 7", form.ScreenLine(7));
+            LLData.pLLData.ll_b_Vals[0] = 0x10001;
+            LLData.pLLData.RedrawScreen();
+            Assert.NotEqual(on, form.ScreenAttr(3, 5));
+            Assert.NotEqual(normal, form.ScreenAttr(3, 5));
+            LLData.pLLData.ll_b_Vals[0] = 0;
+            LLData.pLLData.RedrawScreen();
+            Assert.Equal(normal, form.ScreenAttr(3, 5));
+            Module1.setIsMonitoring(false);
+        }
+    }
 }
