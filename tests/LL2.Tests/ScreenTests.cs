@@ -171,4 +171,35 @@ public class ScreenTests
             Module1.setIsMonitoring(false);
         }
     }
+
+    [Fact]
+    public void BranchEndsAlignAndABoxOutputPushesAnOpenLegBelowIt()
+    {
+        using (LLForm form = new LLForm())
+        {
+            // A -B1- B ------E1- ADD      closed leg: E1 moves right to E1', ADD stays on top
+            //    B1'- C - D -E1'
+            clsInstruction a = Inst(3, 0), b1 = Inst(1, -1), b = Inst(3, 1), e1 = Inst(2, -1), add = Inst(15, -1);
+            clsInstruction b1d = Inst(1, -1), c = Inst(3, 3), d = Inst(3, 4), e1d = Inst(2, -1);
+            Right(a, b1); Right(b1, b); Right(b, e1); Right(e1, add);
+            Down(b1, b1d); Right(b1d, c); Right(c, d); Right(d, e1d); Down(e1, e1d);
+            rung_rec first = LLData.pLLData.theScreen.getCur_rung();
+            first.setRung_firstinst(a);
+            // B2 - ADD2                   open leg under a box of 10 rows: it starts at level 5
+            // B2'- REL
+            clsInstruction b2 = Inst(1, -1), add2 = Inst(15, -1), b2d = Inst(1, -1), rel = Inst(5, 2);
+            Right(b2, add2); Down(b2, b2d); Right(b2d, rel);
+            rung_rec second = LLData.pLLData.append_rung(false);
+            second.setRung_firstinst(b2);
+            LLData.pLLData.RedrawScreen();
+            Assert.Equal(32, e1d.getInst_col());
+            Assert.Equal(32, e1.getInst_col());
+            Assert.Equal(2, b1d.getInst_level());
+            Assert.Equal(10, add.getInst_rowheight());
+            Assert.Equal(10, first.getRung_rowcnt());
+            Assert.Equal(5, rel.getInst_level());
+            Assert.Equal(second.getRung_row() + 12, rel.getInst_row());
+            Assert.Equal(15, second.getRung_rowcnt());
+        }
+    }
 }
