@@ -260,15 +260,25 @@ namespace LL2
         }
 
         /// <summary>
-        /// One item per instruction type (3 to 41), named as the instruction names itself.
+        /// The instruction types 3 to 41 by family, one item each, named as the instruction names
+        /// itself.
         /// </summary>
+        private static readonly string[] instGroups = { "&Contacts and Outputs", "&Timers and Counters", "&Math", "&Bitwise", "C&ompare", "Mo&ve and Shift" };
+        private static readonly int[][] instGroupTypes = {
+            new int[] { 3, 4, 5, 6, 7, 8 }, new int[] { 9, 10, 11, 12, 13, 14 }, new int[] { 15, 16, 17, 18, 19, 20, 21 },
+            new int[] { 22, 23, 24, 25 }, new int[] { 26, 27, 28, 29, 30, 31, 32, 35, 40, 41 }, new int[] { 33, 34, 36, 37, 38, 39 } };
+
         private void FillInstTypeMenu(ToolStripMenuItem menu, Func<int, bool> command)
         {
-            for (int type = 3; type <= 41; type++)
+            for (int group = 0; group < instGroups.Length; group++)
             {
-                int t = type;
-                this.AddItem(menu, clsInstruction.InstructionFactory(t).getInstrName(), Keys.None,
-                    delegate (object sender, EventArgs e) { this.EditCmd(delegate { return command(t); }); });
+                ToolStripMenuItem groupMenu = this.AddMenu(menu.DropDownItems, instGroups[group]);
+                foreach (int type in instGroupTypes[group])
+                {
+                    int t = type;
+                    this.AddItem(groupMenu, clsInstruction.InstructionFactory(t).getInstrName(), Keys.None,
+                        delegate (object sender, EventArgs e) { this.EditCmd(delegate { return command(t); }); });
+                }
             }
         }
 
