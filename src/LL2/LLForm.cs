@@ -903,6 +903,10 @@ namespace LL2
             {
                 e.Cancel = true;
             }
+            else if (this.IsMonitoring())
+            {
+                LLData.pLLData.ExitMonitorMode(false);
+            }
         }
 
         /// <summary>
