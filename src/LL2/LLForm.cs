@@ -690,7 +690,7 @@ namespace LL2
                 case Keys.End:
                     int page = Math.Max(1, this.numDisplayRows / 3);
                     int pos = (key == Keys.Prior) ? this.vScrollBar.Value - page : (key == Keys.Next) ? this.vScrollBar.Value + page : (key == Keys.Home) ? 1 : LLData.pLLData.CountRungs();
-                    LLData.pLLData.ScrollGotoNthRung(pos);
+                    LLData.pLLData.ScrollGotoNthRung(Math.Max(1, Math.Min(pos, LLData.pLLData.CountRungs())));
                     return true;
                 case Keys.Return:
                     if (inst != null)
