@@ -1,6 +1,6 @@
 /*
  * The help topics of the window and the dialogs. Each topic is the name of an anchor in the help
- * file LL2.html, which llHelpProvider.HelpNamespace names.
+ * file LL2Help.html, which llHelpProvider.HelpNamespace names.
  */
 using System;
 

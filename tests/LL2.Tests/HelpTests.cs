@@ -9,7 +9,7 @@ public class HelpTests
     [Fact]
     public void EachTopicNamesASectionOfTheShippedHelpFile()
     {
-        string page = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LL2.html"));
+        string page = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LL2Help.html"));
         Func<string, bool> has = topic => page.Contains("id=\"" + topic + "\"");
         Assert.True(has(LLHelp.EditInstruction()));
         Assert.True(has(LLHelp.LoadRunStop()));
