@@ -5,11 +5,15 @@ using Xunit;
 
 public class HelpTests
 {
-    // Every topic the dialogs ask for names an anchor of the help file shipped beside LL2.exe.
+    // Every topic the dialogs ask for names an anchor of the file the window's help provider names.
     [Fact]
     public void EachTopicNamesASectionOfTheShippedHelpFile()
     {
-        string page = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LL2Help.html"));
+        // xunit runs a shadow copy of LL2.exe, so the file is looked for beside the test instead.
+        string page;
+        using (LLForm form = new LLForm())
+            page = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                Path.GetFileName(form.llHelpProvider.HelpNamespace)));
         Func<string, bool> has = topic => page.Contains("id=\"" + topic + "\"");
         Assert.True(has(LLHelp.EditInstruction()));
         Assert.True(has(LLHelp.LoadRunStop()));
