@@ -84,6 +84,7 @@ namespace LL2
             pLLForm = this;
             this.LoadSettings();
             this.InitializeComponent();
+            LLHelp.InstallF1();
             this.screenBox_Resize(this, EventArgs.Empty);
             new LLData();
             this.FillInstTypeMenu(this.miAppendInst, delegate (int t) { return LLData.pLLData.append_inst(t, true); });
