@@ -69,18 +69,63 @@ public abstract partial class clsInstruction
         return true;
     }
 
+    /// <summary>
+    /// The base list, used by the contacts and inst_rec: every value the slot 0 specification
+    /// allows, as for a parameter, plus the unset ll booleans, so a contact can read a value no
+    /// output sets yet. A new instruction starts on the first entry.
+    /// </summary>
     protected virtual void FillInstrValueCombo(DlgInstrValues dlg, [MarshalAs(UnmanagedType.U1)] bool bNewVal)
     {
-        throw new NotImplementedException("[edit]");
+        FillParamCombo(dlg, 0, Module1.getMRTypeTest(this, 0));
+        if (isOperEditBoolAllowed(0))
+        {
+            Module1.AddAllUnSetBoolLLVals(dlg, 0);
+        }
+        if ((bNewVal == true || Module1.AddAndSelectCurInstVal(dlg) < 0) && dlg.InstrParamGetCount(0) > 0)
+        {
+            dlg.InstrParamSetSelected(0, 0);
+        }
     }
 
+    /// <summary>
+    /// Lists the values a slot may name: the mr values that pass the mrTypeTest of getMRTypeTest,
+    /// then the set mw and ll values (with the timer and counter suffixes) of each kind the slot's
+    /// specification allows. Constants are typed, not listed.
+    /// </summary>
     protected virtual void FillParamCombo(DlgInstrValues dlg, int iParam, int mrTypeTest)
     {
-        throw new NotImplementedException("[edit]");
+        Module1.AddMRVals(dlg, iParam, mrTypeTest);
+        if (isOperEditIntAllowed(iParam) || isOperEditMaskAllowed(iParam))
+        {
+            Module1.AddAllSetIntMWVals(dlg, iParam);
+            Module1.AddAllSetIntLLVals(dlg, iParam);
+            Module1.AddAllSetIntTimerLLSuffixVals(dlg, iParam);
+        }
+        if (isOperEditRealAllowed(iParam))
+        {
+            Module1.AddAllSetRealMWVals(dlg, iParam);
+            Module1.AddAllSetRealLLVals(dlg, iParam);
+        }
+        if (isOperEditBoolAllowed(iParam))
+        {
+            Module1.AddAllSetBoolMWVals(dlg, iParam);
+            Module1.AddAllSetBoolLLVals(dlg, iParam);
+            Module1.AddAllSetBoolTimerLLSuffixVals(dlg, iParam);
+            Module1.AddAllSetBoolCounterLLSuffixVals(dlg, iParam);
+        }
     }
 
+    /// <summary>
+    /// A picked value shows its display name and its use-display-name setting; entries with no
+    /// record yet (suffixes not made) leave both as they are.
+    /// </summary>
     public virtual void DlgOnInstrValueSelectedIndexChanged(DlgInstrValues dlg)
     {
-        throw new NotImplementedException("[edit]");
+        val_rec p = dlg.InstrParamGetSelected(0);
+        if (p != null)
+        {
+            dlg.SetDisplayName(p.hasDisplayName() ? p.get_DisplayName() : "");
+            dlg.setUseDisplayNameCheckBox(p.useDisplayName());
+        }
     }
 }

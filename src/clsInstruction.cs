@@ -492,12 +492,12 @@ public abstract partial class clsInstruction
     }
 
     /// <summary>
-    /// The base returns null, so unless a subclass overrides this, every isOperEdit*Allowed query
-    /// and IsEditable report false.
+    /// The specification of the slot for this type from Module1.getParamEditSpec; a slot that
+    /// has none gives null, so every isOperEdit*Allowed query and IsEditable report false.
     /// </summary>
     protected virtual unsafe sbyte *paramEditSpecification(int iParam)
     {
-        return null;
+        return Module1.getParamEditSpec(getInst_type(), iParam);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
