@@ -50,6 +50,7 @@ public class EditTests
     [Fact]
     public void AppendedContactAndOutputAreLinkedAndDrawn()
     {
+        Assert.False(Module1.AppChangedSinceSave());
         Assert.True(L.append_inst(3, false));
         Assert.True(L.append_inst(5, false));
         clsInstruction contact = Rung.getRung_firstinst(), output = contact.getInst_right();
