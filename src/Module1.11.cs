@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Security;
+using LL2;
 
 partial class Module1
 {
@@ -23,16 +24,11 @@ partial class Module1
     public static extern unsafe int fclose(_iobuf* p0);
 
     /// <summary>
-    /// Print layout: amp is the page width in columns, ana the width of one column group of a rung
-    /// (compare_cols), amz the number of long comments after which comments are folded, and anc
-    /// the long comments printed so far.
+    /// Print layout: amp is the page width in columns, amz the number of long comments after
+    /// which comments are folded, and anc the long comments printed so far; ana is the column
+    /// group width of compare_cols and academical_rounding.
     /// </summary>
-    internal static int amp = 80, amz = 3, ana = 19, anc;
-
-    /// <summary>
-    /// The ladder file the window last opened or saved; null for a new ladder.
-    /// </summary>
-    internal static string szLLFileName;
+    internal static int amp = 80, amz = 3, ana, anc;
 
     // The value tables in the order the file lists them: mr, mw, ll, then the constants.
     static readonly int[] ll_file_tables = { 1, 2, 3, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 };
@@ -85,17 +81,6 @@ partial class Module1
         Marshal.FreeHGlobal(p);
         Marshal.FreeHGlobal(m);
         return f;
-    }
-
-    /// <summary>
-    /// A new ladder: the rung list and value tables start again with a fresh monitor revision.
-    /// </summary>
-    internal static void NewLL()
-    {
-        LLInitBeginningApp();
-        init_new_ll_app();
-        setControlApplicationDateStamp("");
-        szLLFileName = null;
     }
 
     //////////////////////////////////////////////////////////////////
@@ -310,7 +295,6 @@ partial class Module1
             }
             LLData.pLLData.theScreen.setCur_rung(LLData.pLLData.begin_Rung.getNext_rung());
             LLData.pLLData.theScreen.setCur_inst(LLData.pLLData.theScreen.getCur_rung().getRung_firstinst());
-            szLLFileName = path;
             setAppChangedSinceSave(false);
         }
         fclose(fp);
@@ -477,16 +461,19 @@ partial class Module1
 
         GetTime(&now);
         CTime32((sbyte*)&date, 256, &now);
-        PrintLine("LL2 LADDER  " + (szLLFileName ?? "(new ladder)") + "  printed " + new string((sbyte*)&date).TrimEnd());
+        PrintLine((LLForm.pLLForm.szFileName ?? "(new ladder)") + "  printed " + new string((sbyte*)&date).TrimEnd());
         if (!string.IsNullOrEmpty(getControlApplicationDateStamp()))
         {
             PrintLine(getControlApplicationDateStamp());
         }
-        PrintLine("");
 
-        // The rungs are laid out again for the page width, drawn and read back line by line.
-        int cols = getNumDisplayColumns();
+        // Every line is drawn on the text screen at the page width, as the screen draws it, and
+        // read back from there; the screen is drawn again afterwards.
+        int cols = getNumDisplayColumns(), rows = getNumDisplayRows();
+        setNumDisplayRows(getSCRIO_MAX_ROWS() - 1);
         update_all_rungs();
+        DrawRailRow(1, 1, amp);
+        PrintLine(LLForm.pLLForm.ScreenLine(1));
         for (rung_rec r = LLData.pLLData.begin_Rung.getNext_rung(); r != null && r != LLData.pLLData.end_Rung; r = r.getNext_rung())
         {
             if (r.isCommentRung())
@@ -495,17 +482,16 @@ partial class Module1
                 continue;
             }
             PrintPageBreak(r.getRung_rowcnt());
-            foreach (string s in PrintRungLines(r))
+            display_rung(r, 1, true);
+            for (int row = 1; row <= r.getRung_rowcnt(); row++)
             {
-                PrintLine(s);
+                PrintLine(LLForm.pLLForm.ScreenLine(row));
             }
         }
-        PrintLine("(LAST RUNG)");
+        DrawRailRow(2, 1, amp);
+        PrintLine(LLForm.pLLForm.ScreenLine(1));
+        setNumDisplayRows(rows);
         setNumDisplayColumns(cols);
-        for (rung_rec r = LLData.pLLData.begin_Rung.getNext_rung(); r != null && r != LLData.pLLData.end_Rung; r = r.getNext_rung())
-        {
-            setup_col_row_values(r, 0);
-        }
 
         PrintPageBreak(61);
         PrintLine("");
@@ -518,18 +504,22 @@ partial class Module1
         RedrawScreen();
     }
 
-    // The lines of rung as the screen draws it at the page width.
-    internal static string[] PrintRungLines(rung_rec r)
+    // Prints one line of a comment rung as the screen draws it.
+    internal static void PrintCommentLine(string s)
     {
-        throw new NotImplementedException("[files] waits for [screen]");
+        PrintPageBreak(1);
+        DrawRailRow(4, 1, amp);
+        goto_col_row(3, 1);
+        scrio_putStringn(s, s.Length);
+        PrintLine(LLForm.pLLForm.ScreenLine(1));
     }
 
     //////////////////////////////////////////////////////////////////
     // axb()
     //
-    // Prints a comment rung. A comment wider than the page counts in
-    // anc, and is folded onto more lines after axe(true), cut at the
-    // page edge after axg(), else printed whole.
+    // Prints a comment rung as the screen draws it. A comment wider
+    // than the page counts in anc; it is folded onto more lines after
+    // axe(true), else cut at the page edge as on the screen.
     //////////////////////////////////////////////////////////////////
     internal static unsafe void axb(rung_rec rung)
     {
@@ -544,29 +534,21 @@ partial class Module1
         if (s.Length > width)
         {
             anc++;
-        }
-        PrintPageBreak(1);
-        if (s.Length > width && bFoldComments)
-        {
-            for (; s.Length > width; s = s.Substring(width))
+            for (; bFoldComments && s.Length > width; s = s.Substring(width))
             {
-                PrintLine("  ; " + s.Substring(0, width));
+                PrintCommentLine(s.Substring(0, width));
             }
         }
-        else if (s.Length > width && bKillTrailing)
-        {
-            s = s.Substring(0, width);
-        }
-        PrintLine("  ; " + s);
+        PrintCommentLine(s.Length > width ? s.Substring(0, width) : s);
     }
 
-    // Comments wider than the page are folded from now on (fold) or not.
+    // Comments wider than the page are folded from now on (fold) or cut.
     internal static void axe(bool fold)
     {
         bFoldComments = fold;
     }
 
-    // Trailing blanks of comments are dropped from now on, and a comment wider than the page is cut.
+    // Trailing blanks of comments are dropped from now on.
     internal static void axg()
     {
         bKillTrailing = true;

@@ -908,9 +908,51 @@ namespace LL2
         /// <summary>
         /// Save writes the ladder to szFileName.
         /// </summary>
-        public void SaveLL() { throw new NotImplementedException("[files]"); }
-        public void OpenLL(string fileName) { throw new NotImplementedException("[files]"); }
-        public void ImportLL(string fileName) { throw new NotImplementedException("[files]"); }
+        public void SaveLL()
+        {
+            if (this.szFileName == null)
+            {
+                this.miSaveAs_Click(this, EventArgs.Empty);
+            }
+            else if (Module1.WriteLLFile(this.szFileName))
+            {
+                this.setAppChangedSinceSave(false);
+                this.setTunedSomeConstantsSinceSave(false);
+            }
+            else
+            {
+                this.Error_Message("Unable to save the ladder to " + this.szFileName);
+            }
+        }
+
+        public void OpenLL(string fileName)
+        {
+            if (!Module1.ReadLLFile(fileName, false))
+            {
+                this.Error_Message(fileName + " is no ladder file.");
+                return;
+            }
+            this.szFileName = fileName;
+            this.TellNamesNotFound();
+        }
+
+        public void ImportLL(string fileName)
+        {
+            if (!Module1.ReadLLFile(fileName, true))
+            {
+                this.Error_Message(fileName + " is no ladder file.");
+                return;
+            }
+            this.TellNamesNotFound();
+        }
+
+        private void TellNamesNotFound()
+        {
+            if (Module1.MoeNameErrorDuringInstructionLoad())
+            {
+                this.TellUser("Some names in the file match no value of this ladder; they show as NOT FOUND.", "Names not found");
+            }
+        }
 
         /* ---- menus that follow the modes ---- */
 
