@@ -325,8 +325,8 @@ partial class Module1
     // Reads the ladder file in vp up to and including the next rung,
     // which goes after the current rung and becomes the current rung.
     // The value lines before it fill the value tables; when importing
-    // (bImport) they give display names only to values that have none,
-    // moe names, the stamp and the revision stay those of the ladder,
+    // (bImport) they give display and moe names only to values that
+    // have none, the stamp and the revision stay those of the ladder,
     // and the file's constants take free constant records. bAppChanged
     // marks the ladder changed. Returns false at the end of the file.
     //////////////////////////////////////////////////////////////////
@@ -348,9 +348,10 @@ partial class Module1
             {
                 setMonRev(uint.Parse(f[1]));
             }
-            else if (f[0] == "M" && !bImport)
+            else if (f[0] == "M")
             {
-                find_val_rec(int.Parse(f[1]), int.Parse(f[2])).set_MoeName(f[3]);
+                val_rec v = find_val_rec(int.Parse(f[1]), int.Parse(f[2]));
+                if (!bImport || !v.hasMoeName()) v.set_MoeName(f[3]);
             }
             else if (f[0] == "D")
             {
