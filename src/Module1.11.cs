@@ -298,6 +298,7 @@ partial class Module1
             setAppChangedSinceSave(false);
         }
         fclose(fp);
+        CountMrMoeNames();
         return true;
     }
 

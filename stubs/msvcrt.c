@@ -2,8 +2,8 @@
  * Stand-in for msvcrt.dll on Linux: the C runtime entries LL2 imports, built as libmsvcrt.so
  * beside LL2.exe, which LL2.exe.config maps msvcrt.dll to under Mono. The _s functions check
  * their buffer sizes and return an errno code as the Windows ones do; wcslen counts 16-bit units,
- * since Windows' wchar_t is 16 bits; time and ctime work on a 32-bit time value. free and exit
- * are the ones of libc, which this library links.
+ * since Windows' wchar_t is 16 bits; time and ctime work on a 32-bit time value. free, exit and
+ * the stdio calls (fopen, fgets, fputs, fclose) are the ones of libc, which this library links.
  */
 #include <errno.h>
 #include <stdint.h>
