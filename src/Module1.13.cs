@@ -592,6 +592,13 @@ namespace LL2
 {
     public partial class DlgLoadRunProgram
     {
-        private string RevToStr(uint rev) { return rev.ToString(); }
+        /// <summary>
+        /// A revision is the time (seconds from 1970) GetNewMonRev gave the ladder; it is shown
+        /// with that time.
+        /// </summary>
+        private string RevToStr(uint rev)
+        {
+            return rev == 0 ? "0" : string.Format("{0} ({1:g})", rev, new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(rev).ToLocalTime());
+        }
     }
 }
