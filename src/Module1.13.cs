@@ -21,7 +21,8 @@ partial class Module1
     /// </summary>
     internal static Socket netSocket;
     /// <summary>
-    /// Cursors of the real, int and bool constants while LoadLL compacts them.
+    /// Cursors of the real, int and bool constants while LoadLL compacts them, then a flag set
+    /// when a constant moved.
     /// </summary>
     internal static unsafe int* pConsCursors;
 
@@ -285,8 +286,10 @@ partial class Module1
     internal static unsafe void CompactLoadConstant(clsInstruction inst, int iParam, val_rec p2, val_rec p3)
     {
         int type = inst.getInstValRec(iParam).get_array_type();
-        if (type >= 13 && type <= 15 && inst.getInstValRec(iParam).get_array_index() >= pConsCursors[type - 13])
+        int index = inst.getInstValRec(iParam).get_array_index();
+        if (type >= 13 && type <= 15 && index >= pConsCursors[type - 13])
         {
+            pConsCursors[3] |= (index != pConsCursors[type - 13]) ? 1 : 0;
             CompactConstant(inst, iParam, pConsCursors, pConsCursors + 1, pConsCursors + 2);
         }
     }
@@ -520,7 +523,7 @@ partial class Module1
     {
         uint ll_tbl_sz = 0;
         uint load_tbl_sz = 0;
-        int* cursors = stackalloc int[3];
+        int* cursors = stackalloc int[4];
         rung_type rungs = ayf();
         rung_type last = rungs;
         int tempnum = 0;
@@ -531,9 +534,16 @@ partial class Module1
             return false;
         }
         SelectAddresses(iAorB);
-        cursors[0] = cursors[1] = cursors[2] = 0;
+        cursors[0] = cursors[1] = cursors[2] = cursors[3] = 0;
         pConsCursors = cursors;
         ForEachInstruction(&CompactLoadConstant, null, null);
+        pConsCursors = null;
+        if (cursors[3] != 0)
+        {
+            /* the ladder in the file no longer matches this one */
+            setAppChangedSinceMonRev(true);
+            setAppChangedSinceSave(true);
+        }
         for (rung_rec rung = LLData.pLLData.begin_Rung.getNext_rung(); rung != null && rung != LLData.pLLData.end_Rung; rung = rung.getNext_rung())
         {
             rungnum++;
@@ -559,7 +569,7 @@ partial class Module1
         {
             Error_Message("An operand of the ladder has no address in the controller, so it was not loaded.");
         }
-        if (MonRev() == 0 || AppChangedSinceMonRev())
+        else if (MonRev() == 0 || AppChangedSinceMonRev())
         {
             setMonRev(GetNewMonRev());
             setAppChangedSinceMonRev(false);
