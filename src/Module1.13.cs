@@ -173,6 +173,11 @@ partial class Module1
             if (ans.StartsWith("FF") && ans.Length == 6)
             {
                 int e = Convert.ToInt32(ans.Substring(4), 16);
+                if (e == 1)
+                {
+                    why = "a request that reached it with a bad checksum";
+                    continue;
+                }
                 Error_Message(string.Format("The controller refused the request: {0}.", e < CtrlErrors.Length ? CtrlErrors[e] : "error " + e));
                 return null;
             }
@@ -182,7 +187,7 @@ partial class Module1
             }
             why = "an answer to another request";
         }
-        Error_Message(string.Format("The controller at {0} port {1} could not be reached: {2} ({3} tries). Check the Port Configuration and that the controller is running.",
+        Error_Message(string.Format("No good answer from the controller at {0} port {1}: {2} ({3} tries). Check the Port Configuration and that the controller is running.",
             getRmtAddr(), getNetPort(), why, getRequestRetries() + 1));
         return null;
     }
