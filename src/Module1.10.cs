@@ -509,6 +509,11 @@ partial class Module1
     {
         rec.set_ArrayName(s);
         inst.setInstValRec(iParam, rec);
+        // A tuned constant waits for the next monitor update to be sent to the controller.
+        if (TuneConstantOnly())
+        {
+            PrepareToSendConsData(rec);
+        }
         return true;
     }
 
