@@ -84,10 +84,11 @@ namespace LL2
             pLLForm = this;
             this.LoadSettings();
             this.InitializeComponent();
+            LLHelp.InstallF1();
             this.screenBox_Resize(this, EventArgs.Empty);
             new LLData();
-            this.FillInstTypeMenu(this.miAppendInst, delegate (int t) { LLData.pLLData.append_inst(t, true); });
-            this.FillInstTypeMenu(this.miInsertInst, delegate (int t) { LLData.pLLData.insert_inst(t, true); });
+            this.FillInstTypeMenu(this.miAppendInst, delegate (int t) { return LLData.pLLData.append_inst(t, true); });
+            this.FillInstTypeMenu(this.miInsertInst, delegate (int t) { return LLData.pLLData.insert_inst(t, true); });
             LLData.pLLData.LLInitBeginningApp();
             Module1.EnterEditMode();
             LLData.pLLData.LLInitScreenAndDisplay();
@@ -151,25 +152,25 @@ namespace LL2
             this.miEditMode = this.AddItem(edit, "Edit &Mode", Keys.F2, this.miEditMode_Click);
             this.notMonitorItems.Add(this.miEditMode);
             edit.DropDownItems.Add(new ToolStripSeparator());
-            this.AddItem(edit, "&Edit Instruction", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.EditCurInst(); }); });
+            this.AddItem(edit, "&Edit Instruction", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.EditCurInst(); }); });
             this.miAppendInst = this.AddMenu(edit.DropDownItems, "&Append Instruction");
             this.miInsertInst = this.AddMenu(edit.DropDownItems, "&Insert Instruction");
             this.editItems.Add(this.miAppendInst);
             this.editItems.Add(this.miInsertInst);
             this.editItems.Add(this.AddItem(edit, "&Branch", Keys.Control | Keys.B, delegate (object sender, EventArgs e) {
-                this.EditCmd(delegate { LLData.pLLData.process_branch_case(this.bCurInstSelectedExactly, LLData.pLLData.colLeftOfFirstInst(this.iLastClickCol)); }); }));
-            this.editItems.Add(this.AddItem(edit, "&Start Branch Down", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.branch_dn((int)LLData.inst.startbranch); }); }));
-            this.editItems.Add(this.AddItem(edit, "E&nd Branch Down", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.branch_dn((int)LLData.inst.endbranch); }); }));
-            this.editItems.Add(this.AddItem(edit, "&Delete Instruction", Keys.Delete, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.delete_cur_inst(); }); }));
+                this.EditCmd(delegate { LLData.pLLData.process_branch_case(this.bCurInstSelectedExactly, LLData.pLLData.colLeftOfFirstInst(this.iLastClickCol)); return true; }); }));
+            this.editItems.Add(this.AddItem(edit, "&Start Branch Down", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.branch_dn((int)LLData.inst.startbranch); return true; }); }));
+            this.editItems.Add(this.AddItem(edit, "E&nd Branch Down", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.branch_dn((int)LLData.inst.endbranch); return true; }); }));
+            this.editItems.Add(this.AddItem(edit, "&Delete Instruction", Keys.Delete, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.delete_cur_inst(); return true; }); }));
             edit.DropDownItems.Add(new ToolStripSeparator());
-            this.editItems.Add(this.AddItem(edit, "Append &Rung", Keys.Control | Keys.R, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.append_rung(false); }); }));
-            this.editItems.Add(this.AddItem(edit, "Insert R&ung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.insert_rung(false); }); }));
-            this.editItems.Add(this.AddItem(edit, "Append &Comment Rung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.append_rung(true)); }); }));
-            this.editItems.Add(this.AddItem(edit, "Insert Comment Run&g", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.insert_rung(true)); }); }));
+            this.editItems.Add(this.AddItem(edit, "Append &Rung", Keys.Control | Keys.R, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.append_rung(false) != null; }); }));
+            this.editItems.Add(this.AddItem(edit, "Insert R&ung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.insert_rung(false) != null; }); }));
+            this.editItems.Add(this.AddItem(edit, "Append &Comment Rung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.append_rung(true)); return true; }); }));
+            this.editItems.Add(this.AddItem(edit, "Insert Comment Run&g", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.insert_rung(true)); return true; }); }));
             this.editItems.Add(this.AddItem(edit, "Edi&t Comment", Keys.None, delegate (object sender, EventArgs e) {
-                this.EditCmd(delegate { if (LLData.pLLData.theScreen.getCur_rung().isCommentRung()) LLData.pLLData.edit_comment(LLData.pLLData.theScreen.getCur_rung()); }); }));
+                this.EditCmd(delegate { return LLData.pLLData.theScreen.getCur_rung().isCommentRung() && LLData.pLLData.edit_comment(LLData.pLLData.theScreen.getCur_rung()); }); }));
             this.editItems.Add(this.AddItem(edit, "De&lete Rung", Keys.Control | Keys.Delete, this.miDeleteRung_Click));
-            this.miUndelete = this.AddItem(edit, "&Undelete Rung", Keys.Control | Keys.Z, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.theUndeleteRec.restore_UndeleteRung(); }); });
+            this.miUndelete = this.AddItem(edit, "&Undelete Rung", Keys.Control | Keys.Z, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.theUndeleteRec.restore_UndeleteRung(); }); });
 
             ToolStripMenuItem search = this.AddMenu(this.menuStrip.Items, "&Search");
             this.AddItem(search, "&Find...", Keys.Control | Keys.F, delegate (object sender, EventArgs e) { Module1.do_search_string(true); });
@@ -260,25 +261,38 @@ namespace LL2
         }
 
         /// <summary>
-        /// One item per instruction type (3 to 41), named as the instruction names itself.
+        /// The instruction types 3 to 41 by family, one item each, named as the instruction names
+        /// itself.
         /// </summary>
-        private void FillInstTypeMenu(ToolStripMenuItem menu, Action<int> command)
+        private static readonly string[] instGroups = { "&Contacts and Outputs", "&Timers and Counters", "&Math", "&Bitwise", "C&ompare", "Mo&ve and Shift" };
+        private static readonly int[][] instGroupTypes = {
+            new int[] { 3, 4, 5, 6, 7, 8 }, new int[] { 9, 10, 11, 12, 13, 14 }, new int[] { 15, 16, 17, 18, 19, 20, 21 },
+            new int[] { 22, 23, 24, 25 }, new int[] { 26, 27, 28, 29, 30, 31, 32, 35, 40, 41 }, new int[] { 33, 34, 36, 37, 38, 39 } };
+
+        private void FillInstTypeMenu(ToolStripMenuItem menu, Func<int, bool> command)
         {
-            for (int type = 3; type <= 41; type++)
+            for (int group = 0; group < instGroups.Length; group++)
             {
-                int t = type;
-                this.AddItem(menu, clsInstruction.InstructionFactory(t).getInstrName(), Keys.None,
-                    delegate (object sender, EventArgs e) { this.EditCmd(delegate { command(t); }); });
+                ToolStripMenuItem groupMenu = this.AddMenu(menu.DropDownItems, instGroups[group]);
+                foreach (int type in instGroupTypes[group])
+                {
+                    int t = type;
+                    this.AddItem(groupMenu, clsInstruction.InstructionFactory(t).getInstrName(), Keys.None,
+                        delegate (object sender, EventArgs e) { this.EditCmd(delegate { return command(t); }); });
+                }
             }
         }
 
         /// <summary>
-        /// Runs an editing command, marks the ladder changed and redraws it.
+        /// Runs an editing command, marks the ladder changed when the command reports a change,
+        /// and redraws it.
         /// </summary>
-        private void EditCmd(Action command)
+        private void EditCmd(Func<bool> command)
         {
-            command();
-            LLData.pLLData.SetAppChanged();
+            if (command())
+            {
+                LLData.pLLData.SetAppChanged();
+            }
             LLData.pLLData.RedrawScreen();
         }
 
@@ -315,6 +329,8 @@ namespace LL2
             }
             return new string(line);
         }
+
+        internal byte ScreenAttr(int row, int col) { return this.screenAttrs[row, col]; }
 
         public void gotorc(int row, int col)
         {
@@ -675,7 +691,7 @@ namespace LL2
                 case Keys.End:
                     int page = Math.Max(1, this.numDisplayRows / 3);
                     int pos = (key == Keys.Prior) ? this.vScrollBar.Value - page : (key == Keys.Next) ? this.vScrollBar.Value + page : (key == Keys.Home) ? 1 : LLData.pLLData.CountRungs();
-                    LLData.pLLData.ScrollGotoNthRung(pos);
+                    LLData.pLLData.ScrollGotoNthRung(Math.Max(1, Math.Min(pos, LLData.pLLData.CountRungs())));
                     return true;
                 case Keys.Return:
                     if (inst != null)
@@ -762,7 +778,7 @@ namespace LL2
                 dlg.Filter = "Ladder files (*.ll)|*.ll|All files (*.*)|*.*";
                 if (dlg.ShowDialog(this) == DialogResult.OK)
                 {
-                    this.EditCmd(delegate { this.ImportLL(dlg.FileName); });
+                    this.EditCmd(delegate { this.ImportLL(dlg.FileName); return true; });
                 }
             }
         }
@@ -813,6 +829,7 @@ namespace LL2
                 {
                     LLData.pLLData.theUndeleteRec.set_UndeleteRung(rung, prev, false);
                 }
+                return (prev != null);
             });
         }
 
@@ -887,14 +904,60 @@ namespace LL2
             {
                 e.Cancel = true;
             }
+            else if (this.IsMonitoring())
+            {
+                LLData.pLLData.ExitMonitorMode(false);
+            }
         }
 
         /// <summary>
         /// Save writes the ladder to szFileName.
         /// </summary>
-        public void SaveLL() { throw new NotImplementedException("[files]"); }
-        public void OpenLL(string fileName) { throw new NotImplementedException("[files]"); }
-        public void ImportLL(string fileName) { throw new NotImplementedException("[files]"); }
+        public void SaveLL()
+        {
+            if (this.szFileName == null)
+            {
+                this.miSaveAs_Click(this, EventArgs.Empty);
+            }
+            else if (Module1.WriteLLFile(this.szFileName))
+            {
+                this.setAppChangedSinceSave(false);
+                this.setTunedSomeConstantsSinceSave(false);
+            }
+            else
+            {
+                this.Error_Message("Unable to save the ladder to " + this.szFileName);
+            }
+        }
+
+        public void OpenLL(string fileName)
+        {
+            if (!Module1.ReadLLFile(fileName, false))
+            {
+                this.Error_Message(fileName + " is no ladder file.");
+                return;
+            }
+            this.szFileName = fileName;
+            this.TellNamesNotFound();
+        }
+
+        public void ImportLL(string fileName)
+        {
+            if (!Module1.ReadLLFile(fileName, true))
+            {
+                this.Error_Message(fileName + " is no ladder file.");
+                return;
+            }
+            this.TellNamesNotFound();
+        }
+
+        private void TellNamesNotFound()
+        {
+            if (Module1.MoeNameErrorDuringInstructionLoad())
+            {
+                this.TellUser("Some names in the file match no value of this ladder; they show as NOT FOUND.", "Names not found");
+            }
+        }
 
         /* ---- menus that follow the modes ---- */
 
