@@ -21,7 +21,8 @@ partial class Module1
     /// </summary>
     internal static Socket netSocket;
     /// <summary>
-    /// Cursors of the real, int and bool constants while LoadLL compacts them.
+    /// Cursors of the real, int and bool constants while LoadLL compacts them, then a flag set
+    /// when a constant moved.
     /// </summary>
     internal static unsafe int* pConsCursors;
 
@@ -172,6 +173,11 @@ partial class Module1
             if (ans.StartsWith("FF") && ans.Length == 6)
             {
                 int e = Convert.ToInt32(ans.Substring(4), 16);
+                if (e == 1)
+                {
+                    why = "a request that reached it with a bad checksum";
+                    continue;
+                }
                 Error_Message(string.Format("The controller refused the request: {0}.", e < CtrlErrors.Length ? CtrlErrors[e] : "error " + e));
                 return null;
             }
@@ -181,7 +187,7 @@ partial class Module1
             }
             why = "an answer to another request";
         }
-        Error_Message(string.Format("The controller at {0} port {1} could not be reached: {2} ({3} tries). Check the Port Configuration and that the controller is running.",
+        Error_Message(string.Format("No good answer from the controller at {0} port {1}: {2} ({3} tries). Check the Port Configuration and that the controller is running.",
             getRmtAddr(), getNetPort(), why, getRequestRetries() + 1));
         return null;
     }
@@ -285,8 +291,10 @@ partial class Module1
     internal static unsafe void CompactLoadConstant(clsInstruction inst, int iParam, val_rec p2, val_rec p3)
     {
         int type = inst.getInstValRec(iParam).get_array_type();
-        if (type >= 13 && type <= 15 && inst.getInstValRec(iParam).get_array_index() >= pConsCursors[type - 13])
+        int index = inst.getInstValRec(iParam).get_array_index();
+        if (type >= 13 && type <= 15 && index >= pConsCursors[type - 13])
         {
+            pConsCursors[3] |= (index != pConsCursors[type - 13]) ? 1 : 0;
             CompactConstant(inst, iParam, pConsCursors, pConsCursors + 1, pConsCursors + 2);
         }
     }
@@ -520,7 +528,7 @@ partial class Module1
     {
         uint ll_tbl_sz = 0;
         uint load_tbl_sz = 0;
-        int* cursors = stackalloc int[3];
+        int* cursors = stackalloc int[4];
         rung_type rungs = ayf();
         rung_type last = rungs;
         int tempnum = 0;
@@ -531,9 +539,16 @@ partial class Module1
             return false;
         }
         SelectAddresses(iAorB);
-        cursors[0] = cursors[1] = cursors[2] = 0;
+        cursors[0] = cursors[1] = cursors[2] = cursors[3] = 0;
         pConsCursors = cursors;
         ForEachInstruction(&CompactLoadConstant, null, null);
+        pConsCursors = null;
+        if (cursors[3] != 0)
+        {
+            /* the ladder in the file no longer matches this one */
+            setAppChangedSinceMonRev(true);
+            setAppChangedSinceSave(true);
+        }
         for (rung_rec rung = LLData.pLLData.begin_Rung.getNext_rung(); rung != null && rung != LLData.pLLData.end_Rung; rung = rung.getNext_rung())
         {
             rungnum++;
@@ -559,7 +574,7 @@ partial class Module1
         {
             Error_Message("An operand of the ladder has no address in the controller, so it was not loaded.");
         }
-        if (MonRev() == 0 || AppChangedSinceMonRev())
+        else if (MonRev() == 0 || AppChangedSinceMonRev())
         {
             setMonRev(GetNewMonRev());
             setAppChangedSinceMonRev(false);
@@ -592,6 +607,13 @@ namespace LL2
 {
     public partial class DlgLoadRunProgram
     {
-        private string RevToStr(uint rev) { return rev.ToString(); }
+        /// <summary>
+        /// A revision is the time (seconds from 1970) GetNewMonRev gave the ladder; it is shown
+        /// with that time.
+        /// </summary>
+        private string RevToStr(uint rev)
+        {
+            return rev == 0 ? "0" : string.Format("{0} ({1:g})", rev, new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(rev).ToLocalTime());
+        }
     }
 }
