@@ -58,11 +58,11 @@ namespace LL2 {
 				// button that was enabled.
 				lblDisabled.Visible = false;
 				lblRevPC.Text = "Monitor program revision = " + RevToStr( Module1.MonRev() );
-				// In the not-loaded branch, Load's Enabled state is not set at all; only Run and
-				// Stop are turned off.
+				// In the not-loaded branch, Load is turned on and Run and Stop are turned off.
 				if ( Module1.usStatusPgmA == (ushort)Module1.OBC_CTL_STATUS.CTL_NOT_LOAD ) {
 					lblStatusA.Text = "Not loaded.";
 					lblRevA.Text = "";
+					buLoadA.Enabled = true;
 					buRunA.Enabled = false;
 					buStopA.Enabled = false;
 				} else {
@@ -95,6 +95,7 @@ namespace LL2 {
 				if ( Module1.usStatusPgmB == (ushort)Module1.OBC_CTL_STATUS.CTL_NOT_LOAD ) {
 					lblStatusB.Text = "Not loaded.";
 					lblRevB.Text = "";
+					buLoadB.Enabled = true;
 					buRunB.Enabled = false;
 					buStopB.Enabled = false;
 				} else {

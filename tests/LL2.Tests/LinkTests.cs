@@ -138,6 +138,19 @@ public class LinkTests : IDisposable
     }
 
     [Fact]
+    public void LoadingAThroughTheDialogLeavesLoadBAvailable()
+    {
+        BuildLadder();
+        using (var dlg = new DlgLoadRunProgram())
+        {
+            typeof(DlgLoadRunProgram).GetMethod("buLoadA_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(dlg, new object[] { null, EventArgs.Empty });
+            Assert.Equal("Loaded but not running.", dlg.lblStatusA.Text);
+            Assert.True(dlg.buLoadB.Enabled);
+        }
+    }
+
+    [Fact]
     public void RunningAndStoppingProgramAFollowTheController()
     {
         Load();
