@@ -838,6 +838,7 @@ namespace LL2
             LLData.CompletionCheckStatus status = LLData.pLLData.completeness_check();
             if (status == LLData.CompletionCheckStatus.COMPLETENESS_CHECK_OK)
             {
+                this.UpdateStatusBar("");
                 this.TellUser("The ladder is complete.", "Completeness Check");
             }
             else if (status == LLData.CompletionCheckStatus.COMPLETENESS_CHECK_HAS_WARNINGS)
