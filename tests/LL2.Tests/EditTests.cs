@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using LL2;
 using Xunit;
+using static TestDialogs;
 
 // The editing commands as the window calls them, on a new window's empty ladder.
 public class EditTests
@@ -10,21 +11,6 @@ public class EditTests
     readonly LLForm form = new LLForm();
     LLData L { get { return LLData.pLLData; } }
     rung_rec Rung { get { return L.theScreen.getCur_rung(); } }
-
-    // Runs a command while a timer answers the first dialog it opens.
-    static void Answer(Action command, Action<Form> answer)
-    {
-        Timer t = new Timer { Interval = 50 };
-        t.Tick += delegate
-        {
-            foreach (Form f in Application.OpenForms)
-            {
-                if (f != LLForm.pLLForm && f.Visible) { t.Stop(); answer(f); return; }
-            }
-        };
-        t.Start();
-        try { command(); } finally { t.Dispose(); }
-    }
 
     static T Find<T>(Control c, string name) where T : Control
     {

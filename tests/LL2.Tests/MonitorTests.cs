@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using LL2;
 using Xunit;
+using static TestDialogs;
 
 // Monitor mode against the stand-in controller (stubs/controller, started on a free port), on a
 // new window's ladder: contact LB[0], then a true timer LT[0] with a 5 s preset.
@@ -42,21 +43,6 @@ public unsafe class MonitorTests : IDisposable
         Module1.ClosePort();
         if (!ctrl.HasExited) ctrl.Kill();
         form.Dispose();
-    }
-
-    // Runs a command while a timer answers the first dialog or message box it opens.
-    static void Answer(Action command, Action<Form> answer)
-    {
-        Timer t = new Timer { Interval = 50 };
-        t.Tick += delegate
-        {
-            foreach (Form f in Application.OpenForms)
-            {
-                if (f != LLForm.pLLForm && f.Visible) { t.Stop(); answer(f); return; }
-            }
-        };
-        t.Start();
-        try { command(); } finally { t.Dispose(); }
     }
 
     static int Read(uint addr)
