@@ -269,26 +269,12 @@ partial class Module1
     internal static List<val_rec> GetPageValRecs(int arraytype)
     {
         List<val_rec> vals = new List<val_rec>();
-        int cnt = 0;
-        switch (arraytype)
-        {
-            case 1: cnt = LLData.pLLData.mr_b_Cnt; break;
-            case 2: cnt = LLData.pLLData.mr_r_Cnt; break;
-            case 3: cnt = LLData.pLLData.mr_i_Cnt; break;
-            case 5: cnt = LLData.pLLData.mw_b_Cnt + 1; break;
-            case 6: cnt = LLData.pLLData.mw_r_Cnt + 1; break;
-            case 7: cnt = LLData.pLLData.mw_i_Cnt + 1; break;
-            case 8: cnt = LLData.pLLData.ll_r_Cnt; break;
-            case 9: cnt = LLData.pLLData.ll_i_Cnt; break;
-            case 10: cnt = LLData.pLLData.ll_b_Cnt; break;
-            case 11: cnt = LLData.pLLData.ll_t_Cnt; break;
-            case 12: cnt = LLData.pLLData.ll_c_Cnt; break;
-        }
-        for (int i = 0; i < cnt; i++)
+        val_rec[] tbl = GetValRecTable(arraytype);
+        for (int i = 0; tbl != null && i < tbl.Length; i++)
         {
             if (IsValidArrayIndex(arraytype, i))
             {
-                vals.Add(find_val_rec(arraytype, i));
+                vals.Add(tbl[i]);
             }
         }
         return vals;
