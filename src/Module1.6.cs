@@ -447,10 +447,13 @@ partial class Module1
 		// which is followed only for type 1 instructions.
 		CollectInstMonitorVals(rung, inst.getInst_right());
 		// Branch instructions carry no value to monitor, so only non-branch instructions add their
-		// first val_rec.
+		// val_recs: the instruction's own and those of its operands.
 		if (inst.isBranchInst() == false)
 		{
-			AddMonitorUpdateVal(inst.getInstValRec(0));
+			for (int i = 0; i < inst.getNumInstrAndParams(); i++)
+			{
+				AddMonitorUpdateVal(inst.getInstValRec(i));
+			}
 		}
 
 		if (inst.getInst_type() == 1)

@@ -89,6 +89,22 @@ public unsafe class MonitorTests : IDisposable
     }
 
     [Fact]
+    public void BoxOperandFollowsTheController()
+    {
+        int addr = 0;
+        L.append_rung(false);
+        Assert.True(L.append_inst(InstrTyp.ADD, false));
+        clsInstruction add = L.theScreen.getCur_inst();
+        add.setInstValRec(0, L.ll_i_ValRecs[1]);
+        add.setInstValRec(1, L.mr_i_ValRecs[0]);
+        L.EnterMonitorMode();
+        Assert.Equal(0, Module1.GetValueAddress(L.mr_i_ValRecs[0], &addr));
+        Write((uint)addr, 44);
+        Module1.MonitorUpdate();
+        Assert.Contains("RI[0] = 44", form.ScreenLine(add.getInst_row() + 5));
+    }
+
+    [Fact]
     public void ValuePagesListOnePageWithItsLastIndexAndTotal()
     {
         int last = 0, total = 0;
