@@ -366,7 +366,7 @@ partial class Module1
             }
             col += 2;
             row = inst.getInst_row() + 1;
-            if (!inst.instIsSelected())
+            if (!inst.instIsSelected() && !bLocked)
             {
                 return;
             }
