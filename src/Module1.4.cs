@@ -335,6 +335,8 @@ internal partial class Module1
         setNetPort(dlgPortConfig.getPortNumber());
         setTimeOut((uint)dlgPortConfig.getPortTimeOut());
         setRequestRetries((uint)dlgPortConfig.getReqRetries());
+        // The next request connects to the controller now named.
+        ClosePort();
         return true;
     }
 

@@ -17,12 +17,21 @@ public class LinkTests : IDisposable
 
     public LinkTests()
     {
+        uint port;
+        controller = StartController(out port);
+        form = new LLForm();
+        Configure(port);
+    }
+
+    // A stand-in controller on a free port.
+    static Process StartController(out uint port)
+    {
         string dir = AppDomain.CurrentDomain.BaseDirectory;
         while (!File.Exists(Path.Combine(dir, "LL2.csproj"))) dir = Path.GetDirectoryName(dir);
-        controller = Process.Start(new ProcessStartInfo(Path.Combine(dir, "bin/Debug/net48/controller"), "0") { RedirectStandardOutput = true, UseShellExecute = false });
-        string line = controller.StandardOutput.ReadLine();
-        form = new LLForm();
-        Configure(uint.Parse(line.Substring(line.LastIndexOf(':') + 1)));
+        Process p = Process.Start(new ProcessStartInfo(Path.Combine(dir, "bin/Debug/net48/controller"), "0") { RedirectStandardOutput = true, UseShellExecute = false });
+        string line = p.StandardOutput.ReadLine();
+        port = uint.Parse(line.Substring(line.LastIndexOf(':') + 1));
+        return p;
     }
 
     public void Dispose()
@@ -162,6 +171,23 @@ public class LinkTests : IDisposable
         bool ok = true;
         Assert.Equal("Error;", Messages(() => ok = Module1.RunLL(2)));
         Assert.False(ok);
+    }
+
+    [Fact]
+    public void RequestAfterPortConfigurationGoesToTheControllerNowNamed()
+    {
+        uint port;
+        Load();
+        using (Process second = StartController(out port))
+        {
+            TestDialogs.Answer(delegate { Assert.True(Module1.GetPortInfo()); }, f =>
+            {
+                f.Controls.Find("tbPortNum", true)[0].Text = port.ToString();
+                ((Button)f.Controls.Find("buttonOK", true)[0]).PerformClick();
+            });
+            Assert.Equal(new[] { "Not loaded.", "", "Not loaded." }, Labels());
+            second.Kill();
+        }
     }
 
     [Fact]
