@@ -164,10 +164,10 @@ namespace LL2
             this.editItems.Add(this.AddItem(edit, "&Delete Instruction", Keys.Delete, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.delete_cur_inst(); return true; }); }));
             edit.DropDownItems.Add(new ToolStripSeparator());
             this.editItems.Add(this.AddItem(edit, "Append &Rung", Keys.Control | Keys.R, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.append_rung(false) != null; }); }));
-            this.editItems.Add(this.AddItem(edit, "Insert R&ung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.insert_rung(false) != null; }); }));
+            this.editItems.Add(this.AddItem(edit, "Inser&t Rung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.insert_rung(false) != null; }); }));
             this.editItems.Add(this.AddItem(edit, "Append &Comment Rung", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.append_rung(true)); return true; }); }));
             this.editItems.Add(this.AddItem(edit, "Insert Comment Run&g", Keys.None, delegate (object sender, EventArgs e) { this.EditCmd(delegate { LLData.pLLData.edit_comment(LLData.pLLData.insert_rung(true)); return true; }); }));
-            this.editItems.Add(this.AddItem(edit, "Edi&t Comment", Keys.None, delegate (object sender, EventArgs e) {
+            this.editItems.Add(this.AddItem(edit, "Edit C&omment", Keys.None, delegate (object sender, EventArgs e) {
                 this.EditCmd(delegate { return LLData.pLLData.theScreen.getCur_rung().isCommentRung() && LLData.pLLData.edit_comment(LLData.pLLData.theScreen.getCur_rung()); }); }));
             this.editItems.Add(this.AddItem(edit, "De&lete Rung", Keys.Control | Keys.Delete, this.miDeleteRung_Click));
             this.miUndelete = this.AddItem(edit, "&Undelete Rung", Keys.Control | Keys.Z, delegate (object sender, EventArgs e) { this.EditCmd(delegate { return LLData.pLLData.theUndeleteRec.restore_UndeleteRung(); }); });
@@ -194,11 +194,11 @@ namespace LL2
             this.AddPageItem(pages, "Motion Read B&ooleans", 3, 'b');
             this.AddPageItem(pages, "Motion Read I&ntegers", 3, 'i');
             this.AddPageItem(pages, "Motion Read R&eals", 3, 'r');
-            this.AddPageItem(pages, "Motion Write Boo&leans", 4, 'b');
+            this.AddPageItem(pages, "Motion &Write Booleans", 4, 'b');
             this.AddPageItem(pages, "Motion Write Inte&gers", 4, 'i');
             this.AddPageItem(pages, "Motion Write Re&als", 4, 'r');
             this.AddItem(pages, "Back to the &Ladder (Esc)", Keys.None, delegate (object sender, EventArgs e) { this.iValuePage = 0; LLData.pLLData.RedrawScreen(); });
-            this.monitorItems.Add(this.AddItem(monitor, "&Tune Constants", Keys.F6, this.miTune_Click));
+            this.monitorItems.Add(this.AddItem(monitor, "Tune &Constants", Keys.F6, this.miTune_Click));
             this.monitorItems.Add(this.AddItem(monitor, "Lock &True", Keys.None, delegate (object sender, EventArgs e) { LLData.pLLData.do_bool_lock_menu((sbyte)'T'); }));
             this.monitorItems.Add(this.AddItem(monitor, "Lock &False", Keys.None, delegate (object sender, EventArgs e) { LLData.pLLData.do_bool_lock_menu((sbyte)'F'); }));
             this.monitorItems.Add(this.AddItem(monitor, "&Unlock", Keys.None, delegate (object sender, EventArgs e) { LLData.pLLData.do_bool_lock_menu((sbyte)'U'); }));
