@@ -355,9 +355,10 @@ partial class Module1
     }
 
     /// <summary>
-    /// The record a typed name stands for: the operand after an '@', found in the name table or
+    /// The record a typed name stands for: the operand after an '@', found in the name table,
     /// read in the array form (two letters for get_arraytype and an index checked by
-    /// IsValidArrayIndex), then its ':' suffix record when a timer or counter bit or word is named.
+    /// IsValidArrayIndex) or found by its moe name, then its ':' suffix record when a timer or
+    /// counter bit or word is named.
     /// </summary>
     static unsafe val_rec FindValRecForEntry(string s)
     {
@@ -378,6 +379,10 @@ partial class Module1
             {
                 rec = find_val_rec(arraytype, index);
             }
+        }
+        if (rec == null && (rec = FindValRecByFileName(name)) != null && !rec.hasMoeName())
+        {
+            rec = null;
         }
         if (rec != null && suffix != null)
         {

@@ -166,6 +166,23 @@ public class EditTests
     }
 
     [Fact]
+    public void InsertedContactTakesAMotionValueByItsMoeName()
+    {
+        L.mr_b_ValRecs[1].set_MoeName("Panel.Start");
+        Module1.UpdateDisplayNm(L.mr_b_ValRecs[1], "StartPB", true, false);
+        foreach (string entry in new[] { "StartPB  @Panel.Start", "Panel.Start" })
+        {
+            Answer(delegate { Assert.True(L.insert_inst(3, true)); }, f =>
+            {
+                Find<ComboBox>(f, "comboInstrValue").Text = entry;
+                Find<Button>(f, "buttonOK").PerformClick();
+                f.Close();
+            });
+            Assert.Same(L.mr_b_ValRecs[1], L.theScreen.getCur_inst().getInstValRec(0));
+        }
+    }
+
+    [Fact]
     public unsafe void ConstantsAndNamesGetTheAnswersTheirCallersExpect()
     {
         clsInstruction add = clsInstruction.InstructionFactory(15), timer = clsInstruction.InstructionFactory(9);
