@@ -124,6 +124,7 @@ namespace LL2
             this.screenBox.BackColor = palette[NORMAL_COLORS >> 4];
             this.screenBox.Paint += new PaintEventHandler(this.screenBox_Paint);
             this.screenBox.MouseDown += new MouseEventHandler(this.screenBox_MouseDown);
+            this.screenBox.MouseDoubleClick += new MouseEventHandler(this.screenBox_MouseDown);
             this.screenBox.Resize += new EventHandler(this.screenBox_Resize);
             this.vScrollBar.Dock = DockStyle.Right;
             this.vScrollBar.TabStop = false;
@@ -540,12 +541,14 @@ namespace LL2
             }
         }
 
+        // A double click opens the instruction from MouseDoubleClick, once the button is up: a
+        // dialog opened at the press would take the button-up, and Mono would keep counting 2.
         private void screenBox_MouseDown(object sender, MouseEventArgs e)
         {
             if (e.Button == MouseButtons.Left)
             {
                 this.LadderClick((int)(e.X / this.cellWidth) + 1, (int)(e.Y / this.cellHeight) + 1,
-                    (Control.ModifierKeys & Keys.Shift) != 0, e.Clicks == 2);
+                    (Control.ModifierKeys & Keys.Shift) != 0, e.Clicks == 2 && Control.MouseButtons == MouseButtons.None);
             }
         }
 
