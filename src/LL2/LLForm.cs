@@ -286,7 +286,7 @@ namespace LL2
 
         /// <summary>
         /// Runs an editing command, marks the ladder changed when the command reports a change,
-        /// and redraws it.
+        /// and redraws it with the current rung on screen.
         /// </summary>
         private void EditCmd(Func<bool> command)
         {
@@ -294,7 +294,7 @@ namespace LL2
             {
                 LLData.pLLData.SetAppChanged();
             }
-            LLData.pLLData.RedrawScreen();
+            Module1.MakeInstShow(LLData.pLLData.theScreen.getCur_inst(), LLData.pLLData.theScreen.getCur_rung());
         }
 
         /* ---- the text screen ---- */
