@@ -18,20 +18,9 @@ public class LinkTests : IDisposable
     public LinkTests()
     {
         uint port;
-        controller = StartController(out port);
+        controller = TestDialogs.StartController(out port);
         form = new LLForm();
         Configure(port);
-    }
-
-    // A stand-in controller on a free port.
-    static Process StartController(out uint port)
-    {
-        string dir = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "LL2.csproj"))) dir = Path.GetDirectoryName(dir);
-        Process p = Process.Start(new ProcessStartInfo(Path.Combine(dir, "bin/Debug/net48/controller"), "0") { RedirectStandardOutput = true, UseShellExecute = false });
-        string line = p.StandardOutput.ReadLine();
-        port = uint.Parse(line.Substring(line.LastIndexOf(':') + 1));
-        return p;
     }
 
     public void Dispose()
@@ -178,7 +167,7 @@ public class LinkTests : IDisposable
     {
         uint port;
         Load();
-        using (Process second = StartController(out port))
+        using (Process second = TestDialogs.StartController(out port))
         {
             TestDialogs.Answer(delegate { Assert.True(Module1.GetPortInfo()); }, f =>
             {

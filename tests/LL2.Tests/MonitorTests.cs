@@ -18,12 +18,10 @@ public unsafe class MonitorTests : IDisposable
 
     public MonitorTests()
     {
-        string dir = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "bin/Debug/net48/controller"))) dir = Path.GetDirectoryName(dir.TrimEnd('/'));
-        ctrl = Process.Start(new ProcessStartInfo(Path.Combine(dir, "bin/Debug/net48/controller"), "0") { RedirectStandardOutput = true, UseShellExecute = false });
-        string line = ctrl.StandardOutput.ReadLine();
+        uint port;
+        ctrl = StartController(out port);
         Module1.setRmtAddr("127.0.0.1");
-        Module1.setNetPort(uint.Parse(line.Substring(line.LastIndexOf(':') + 1)));
+        Module1.setNetPort(port);
         Module1.setTimeOut(1);
         Module1.setRequestRetries(0);
         L.append_inst(3, false);
