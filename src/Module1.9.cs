@@ -108,7 +108,9 @@ partial class Module1
     //
     // Draws the rungs from the top rung down to the last display row.
     // The title rail stands above the first rung, "(LAST RUNG)" below
-    // the last one; the last rung drawn becomes the bottom rung.
+    // the last one; the last rung drawn whole, or else the first one
+    // drawn, becomes the bottom rung, so a rung cut off or added below
+    // it counts as off the screen.
     //////////////////////////////////////////////////////////////////
     internal static void display_screen(bool bClearRung)
     {
@@ -127,16 +129,21 @@ partial class Module1
             row++;
             r = r.getNext_rung();
         }
+        LLData.pLLData.theScreen.setBottom_rung(r);
         while (r != null && row <= nRows)
         {
-            LLData.pLLData.theScreen.setBottom_rung(r);
             if (r == LLData.pLLData.end_Rung)
             {
                 r.setRung_row(row);
                 DrawRailRow(2, row, getNumDisplayColumns());
                 break;
             }
-            row += display_rung(r, row, bClearRung);
+            int rows = display_rung(r, row, bClearRung);
+            if (row + rows - 1 <= nRows)
+            {
+                LLData.pLLData.theScreen.setBottom_rung(r);
+            }
+            row += rows;
             r = r.getNext_rung();
         }
         UpdateScrollRange();

@@ -183,6 +183,24 @@ public class EditTests
     }
 
     [Fact]
+    public void AppendedRungBelowTheScreenIsScrolledWholeIntoView()
+    {
+        // Append Rung from each rung down the screen, in the middle of the ladder and at its end.
+        ToolStripMenuItem edit = (ToolStripMenuItem)form.MainMenuStrip.Items[1];
+        int rows = form.getNumDisplayRows();
+        for (int i = 0; i < rows; i++) L.append_rung(false);
+        foreach (rung_rec start in new[] { L.begin_Rung.getNext_rung(), L.end_Rung.getPrev_rung() })
+        {
+            Module1.MakeRungShow(start);
+            for (int i = 0; i < rows; i++)
+            {
+                foreach (ToolStripItem item in edit.DropDownItems) if (item.Text == "Append &Rung") item.PerformClick();
+                Assert.InRange(Rung.getRung_row() + Rung.getRung_rowcnt() - 1, 1, rows);
+            }
+        }
+    }
+
+    [Fact]
     public unsafe void ConstantsAndNamesGetTheAnswersTheirCallersExpect()
     {
         clsInstruction add = clsInstruction.InstructionFactory(15), timer = clsInstruction.InstructionFactory(9);
