@@ -1099,7 +1099,8 @@ internal partial class Module1
 	/// <summary>
 	/// Scans the visible rungs from the top rung through the bottom rung, skipping the begin marker
 	/// and stopping at the end marker. A comment rung takes one row; any other rung covers row
-	/// through row + rowcnt - 1, so row 12 with rowcnt 4 covers rows 12 to 15.
+	/// through row + rowcnt - 1, so row 12 with rowcnt 4 covers rows 12 to 15. A display row past
+	/// the bottom rung's rows belongs to the rung after it, drawn cut off from the next row on.
 	/// </summary>
 	internal static rung_rec FindRungAtRow(int row)
 	{
@@ -1130,6 +1131,12 @@ internal partial class Module1
 			}
 			if (beginRung == LLData.pLLData.theScreen.getBottom_rung())
 			{
+				// Past the bottom rung, the rung after it is drawn cut off down to the last row.
+				beginRung = beginRung.getNext_rung();
+				if (beginRung != LLData.pLLData.end_Rung && row <= getNumDisplayRows())
+				{
+					return beginRung;
+				}
 				break;
 			}
 			beginRung = beginRung.getNext_rung();

@@ -100,6 +100,15 @@ public class ScreenTests
             // below the last rung nothing is hit
             form.LadderClick(5, 20, false, false);
             Assert.Same(empty, screen.getCur_rung());
+            // a rung cut off at the bottom answers a click on a row it shows, and no row below
+            int rows = form.getNumDisplayRows();
+            rung_rec cut = empty;
+            while (cut.getRung_row() + cut.getRung_rowcnt() - 1 <= rows) { cut = LLData.pLLData.append_rung(false); LLData.pLLData.RedrawScreen(); }
+            form.LadderClick(30, empty.getRung_row() + 2, false, false);
+            form.LadderClick(30, rows + 1, false, false);
+            Assert.Same(empty, screen.getCur_rung());
+            form.LadderClick(30, cut.getRung_row(), false, false);
+            Assert.Same(cut, screen.getCur_rung());
         }
     }
 
