@@ -148,7 +148,7 @@ partial class Module1
                 {
                     if (suffixRec.get_used() && val_rec.get_set() == 0)
                     {
-                        return val_rec;
+                        return suffixRec;
                     }
                     suffixRec = suffixRec.getNextSuffixValRec();
                 }

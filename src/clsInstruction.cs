@@ -915,6 +915,7 @@ public abstract partial class clsInstruction
     public virtual void DlgOnInstrTypeChanged(DlgInstrValues dlg)
     {
         int newVal;
+        int oldVal;
 
         // Picking the type that is already current does nothing, so reselecting an item does not
         // clear operand 0.
@@ -931,9 +932,10 @@ public abstract partial class clsInstruction
         }
         // The new type is stored at once, before any validation of the fields. A refused change
         // returns earlier and leaves the type untouched.
+        oldVal = getInst_type();
         setInst_type(newVal);
         /* update operand 0 combo list */
-        if ( (getInst_type() == 7) || (newVal == 7) )
+        if ( (oldVal == 7) || (newVal == 7) )
         {
             // The operand 0 list is rebuilt here only when type 7 is involved, using the
             // new/existing flag saved by EditInstrFields.

@@ -572,8 +572,9 @@ public class inst_up_down_counter  : clsInstruction
 
     protected override void FillInstrTypeCombo(DlgInstrValues dlg)
     {
-        // Adds a single entry, COUNT_UP, to the type list.
+        // Both directions are listed, as the class serves both.
         dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.COUNT_UP), InstrTyp.COUNT_UP);
+        dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.COUNT_DOWN), InstrTyp.COUNT_DOWN);
     }
 
     protected override unsafe void FillInstrValueCombo(DlgInstrValues dlg, Boolean bNewVal)

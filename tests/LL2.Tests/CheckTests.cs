@@ -144,14 +144,19 @@ public class CheckTests
     }
 
     [Fact]
-    public void UnmatchedLatchAndValueNeverSetFailWithAMessage()
+    public unsafe void UnmatchedLatchAndValueNeverSetFailWithAMessage()
     {
         Rung(0, 5, 1);
         Rung(1, 6, 0);
         List<string> told = Answer(delegate { Assert.Equal(LLData.CompletionCheckStatus.COMPLETENESS_CHECK_FAIL, L.completeness_check()); }, Ok);
         Assert.Equal(new[] { "LB[0] was latched but not unlatched!" }, told);
-        Rung(3, 7, 4);
+        clsInstruction unlatch = Rung(3, 7, 4);
         told = Answer(delegate { Assert.Equal(LLData.CompletionCheckStatus.COMPLETENESS_CHECK_FAIL, L.completeness_check()); }, Ok);
         Assert.Equal(new[] { "LB[3] is used but never set!" }, told);
+        // a counter's bit read by an output, with the counter never set, is named with its suffix
+        unlatch.getInst_left().setInstValRec(0, L.ll_b_ValRecs[1]);
+        Rung(1, 33, 5).setInstValRec(1, Module1.FindOrAddSuffixValRec(L.ll_c_ValRecs[1], (sbyte*)Marshal.StringToHGlobalAnsi("dn")));
+        told = Answer(delegate { Assert.Equal(LLData.CompletionCheckStatus.COMPLETENESS_CHECK_FAIL, L.completeness_check()); }, Ok);
+        Assert.Equal(new[] { "LC[1]:dn is used but never set!" }, told);
     }
 }

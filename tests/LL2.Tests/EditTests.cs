@@ -166,6 +166,37 @@ public class EditTests
     }
 
     [Fact]
+    public void TypeListHoldsTheOwnTypeAndAChangeFromUnlatchRefillsTheValues()
+    {
+        // LB[5] is latched only, so an UNLATCH is offered it and a RELAY is not.
+        L.append_inst(6, false);
+        L.theScreen.getCur_inst().setInstValRec(0, L.ll_b_ValRecs[5]);
+        L.append_rung(false);
+        L.append_inst(7, false);
+        string typeShown = null;
+        bool offeredBefore = false, offeredAfter = true;
+        Answer(delegate { L.EditCurInst(); }, f =>
+        {
+            ComboBox type = Find<ComboBox>(f, "comboInstrType"), value = Find<ComboBox>(f, "comboInstrValue");
+            offeredBefore = value.FindStringExact("LB[5]") >= 0;
+            type.SelectedIndex = type.FindStringExact("RELAY");
+            offeredAfter = value.FindStringExact("LB[5]") >= 0;
+            f.DialogResult = DialogResult.Cancel;
+        });
+        Assert.True(offeredBefore);
+        Assert.False(offeredAfter);
+        // A count-down counter finds its own type in the list.
+        L.append_rung(false);
+        L.append_inst(13, false);
+        Answer(delegate { L.EditCurInst(); }, f =>
+        {
+            typeShown = Find<ComboBox>(f, "comboInstrType").Text;
+            f.DialogResult = DialogResult.Cancel;
+        });
+        Assert.Equal("COUNT DOWN", typeShown);
+    }
+
+    [Fact]
     public void InsertedContactTakesAMotionValueByItsMoeName()
     {
         L.mr_b_ValRecs[1].set_MoeName("Panel.Start");
