@@ -775,6 +775,7 @@ partial class Module1
                 result = false;
             }
         }
+        dlgGetInputString.Dispose();
         return result;
     }
     /// <summary>
@@ -794,6 +795,7 @@ partial class Module1
         dlgGetSearchString.getStringValue(szSearch);
         Module1.setCheckComments(dlgGetSearchString.getCheckComments());
         Module1.setMatchWholeString(dlgGetSearchString.getMatchWholeString());
+        dlgGetSearchString.Dispose();
         bool result;
         if (*szSearch != 0)
         {

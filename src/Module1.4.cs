@@ -301,6 +301,7 @@ internal partial class Module1
         flDlg = new LL2.DlgLoadRunProgram();
 
         DialogResult rtnVal = flDlg.ShowDialog();
+        flDlg.Dispose();
         if ( rtnVal != DialogResult.OK )
         {
             return false;
@@ -329,12 +330,14 @@ internal partial class Module1
         DialogResult rtnVal = dlgPortConfig.ShowDialog();
         if ( rtnVal == DialogResult.Cancel )
         {
+            dlgPortConfig.Dispose();
             return false;
         }
         setRmtAddr(dlgPortConfig.getRemoteIPAddr());
         setNetPort(dlgPortConfig.getPortNumber());
         setTimeOut((uint)dlgPortConfig.getPortTimeOut());
         setRequestRetries((uint)dlgPortConfig.getReqRetries());
+        dlgPortConfig.Dispose();
         // The next request connects to the controller now named.
         ClosePort();
         return true;

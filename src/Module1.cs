@@ -363,7 +363,7 @@ internal partial class Module1
 								IntPtr intPtr6 = Marshal.ReAllocHGlobal(intPtr5, intPtr4);
 								ptr2 = (delegate*<void>*)((nint)intPtr6.ToPointer() + ((nint)ptr2 - (nint)ptr));
 								ptr = (delegate*<void>*)intPtr6.ToPointer();
-								*(__pexit_list_size) += 4U;
+								*(__pexit_list_size) += 2U;
 							}
 						}
 						*(int*)ptr2 = (int)(void*)func;

@@ -903,6 +903,7 @@ public abstract partial class clsInstruction
         }
 
         DialogResult DlgReturn = dlg.ShowDialog();
+        dlg.Dispose();
 
         // Cancel is the only result treated as failure; any other dialog result returns true.
         if (DlgReturn == DialogResult.Cancel)

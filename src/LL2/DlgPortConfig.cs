@@ -96,10 +96,11 @@ namespace LL2
         private void buttonOK_Click(object sender, EventArgs e)
         {
             bool flag = false;
-            // Clears earlier IP and port errors so that fields corrected since the last try lose
-            // their icon.
+            // Clears earlier errors so that fields corrected since the last try lose their icon.
             this.errorProvider.SetError(this.tbRemoteIPAddr, "");
             this.errorProvider.SetError(this.tbPortNum, "");
+            this.errorProvider.SetError(this.tbTimeOut, "");
+            this.errorProvider.SetError(this.tbReqRetries, "");
             // The address is only checked for being blank or the all-zero default. Its format is
             // not parsed.
             if ((this.tbRemoteIPAddr.Text == "") || (this.tbRemoteIPAddr.Text == "0.0.0.0"))
