@@ -293,9 +293,12 @@ public class inst_true_false_accum_timer : clsInstruction
         if (bNewVal == true)
         {
             // For a new timer the display-name check box is turned on and the first entry of
-            // parameter 0 is selected, whatever s holds.
+            // parameter 0 is selected, whatever s holds; with every timer taken the list is empty.
             dlg.setUseDisplayNameCheckBox(true);
-            dlg.InstrParamSetSelected(0, 0);
+            if (dlg.InstrParamGetCount(0) > 0)
+            {
+                dlg.InstrParamSetSelected(0, 0);
+            }
         }
         else
         {
@@ -609,9 +612,12 @@ public class inst_up_down_counter  : clsInstruction
         if (bNewVal == true)
         {
             // For a new counter the display-name check box is turned on and entry 0 of parameter 0
-            // is selected, regardless of s.
+            // is selected, regardless of s; with every counter taken the list is empty.
             dlg.setUseDisplayNameCheckBox(true);
-            dlg.InstrParamSetSelected(0, 0);
+            if (dlg.InstrParamGetCount(0) > 0)
+            {
+                dlg.InstrParamSetSelected(0, 0);
+            }
         }
         else
         {

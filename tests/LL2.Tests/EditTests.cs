@@ -197,6 +197,30 @@ public class EditTests
     }
 
     [Fact]
+    public void NewTimerOrCounterOpensWithNoValueWhenEveryOneIsTaken()
+    {
+        foreach (int type in new[] { 9, 12 })
+        {
+            val_rec[] table = type == 9 ? L.ll_t_ValRecs : L.ll_c_ValRecs;
+            for (int i = 0; i < table.Length; i++)
+            {
+                L.append_rung(false);
+                L.append_inst(type, false);
+                L.theScreen.getCur_inst().setInstValRec(0, table[i]);
+            }
+            L.append_rung(false);
+            string shown = null;
+            Answer(delegate { Assert.False(L.append_inst(type, true)); }, f =>
+            {
+                shown = Find<ComboBox>(f, "comboInstrValue").Text;
+                f.DialogResult = DialogResult.Cancel;
+            });
+            Assert.Equal("", shown);
+            Assert.Null(Rung.getRung_firstinst());
+        }
+    }
+
+    [Fact]
     public void InsertedContactTakesAMotionValueByItsMoeName()
     {
         L.mr_b_ValRecs[1].set_MoeName("Panel.Start");
