@@ -37,7 +37,8 @@ public static class AL2Const1
 }
 
 /// <summary>
-/// Instruction type numbers as InstructionFactory maps them to the classes in inst_Classes4.cs.
+/// Instruction type numbers as InstructionFactory maps them to the classes in
+/// inst_timer_counter_arithmetic.cs.
 /// </summary>
 public static class InstrTyp
 {

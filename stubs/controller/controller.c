@@ -2,7 +2,7 @@
  * Stand-in for the governor controller that LL2 talks to over TCP (the device itself is not
  * here). It listens on 127.0.0.1 at the port given on its command line (0 picks a free one; the
  * port is printed on the first line of output) and answers the hex-framed messages of
- * Module1.13.cs, described in the README: status of programs A and B with their address
+ * Module1.Link.cs, described in the README: status of programs A and B with their address
  * blocks, read and write of its memory image, and commit, run and stop of a program slot. Every
  * answer is computed from what it was sent; a commit walks the ladder table that was written.
  * Build: gcc -O2 -o controller controller.c (the LL2 build does it).

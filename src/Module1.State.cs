@@ -1,9 +1,10 @@
 /*
  * What the other Module1 files share and read: the C runtime calls they make (bound to msvcrt.dll
- * as Module1.3.cs binds its own), the module start-up glue of Module1.cs, the instruction walks
- * that TraverseAllInsts and ForEachInstruction hand each rung to, and the plain state fields that
- * one routine sets and another reads: link and controller state, the base addresses that
- * SelectAddresses loads, the monitor and permission timers and the counts of the load tables.
+ * as Module1.ChecksAndLists.cs binds its own), the module start-up glue of Module1.cs, the
+ * instruction walks that TraverseAllInsts and ForEachInstruction hand each rung to, and the plain
+ * state fields that one routine sets and another reads: link and controller state, the base
+ * addresses that SelectAddresses loads, the monitor and permission timers and the counts of the
+ * load tables.
  */
 using System;
 using System.Runtime.CompilerServices;

@@ -1,5 +1,5 @@
 /*
- * [link] The controller link, and loading, running and stopping programs A and B. A request is
+ * The controller link, and loading, running and stopping programs A and B. A request is
  * ASCII hex: a two-digit command, its fields, the checksum AppendHexChecksum adds, then a CR; the
  * answer echoes the command and is checked by VerifyHexChecksum ("FF" answers carry the refused
  * command and an error code). The port opens on the first request (my, handle ne) and stays

@@ -1,5 +1,5 @@
 /*
- * [files] The ladder file and the printed ladder. WriteLLFile writes the ladder as plain text (the
+ * The ladder file and the printed ladder. WriteLLFile writes the ladder as plain text (the
  * format is in README.md), and aue reads it back one rung per call from the C FILE in vp, for Open
  * (ReadLLFile) and ImportRungs alike. GetNewMonRev numbers a new ladder. print_ladder writes the
  * ladder as the screen draws it, its comment rungs through calc_num_bad_comments, and a

@@ -1,5 +1,5 @@
 /*
- * [monitor] Monitor mode, the value pages, tuning constants and locking booleans. Monitoring
+ * Monitor mode, the value pages, tuning constants and locking booleans. Monitoring
  * reads the controller's memory at the addresses GetValueAddress gives (ReadCtrlMem of the link)
  * into the program's own value tables, which the drawing code shows while IsMonitoring() holds:
  * a timer calls MonitorUpdate, which sends the tuned constants that wait in theMonitorConsDatas,
