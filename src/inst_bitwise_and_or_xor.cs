@@ -12,11 +12,11 @@ using System.Runtime.InteropServices;
 public class inst_bitwise_and_or_xor : clsInstruction
 {
 	//DECLARATIONS:
-	protected val_rec pValRec0;
 	/// <summary>
 	/// Slot records: index 0 is the output, 1 and 2 the operands; all start null until
 	/// setInstValRec fills them.
 	/// </summary>
+	protected val_rec pValRec0;
 	protected val_rec pValRec1;
 	protected val_rec pValRec2;
 
@@ -41,18 +41,18 @@ public class inst_bitwise_and_or_xor : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool restoreFromInstrClone()
 	{
-		inst_bitwise_and_or_xor newInst = null;
+		inst_bitwise_and_or_xor clone = null;
 
 		if (base.restoreFromInstrClone() == false)
 		{
 			return false;
 		}
 
-		newInst = (inst_bitwise_and_or_xor) this.instClone;
+		clone = (inst_bitwise_and_or_xor) this.instClone;
 
-		this.pValRec0 = newInst.pValRec0;
-		this.pValRec1 = newInst.pValRec1;
-		this.pValRec2 = newInst.pValRec2;
+		this.pValRec0 = clone.pValRec0;
+		this.pValRec1 = clone.pValRec1;
+		this.pValRec2 = clone.pValRec2;
 
 		return true;
 	}
@@ -105,57 +105,43 @@ public class inst_bitwise_and_or_xor : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBoxInst()
 	{
-		bool box_inst = true;
-
-		return box_inst;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isOutputInst()
 	{
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isNormalInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isTimerInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isCounterInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBitHexDisplayInst()
 	{
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBranchInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	public override string getInstrName(int instype)
@@ -210,26 +196,20 @@ public class inst_bitwise_and_or_xor : clsInstruction
 	{
 		// Measured from the symbol of the stored type: type 22 gives "(AND)", length 5, and type
 		// 23 gives "(OR)", length 4. An unknown type measures the error text, giving 17.
-		int len = getInstrSymbol(this.type).Length;
-
-		return len;
+		return getInstrSymbol(this.type).Length;
 	}
 
 
 	public override int getInst_ColValueOffset()
 	{
-		int off = 2;
-
-		return off;
+		return 2;
 	}
 
 
 	//row (column 0) display prompt:
 	public override string getDisplayPrompt()
 	{
-		string p = inst_Prompts.p.sPrompt_display;
-
-		return p;
+		return inst_Prompts.p.sPrompt_display;
 	}
 
 	public override string getOperPrompt(int iParam)
@@ -289,8 +269,8 @@ public class inst_bitwise_and_or_xor : clsInstruction
 	{
 		string sSel = "";
 
-		Module1.AddAllUnSetIntMWVals(dlg, (short) 0);
-		sSel = Module1.AddNextUnSetLLIntVal(dlg, (short) 0);
+		Module1.AddAllUnSetIntMWVals(dlg, 0);
+		sSel = Module1.AddNextUnSetLLIntVal(dlg, 0);
 
 		// sSel holds the next unset integer value, added just above after all unset ones. Because
 		// || short-circuits, the current value is added and selected only for an existing

@@ -29,7 +29,7 @@ public class inst_bitwise_not : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool restoreFromInstrClone()
 	{
-		inst_bitwise_not newInst = null;
+		inst_bitwise_not clone = null;
 
 		// A failed base restore returns false with both slots unchanged; on success both
 		// references are taken from the clone, which must be an inst_bitwise_not or the cast
@@ -39,10 +39,10 @@ public class inst_bitwise_not : clsInstruction
 			return false;
 		}
 
-		newInst = (inst_bitwise_not) this.instClone;
+		clone = (inst_bitwise_not) this.instClone;
 
-		this.pValRec0 = newInst.pValRec0;
-		this.pValRec1 = newInst.pValRec1;
+		this.pValRec0 = clone.pValRec0;
+		this.pValRec1 = clone.pValRec1;
 
 		return true;
 	}
@@ -86,57 +86,43 @@ public class inst_bitwise_not : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBoxInst()
 	{
-		bool box_inst = true;
-
-		return box_inst;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isOutputInst()
 	{
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isNormalInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isTimerInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isCounterInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBitHexDisplayInst()
 	{
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBranchInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	public override string getInstrName(int instype)
@@ -175,26 +161,20 @@ public class inst_bitwise_not : clsInstruction
 	{
 		// Fixed at 5, the length of "(NOT)"; it stays 5 even when the type is not 25 and the error
 		// symbol is shown.
-		int len = 5;
-
-		return len;
+		return 5;
 	}
 
 
 	public override int getInst_ColValueOffset()
 	{
-		int off = 2;
-
-		return off;
+		return 2;
 	}
 
 
 	//row (column 0) display prompt:
 	public override string getDisplayPrompt()
 	{
-		string p = inst_Prompts.p.sPrompt_display;
-
-		return p;
+		return inst_Prompts.p.sPrompt_display;
 	}
 
 	public override string getOperPrompt(int iParam)
@@ -242,8 +222,8 @@ public class inst_bitwise_not : clsInstruction
 	{
 		string sSel = "";
 
-		Module1.AddAllUnSetIntMWVals(dlg, (short) 0);
-		sSel = Module1.AddNextUnSetLLIntVal(dlg, (short) 0);
+		Module1.AddAllUnSetIntMWVals(dlg, 0);
+		sSel = Module1.AddNextUnSetLLIntVal(dlg, 0);
 
 		// For an existing instruction the current value is tried first; only a new instruction, or
 		// a negative result from that attempt, selects the next unset integer found above.

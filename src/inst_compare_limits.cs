@@ -35,7 +35,7 @@ public class inst_compare_limits : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool restoreFromInstrClone()
 	{
-		inst_compare_limits newInst = null;
+		inst_compare_limits clone = null;
 
 		if (base.restoreFromInstrClone() == false)
 		{
@@ -44,12 +44,12 @@ public class inst_compare_limits : clsInstruction
 
 		// The clone must be an inst_compare_limits for the cast; all four references are then
 		// taken from it.
-		newInst = (inst_compare_limits) this.instClone;
+		clone = (inst_compare_limits) this.instClone;
 
-		this.pValRec0 = newInst.pValRec0;
-		this.pValRec1 = newInst.pValRec1;
-		this.pValRec2 = newInst.pValRec2;
-		this.pValRec3 = newInst.pValRec3;
+		this.pValRec0 = clone.pValRec0;
+		this.pValRec1 = clone.pValRec1;
+		this.pValRec2 = clone.pValRec2;
+		this.pValRec3 = clone.pValRec3;
 
 		return true;
 	}
@@ -109,57 +109,43 @@ public class inst_compare_limits : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBoxInst()
 	{
-		bool box_inst = true;
-
-		return box_inst;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isOutputInst()
 	{
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isNormalInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isTimerInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isCounterInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBitHexDisplayInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBranchInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	public override string getInstrName(int instype)
@@ -197,25 +183,19 @@ public class inst_compare_limits : clsInstruction
 	public override int getInstrSymbolLength()
 	{
 		// Fixed at 4, the length of "(CL)".
-		int len = 4;
-
-		return len;
+		return 4;
 	}
 
 	public override int getInst_ColValueOffset()
 	{
-		int off = 2;
-
-		return off;
+		return 2;
 	}
 
 	//row (column 0) display prompt:
 	public override string getDisplayPrompt()
 	{
 		// Blank prompt for column 0, where the other types here use sPrompt_display.
-		string p = inst_Prompts.p.sBlank;
-
-		return p;
+		return inst_Prompts.p.sBlank;
 	}
 
 	public override string getOperPrompt(int iParam)
@@ -280,8 +260,8 @@ public class inst_compare_limits : clsInstruction
 
 		// Unset boolean values go in first. The next unset boolean becomes the default text, which
 		// is then used when the instruction is new.
-		Module1.AddAllUnSetBoolMWVals(dlg, (short) 0);
-		sSel = Module1.AddNextUnSetLLBoolVal(dlg, (short) 0);
+		Module1.AddAllUnSetBoolMWVals(dlg, 0);
+		sSel = Module1.AddNextUnSetLLBoolVal(dlg, 0);
 
 		// The current value is only tried for an existing instruction. A negative return from that
 		// try also falls back to the default.

@@ -32,7 +32,7 @@ public class inst_eq_ne_lt_gt_le_ge : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool restoreFromInstrClone()
 	{
-		inst_eq_ne_lt_gt_le_ge newInst = null;
+		inst_eq_ne_lt_gt_le_ge clone = null;
 
 		if (base.restoreFromInstrClone() == false)
 		{
@@ -41,11 +41,11 @@ public class inst_eq_ne_lt_gt_le_ge : clsInstruction
 
 		// The cast assumes the clone was made from this same class; the three slot references are
 		// then shared with the clone, not copied deeply.
-		newInst = (inst_eq_ne_lt_gt_le_ge) this.instClone;
+		clone = (inst_eq_ne_lt_gt_le_ge) this.instClone;
 
-		this.pValRec0 = newInst.pValRec0;
-		this.pValRec1 = newInst.pValRec1;
-		this.pValRec2 = newInst.pValRec2;
+		this.pValRec0 = clone.pValRec0;
+		this.pValRec1 = clone.pValRec1;
+		this.pValRec2 = clone.pValRec2;
 
 		return true;
 	}
@@ -96,41 +96,31 @@ public class inst_eq_ne_lt_gt_le_ge : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBoxInst()
 	{
-		bool box_inst = true;
-
-		return box_inst;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isOutputInst()
 	{
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isNormalInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isTimerInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isCounterInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -138,17 +128,13 @@ public class inst_eq_ne_lt_gt_le_ge : clsInstruction
 	{
 		// False here, unlike the bitwise and masked-move types, since the output is a boolean
 		// result.
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBranchInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	public override string getInstrName(int instype)
@@ -227,26 +213,20 @@ public class inst_eq_ne_lt_gt_le_ge : clsInstruction
 	{
 		// Computed from the current type's symbol: 26 "(EQU)" gives 5, 28 "(LT)" gives 4, 30
 		// "(LEQ)" gives 5. An unknown type measures "InstrSymbol Error" and gets 17.
-		int len = getInstrSymbol(this.type).Length;
-
-		return len;
+		return getInstrSymbol(this.type).Length;
 	}
 
 
 	public override int getInst_ColValueOffset()
 	{
-		int off = 2;
-
-		return off;
+		return 2;
 	}
 
 
 	//row (column 0) display prompt:
 	public override string getDisplayPrompt()
 	{
-		string p = inst_Prompts.p.sPrompt_display;
-
-		return p;
+		return inst_Prompts.p.sPrompt_display;
 	}
 
 	public override string getOperPrompt(int iParam)
@@ -309,8 +289,8 @@ public class inst_eq_ne_lt_gt_le_ge : clsInstruction
 
 		// Boolean candidates fill the list, and the next unset boolean's text is kept as the
 		// default choice for the result slot.
-		Module1.AddAllUnSetBoolMWVals(dlg, (short) 0);
-		sSel = Module1.AddNextUnSetLLBoolVal(dlg, (short) 0);
+		Module1.AddAllUnSetBoolMWVals(dlg, 0);
+		sSel = Module1.AddNextUnSetLLBoolVal(dlg, 0);
 
 		// The short-circuit means an existing instruction first tries to keep its current value;
 		// only a new one, or a negative result, falls back to the default.

@@ -33,7 +33,7 @@ public class inst_move : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool restoreFromInstrClone()
 	{
-		inst_move newInst = null;
+		inst_move clone = null;
 
 		//restore base class first:
 		if (base.restoreFromInstrClone() == false)
@@ -42,10 +42,10 @@ public class inst_move : clsInstruction
 		}
 
 		// Requires the clone to be an inst_move; both slot references are then shared with it.
-		newInst = (inst_move) this.instClone;
+		clone = (inst_move) this.instClone;
 
-		this.pValRec0 = newInst.pValRec0;
-		this.pValRec1 = newInst.pValRec1;
+		this.pValRec0 = clone.pValRec0;
+		this.pValRec1 = clone.pValRec1;
 
 		return true;
 	}
@@ -90,57 +90,43 @@ public class inst_move : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBoxInst()
 	{
-		bool box_inst = true;
-
-		return box_inst;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isOutputInst()
 	{
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isNormalInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isTimerInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isCounterInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBitHexDisplayInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBranchInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	public override string getInstrName(int instype)
@@ -178,26 +164,20 @@ public class inst_move : clsInstruction
 	public override int getInstrSymbolLength()
 	{
 		// Fixed at 5, the length of "(MOV)".
-		int len = 5;
-
-		return len;
+		return 5;
 	}
 
 
 	public override int getInst_ColValueOffset()
 	{
-		int off = 2;
-
-		return off;
+		return 2;
 	}
 
 
 	//row (column 0) display prompt:
 	public override string getDisplayPrompt()
 	{
-		string p = inst_Prompts.p.sPrompt_display;
-
-		return p;
+		return inst_Prompts.p.sPrompt_display;
 	}
 
 	public override string getOperPrompt(int iParam)
@@ -244,12 +224,12 @@ public class inst_move : clsInstruction
 		string sSel = "";
 
 		// Real candidates are added before integer ones, so they come first in the list.
-		Module1.AddAllUnSetRealMWVals(dlg, (short) 0);
-		Module1.AddAllUnSetIntMWVals(dlg, (short) 0);
+		Module1.AddAllUnSetRealMWVals(dlg, 0);
+		Module1.AddAllUnSetIntMWVals(dlg, 0);
 		// Only the next unset real is kept as the default. The next unset integer is added to the
 		// list, but its returned text is discarded, so it is never selected by default.
-		sSel = Module1.AddNextUnSetLLRealVal(dlg, (short) 0);
-		Module1.AddNextUnSetLLIntVal(dlg, (short) 0);
+		sSel = Module1.AddNextUnSetLLRealVal(dlg, 0);
+		Module1.AddNextUnSetLLIntVal(dlg, 0);
 
 		// An existing instruction keeps its current value when that call succeeds; a new one, or a
 		// negative return, selects the real default in slot 0.

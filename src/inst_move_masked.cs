@@ -33,7 +33,7 @@ public class inst_move_masked : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool restoreFromInstrClone()
 	{
-		inst_move_masked newInst = null;
+		inst_move_masked clone = null;
 
 		//restore base class first:
 		if (base.restoreFromInstrClone() == false)
@@ -43,11 +43,11 @@ public class inst_move_masked : clsInstruction
 
 		// The cast needs the clone to be an inst_move_masked; all three slot references are then
 		// taken from it.
-		newInst = (inst_move_masked) this.instClone;
+		clone = (inst_move_masked) this.instClone;
 
-		this.pValRec0 = newInst.pValRec0;
-		this.pValRec1 = newInst.pValRec1;
-		this.pValRec2 = newInst.pValRec2;
+		this.pValRec0 = clone.pValRec0;
+		this.pValRec1 = clone.pValRec1;
+		this.pValRec2 = clone.pValRec2;
 
 		return true;
 	}
@@ -101,58 +101,44 @@ public class inst_move_masked : clsInstruction
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBoxInst()
 	{
-		bool box_inst = true;
-
-		return box_inst;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isOutputInst()
 	{
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isNormalInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isTimerInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isCounterInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBitHexDisplayInst()
 	{
 		// True, matching the bitwise types, since a mask acts on bit patterns.
-		bool ret = true;
-
-		return ret;
+		return true;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	public override bool isBranchInst()
 	{
-		bool ret = false;
-
-		return ret;
+		return false;
 	}
 
 	public override string getInstrName(int instype)
@@ -190,26 +176,20 @@ public class inst_move_masked : clsInstruction
 	public override int getInstrSymbolLength()
 	{
 		// Fixed at 4, the length of "(MM)".
-		int len = 4;
-
-		return len;
+		return 4;
 	}
 
 
 	public override int getInst_ColValueOffset()
 	{
-		int off = 2;
-
-		return off;
+		return 2;
 	}
 
 
 	//row (column 0) display prompt:
 	public override string getDisplayPrompt()
 	{
-		string p = inst_Prompts.p.sPrompt_display;
-
-		return p;
+		return inst_Prompts.p.sPrompt_display;
 	}
 
 	public override string getOperPrompt(int iParam)
@@ -266,8 +246,8 @@ public class inst_move_masked : clsInstruction
 
 		// Integer candidates only, as for the bitwise types; the next unset integer's text becomes
 		// the default.
-		Module1.AddAllUnSetIntMWVals(dlg, (short) 0);
-		sSel = Module1.AddNextUnSetLLIntVal(dlg, (short) 0);
+		Module1.AddAllUnSetIntMWVals(dlg, 0);
+		sSel = Module1.AddNextUnSetLLIntVal(dlg, 0);
 
 		// Because || short-circuits, only an existing instruction tries its current value first. A
 		// new instruction, or a negative return, selects the default in slot 0.

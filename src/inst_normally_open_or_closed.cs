@@ -41,7 +41,7 @@ public class inst_normally_open_or_closed : clsInstruction
             this.pValRec0 = clone.pValRec0;
             success = true;
         }
-        return (bool) success;
+        return success;
     }
 
     /// <summary>
@@ -72,50 +72,43 @@ public class inst_normally_open_or_closed : clsInstruction
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBoxInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isOutputInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isNormalInst()
     {
-        bool flag = true;
-        return (bool) flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isTimerInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isCounterInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBitHexDisplayInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBranchInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     /// <summary>
@@ -167,26 +160,22 @@ public class inst_normally_open_or_closed : clsInstruction
     /// </summary>
     public override int getInstrSymbolLength()
     {
-        int num = 3;
-        return num;
+        return 3;
     }
 
     public override int getInst_ColValueOffset()
     {
-        int num = 0;
-        return num;
+        return 0;
     }
 
     public override string getDisplayPrompt()
     {
-        string sBlank = inst_Prompts.p.sBlank;
-        return sBlank;
+        return inst_Prompts.p.sBlank;
     }
 
     public override string getOperPrompt(int iParam)
     {
-        string sBlank = inst_Prompts.p.sBlank;
-        return sBlank;
+        return inst_Prompts.p.sBlank;
     }
 
     /// <summary>
@@ -194,8 +183,7 @@ public class inst_normally_open_or_closed : clsInstruction
     /// </summary>
     public override int getOperPromptIndex(int iParam)
     {
-        int num = 0;
-        return num;
+        return 0;
     }
 
     protected override void FillInstrTypeCombo(DlgInstrValues dlg)

@@ -40,7 +40,7 @@ public class inst_one_shot : clsInstruction
             this.pValRec0 = clone.pValRec0;
             success = true;
         }
-        return (bool) success;
+        return success;
     }
 
     /// <summary>
@@ -71,50 +71,43 @@ public class inst_one_shot : clsInstruction
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBoxInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isOutputInst()
     {
-        bool flag = true;
-        return (bool) flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isNormalInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isTimerInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isCounterInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBitHexDisplayInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBranchInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     /// <summary>
@@ -122,14 +115,12 @@ public class inst_one_shot : clsInstruction
     /// </summary>
     public override string getInstrName(int instype)
     {
-        string str = "ONE_SHOT";
-        return str;
+        return "ONE_SHOT";
     }
 
     public override string getInstrSymbol(int instype)
     {
-        string str = "(OSH)";
-        return str;
+        return "(OSH)";
     }
 
     /// <summary>
@@ -137,32 +128,27 @@ public class inst_one_shot : clsInstruction
     /// </summary>
     public override int getInstrSymbolLength()
     {
-        int num = 5;
-        return num;
+        return 5;
     }
 
     public override int getInst_ColValueOffset()
     {
-        int num = 0;
-        return num;
+        return 0;
     }
 
     public override string getDisplayPrompt()
     {
-        string sBlank = inst_Prompts.p.sBlank;
-        return sBlank;
+        return inst_Prompts.p.sBlank;
     }
 
     public override string getOperPrompt(int iParam)
     {
-        string sBlank = inst_Prompts.p.sBlank;
-        return sBlank;
+        return inst_Prompts.p.sBlank;
     }
 
     public override int getOperPromptIndex(int iParam)
     {
-        int num = 0;
-        return num;
+        return 0;
     }
 
     /// <summary>

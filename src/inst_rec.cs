@@ -51,7 +51,7 @@ public class inst_rec : clsInstruction
             this.pValRec3 = clone.pValRec3;
             success = true;
         }
-        return (bool) success;
+        return success;
     }
 
     /// <summary>
@@ -106,50 +106,43 @@ public class inst_rec : clsInstruction
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBoxInst()
     {
-        bool flag = true;
-        return (bool) flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isOutputInst()
     {
-        bool flag = true;
-        return (bool) flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBranchInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isNormalInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isTimerInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isCounterInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBitHexDisplayInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     /// <summary>
@@ -157,8 +150,7 @@ public class inst_rec : clsInstruction
     /// </summary>
     public override int getInstrSymbolLength()
     {
-        int num = this.getInstrSymbol().Length;
-        return num;
+        return this.getInstrSymbol().Length;
     }
 
     /// <summary>
@@ -176,8 +168,7 @@ public class inst_rec : clsInstruction
         {
             num = 0;
         }
-        int num2 = num;
-        return (int) (num = num2);
+        return num;
     }
 
     /// <summary>
@@ -186,8 +177,7 @@ public class inst_rec : clsInstruction
     /// </summary>
     public override string getOperPrompt(int iParam)
     {
-        string str = inst_Prompts.p.getPrompt(this.getOperPromptIndex(iParam));
-        return str;
+        return inst_Prompts.p.getPrompt(this.getOperPromptIndex(iParam));
     }
 
     protected override void FillInstrTypeCombo(DlgInstrValues dlg)

@@ -38,7 +38,7 @@ public class inst_relay_latch_unlatch : clsInstruction
             this.pValRec0 = clone.pValRec0;
             success = true;
         }
-        return (bool) success;
+        return success;
     }
 
     /// <summary>
@@ -69,50 +69,43 @@ public class inst_relay_latch_unlatch : clsInstruction
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBoxInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isOutputInst()
     {
-        bool flag = true;
-        return (bool) flag;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isNormalInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isTimerInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isCounterInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBitHexDisplayInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBranchInst()
     {
-        bool flag = false;
-        return (bool) flag;
+        return false;
     }
 
     /// <summary>
@@ -125,11 +118,11 @@ public class inst_relay_latch_unlatch : clsInstruction
         {
             str = "RELAY";
         }
-        else if (instype == 6)
+        else if (instype == (int)LLData.inst.latch)
         {
             str = "LATCH";
         }
-        else if (instype == 7)
+        else if (instype == (int)LLData.inst.unlatch)
         {
             str = "UNLATCH";
         }
@@ -147,11 +140,11 @@ public class inst_relay_latch_unlatch : clsInstruction
         {
             str = "(REL)";
         }
-        else if (instype == 6)
+        else if (instype == (int)LLData.inst.latch)
         {
             str = "(LAT)";
         }
-        else if (instype == 7)
+        else if (instype == (int)LLData.inst.unlatch)
         {
             str = "(UNL)";
         }
@@ -167,32 +160,27 @@ public class inst_relay_latch_unlatch : clsInstruction
     /// </summary>
     public override int getInstrSymbolLength()
     {
-        int num = 5;
-        return num;
+        return 5;
     }
 
     public override int getInst_ColValueOffset()
     {
-        int num = 0;
-        return num;
+        return 0;
     }
 
     public override string getDisplayPrompt()
     {
-        string sBlank = inst_Prompts.p.sBlank;
-        return sBlank;
+        return inst_Prompts.p.sBlank;
     }
 
     public override string getOperPrompt(int iParam)
     {
-        string sBlank = inst_Prompts.p.sBlank;
-        return sBlank;
+        return inst_Prompts.p.sBlank;
     }
 
     public override int getOperPromptIndex(int iParam)
     {
-        int num = 0;
-        return num;
+        return 0;
     }
 
     /// <summary>
@@ -201,25 +189,26 @@ public class inst_relay_latch_unlatch : clsInstruction
     protected override void FillInstrTypeCombo(DlgInstrValues dlg)
     {
         dlg.InstrTypeAddComboItem(this.getInstrName(5), 5);
-        dlg.InstrTypeAddComboItem(this.getInstrName(6), 6);
-        dlg.InstrTypeAddComboItem(this.getInstrName(7), 7);
+        dlg.InstrTypeAddComboItem(this.getInstrName((int)LLData.inst.latch), (int)LLData.inst.latch);
+        dlg.InstrTypeAddComboItem(this.getInstrName((int)LLData.inst.unlatch), (int)LLData.inst.unlatch);
     }
 
     /// <summary>
     /// Lists unset boolean values first. LATCH (type 6) and UNLATCH (type 7) then add extra
-    /// candidates through AddUnMatchedLatchedVals, with 3 and 2 respectively. RELAY adds none.
+    /// candidates through AddUnMatchedLatchedVals, with ValRec.Unset (3) and ValRec.Set (2)
+    /// respectively. RELAY adds none.
     /// </summary>
     protected override void FillInstrValueCombo(DlgInstrValues dlg, [MarshalAs(UnmanagedType.U1)] bool bNewVal)
     {
         string nextVal = null;
         Module1.AddAllUnSetBoolMWVals(dlg, 0);
-        if (this.type == 6)
+        if (this.type == (int)LLData.inst.latch)
         {
-            Module1.AddUnMatchedLatchedVals(dlg, 0, 3);
+            Module1.AddUnMatchedLatchedVals(dlg, 0, (int)Program.Ladder.ValRec.Unset);
         }
-        if (this.type == 7)
+        if (this.type == (int)LLData.inst.unlatch)
         {
-            Module1.AddUnMatchedLatchedVals(dlg, 0, 2);
+            Module1.AddUnMatchedLatchedVals(dlg, 0, (int)Program.Ladder.ValRec.Set);
         }
         // The next unset value is added to the list and kept as the fallback choice.
         nextVal = Module1.AddNextUnSetLLBoolVal(dlg, 0);

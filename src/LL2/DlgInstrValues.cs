@@ -107,8 +107,7 @@ namespace LL2
         [return: MarshalAs(UnmanagedType.U1)]
         public Boolean getUseDisplayNameCheckBox()
         {
-            Boolean b = checkBoxUseDisplayName.Checked;
-            return b;
+            return checkBoxUseDisplayName.Checked;
         }
 
         public void UseDisplayNameEnabled([MarshalAs(UnmanagedType.U1)] Boolean b)
@@ -129,9 +128,7 @@ namespace LL2
 
         public string GetDisplayName()
         {
-            string sz;
-            sz = tbDisplayName.Text;
-            return sz;
+            return tbDisplayName.Text;
         }
 
         /// <summary>
@@ -167,8 +164,7 @@ namespace LL2
 
         unsafe public int InstrTypeAddComboItem(SByte* prompt, int val)
         {
-            int itemnum = this.InstrTypeAddComboItem(new string(prompt), val);
-            return itemnum;
+            return this.InstrTypeAddComboItem(new string(prompt), val);
         }
 
         /// <summary>
@@ -177,17 +173,12 @@ namespace LL2
         /// </summary>
         public int InstrTypeAddComboItem(string prompt, int val)
         {
-            int itemnum;
-            CBInstrTypeEntry newItem = null;
-            newItem = new CBInstrTypeEntry(prompt, val);
-            itemnum = this.comboInstrType.Items.Add(newItem);
-            return itemnum;
+            return this.comboInstrType.Items.Add(new CBInstrTypeEntry(prompt, val));
         }
 
         unsafe public int InstrTypeFindString(SByte* str)
         {
-            int itemnum = this.InstrTypeFindString(new string(str));
-            return itemnum;
+            return this.InstrTypeFindString(new string(str));
         }
 
         /// <summary>
@@ -196,21 +187,18 @@ namespace LL2
         /// </summary>
         public int InstrTypeFindString(string s)
         {
-            int itemnum = this.comboInstrType.FindString(s);
-            return itemnum;
+            return this.comboInstrType.FindString(s);
         }
 
         unsafe public int InstrTypeFindStringExact(SByte* str)
         {
-            int itemnum = this.InstrTypeFindStringExact(new string(str));
-            return itemnum;
+            return this.InstrTypeFindStringExact(new string(str));
         }
 
         // exact
         public int InstrTypeFindStringExact(string s)
         {
-            int itemnum = this.comboInstrType.FindStringExact(s);
-            return itemnum;
+            return this.comboInstrType.FindStringExact(s);
         }
 
         unsafe public void InstrTypeSetSelected(SByte* str)
@@ -223,8 +211,7 @@ namespace LL2
             // A prompt that is not found yields -1, which clears the selection. Any change of
             // SelectedIndex raises OnInstrTypeChanged, so the instruction's callback also runs
             // during programmatic setup.
-            int itemnum = this.InstrTypeFindStringExact(s);
-            this.InstrTypeSetSelected(itemnum);
+            this.InstrTypeSetSelected(this.InstrTypeFindStringExact(s));
         }
 
         public void InstrTypeSetSelected(int itemnum)
@@ -235,8 +222,7 @@ namespace LL2
         unsafe public int InstrTypeGetSelectedValue()
         {
             // Passing null means only the type code is returned and no prompt is copied.
-            int val = this.InstrTypeGetSelectedValue(null);
-            return val;
+            return this.InstrTypeGetSelectedValue(null);
         }
 
         unsafe public int InstrTypeGetSelectedValue(SByte* s)
@@ -247,8 +233,7 @@ namespace LL2
             item = (CBInstrTypeEntry)comboInstrType.SelectedItem;
             if (s != null)
                 Module1.StringToASCIIZ(item.prompt, s);
-            int val = item.val;
-            return val;
+            return item.val;
         }
 
         public int InstrTypeGetSelectedValue(ref string s)
@@ -259,8 +244,7 @@ namespace LL2
             // must pass a non-null string in.
             if (s != null)
                 s = item.prompt;
-            int val = item.val;
-            return val;
+            return item.val;
         }
 
         unsafe public void InstrParamSetLabel(int n, SByte* szLabel)
@@ -396,8 +380,7 @@ namespace LL2
 
         unsafe public int InstrParamAddComboItem(int n, SByte* prompt, val_rec val)
         {
-            int retval = this.InstrParamAddComboItem(n, new string(prompt), val);
-            return retval;
+            return this.InstrParamAddComboItem(n, new string(prompt), val);
         }
 
         /// <summary>
@@ -430,23 +413,20 @@ namespace LL2
 
         unsafe public int InstrParamInsertComboItem(int n, int itemnum, SByte* prompt, val_rec val)
         {
-            int retval = this.InstrParamInsertComboItem(n, itemnum, new string(prompt), val);
-            return retval;
+            return this.InstrParamInsertComboItem(n, itemnum, new string(prompt), val);
         }
 
-        /* always appends. */
+        /* ignores itemnum and adds through InstrParamAddComboItem. */
         public int InstrParamInsertComboItem(int n, int itemnum, string prompt, val_rec val)
         {
             // itemnum is not used; because the target combos are Sorted, the position is decided
             // by the prompt anyway.
-            int retval = this.InstrParamAddComboItem(n, prompt, val);
-            return retval;
+            return this.InstrParamAddComboItem(n, prompt, val);
         }
 
         unsafe public int InstrParamFindString(int n, SByte* str)
         {
-            int itemnum = this.InstrParamFindString(n, new string(str));
-            return itemnum;
+            return this.InstrParamFindString(n, new string(str));
         }
 
         /* returns -1 if not found. */
@@ -476,8 +456,7 @@ namespace LL2
 
         unsafe public int InstrParamFindStringExact(int n, SByte* str)
         {
-            int itemnum = this.InstrParamFindStringExact(n, new string(str));
-            return itemnum;
+            return this.InstrParamFindStringExact(n, new string(str));
         }
 
         public int InstrParamFindStringExact(int n, string s)
@@ -506,14 +485,12 @@ namespace LL2
 
         unsafe public val_rec InstrParamGetSelected(int n)
         {
-            val_rec pValRec = this.InstrParamGetSelected(n, null);
-            return pValRec;
+            return this.InstrParamGetSelected(n, null);
         }
 
         unsafe public val_rec InstrParamGetSelected(int n, SByte* s)
         {
-            val_rec pValRec = this.InstrParamGetSelected(n, s, null);
-            return pValRec;
+            return this.InstrParamGetSelected(n, s, null);
         }
 
         /// <summary>
@@ -571,8 +548,7 @@ namespace LL2
         {
             // An unmatched prompt gives -1, which clears the selection. For slot 0 the change
             // raises OnInstrValueSelectedIndexChanged and reaches the instruction.
-            int itemnum = this.InstrParamFindStringExact(n, s);
-            this.InstrParamSetSelected(n, itemnum);
+            this.InstrParamSetSelected(n, this.InstrParamFindStringExact(n, s));
         }
 
         public void InstrParamSetSelected(int n, int itemnum)
@@ -874,8 +850,7 @@ namespace LL2
         {
             // Forwards the type change to the instruction, passing this dialog so the callback can
             // use the accessors above.
-            clsInstruction pInst = getDlgInst();
-            pInst.DlgOnInstrTypeChanged(this);
+            getDlgInst().DlgOnInstrTypeChanged(this);
         }
 
         void OnDisplayNameTextChanged(object sender, EventArgs e)
@@ -907,8 +882,7 @@ namespace LL2
         void OnInstrValueSelectedIndexChanged(object sender, EventArgs e)
         {
             // Forwards a change of the value selection to the instruction, as for the type combo.
-            clsInstruction pInst = getDlgInst();
-            pInst.DlgOnInstrValueSelectedIndexChanged(this);
+            getDlgInst().DlgOnInstrValueSelectedIndexChanged(this);
         }
 
         public void setErrorProvider(int iParam, string err)
@@ -930,8 +904,7 @@ namespace LL2
                     errorProvider.SetError(comboParam3, err);
                     break;
                 default:
-                    string msg = string.Format("Invalid comboParam(iParam={0}): {1}", iParam, err);
-                    Module1.Error_Message(msg);
+                    Module1.Error_Message(string.Format("Invalid comboParam(iParam={0}): {1}", iParam, err));
                     break;
             }
         }
@@ -940,8 +913,7 @@ namespace LL2
         {
             // When validation fails the dialog stays open, leaving any errors the instruction set
             // visible; setting DialogResult closes the modal dialog with OK.
-            Boolean isok = getDlgInst().ValidateDlgInstrValues(this);
-            if (isok == false)
+            if (getDlgInst().ValidateDlgInstrValues(this) == false)
                 return;
             this.DialogResult = System.Windows.Forms.DialogResult.OK;
         }
