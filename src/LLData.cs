@@ -136,8 +136,7 @@ public partial class rung_rec
 	public rung_rec createRungClone()
 	{
 		// Same as createRungClone(false).
-		rung_rec rval = createRungClone(false);
-        return (rval);
+		return createRungClone(false);
 	}
    /// <summary>
    /// Selection, the saved display instruction and prev/next keep the constructor defaults, so the
@@ -146,7 +145,6 @@ public partial class rung_rec
    public unsafe rung_rec createRungClone(Boolean createDeepConstants)	
 	{
 		rung_rec clonedRung = null;
-        clsInstruction clonedInstList = null;
 
 		//init the rung_rec
 		clonedRung = new rung_rec();
@@ -163,8 +161,7 @@ public partial class rung_rec
 		}
 
 		// A rung with no first instruction yields a clone whose instruction list is null.
-		clonedInstList = createInstListClone(getRung_firstinst(),createDeepConstants);
-		clonedRung.setRung_firstinst(clonedInstList);
+		clonedRung.setRung_firstinst(createInstListClone(getRung_firstinst(),createDeepConstants));
 
 		return (clonedRung);
 	}
@@ -660,8 +657,7 @@ public partial class LLData
     public rung_rec delete_rung(rung_rec rung, Boolean bInteractive)
     {
         // Returns whatever Module1.delete_rung returns.
-        rung_rec rval = Module1.delete_rung(rung, bInteractive);
-        return (rval);
+        return Module1.delete_rung(rung, bInteractive);
     }
 
 	public void delete_all_rungs(Boolean bInteractive)
@@ -704,7 +700,7 @@ public partial class LLData
 
 	public void EnterMonitorMode()
 	{
-		// Paired with ExitMonitorMode; bRedraw is passed on as given.
+		// Paired with ExitMonitorMode.
 		Module1.EnterMonitorMode();
 	}
 	//

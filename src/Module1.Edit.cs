@@ -91,7 +91,7 @@ partial class Module1
         }
         else
         {
-            if (cur.getInst_type() == (before ? 1 : 2))
+            if (cur.getInst_type() == (before ? (int)LLData.inst.startbranch : (int)LLData.inst.endbranch))
             {
                 while (cur.getInst_up() != null) cur = cur.getInst_up();
             }
@@ -163,7 +163,7 @@ partial class Module1
             return;
         }
         if (cur == null) cur = rung.getRung_firstinst();
-        if (type == 2)
+        if (type == (int)LLData.inst.endbranch)
         {
             find_open_branch(rung.getRung_firstinst(), ref open);
             if (open == null || cur == null || cur.getInst_level() >= open.getInst_level() || !FindDownConnection(FindBranchTop(open), cur, &max_level))
@@ -184,7 +184,7 @@ partial class Module1
             }
             else
             {
-                link_inst(rung, cur, top, type == 1);
+                link_inst(rung, cur, top, type == (int)LLData.inst.startbranch);
             }
         }
         for (leg = top; leg.getInst_down() != null; leg = leg.getInst_down()) { }
@@ -192,12 +192,12 @@ partial class Module1
         leg.getInst_down().setInst_up(leg);
         leg.getInst_down().setInst_level(leg.getInst_level() + 1);
         leg = leg.getInst_down();
-        if (type == 2)
+        if (type == (int)LLData.inst.endbranch)
         {
             open.setInst_right(leg);
             leg.setInst_left(open);
         }
-        LLData.pLLData.theScreen.setCur_inst((type == 1) ? leg : top);
+        LLData.pLLData.theScreen.setCur_inst((type == (int)LLData.inst.startbranch) ? leg : top);
         update_cur_rung(true);
     }
 
@@ -220,7 +220,7 @@ partial class Module1
         if (insertToTheLeft)
         {
             LLData.pLLData.theScreen.setCur_inst(rung.getRung_firstinst());
-            branch_dn(1);
+            branch_dn((int)LLData.inst.startbranch);
         }
         else if (curInstSelectedExactly && cur != null && cur.isBranchInst())
         {
@@ -229,7 +229,7 @@ partial class Module1
         else
         {
             find_open_branch(rung.getRung_firstinst(), ref open);
-            branch_dn((open != null) ? 2 : 1);
+            branch_dn((open != null) ? (int)LLData.inst.endbranch : (int)LLData.inst.startbranch);
         }
     }
 

@@ -31,7 +31,7 @@ partial class Module1
     internal static int amp = 80, amz = 3, ana, anc;
 
     // The value tables in the order the file lists them: mr, mw, ll, then the constants.
-    static readonly int[] ll_file_tables = { 1, 2, 3, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17 };
+    static readonly int[] ll_file_tables = { (int)Program.Ladder.ArrayData.Mr_b_array, (int)Program.Ladder.ArrayData.Mr_r_array, (int)Program.Ladder.ArrayData.Mr_i_array, (int)Program.Ladder.ArrayData.Mw_b_array, (int)Program.Ladder.ArrayData.Mw_r_array, (int)Program.Ladder.ArrayData.Mw_i_array, (int)Program.Ladder.ArrayData.Ll_r_array, (int)Program.Ladder.ArrayData.Ll_i_array, (int)Program.Ladder.ArrayData.Ll_b_array, (int)Program.Ladder.ArrayData.Ll_t_array, (int)Program.Ladder.ArrayData.Ll_c_array, (int)Program.Ladder.ArrayData.Cons_r_array, (int)Program.Ladder.ArrayData.Cons_i_array, (int)Program.Ladder.ArrayData.Cons_b_array, (int)Program.Ladder.ArrayData.Cons_t_array, (int)Program.Ladder.ArrayData.Cons_c_array };
     // Constant records by the name the file gives them ("K14.2"), filled by the K lines.
     static Dictionary<string, val_rec> aue_constants = new Dictionary<string, val_rec>();
     static unsafe _iobuf* pPrintFile;
@@ -44,22 +44,22 @@ partial class Module1
         LLData ll = LLData.pLLData;
         switch (arraytype)
         {
-        case 1: return ll.mr_b_ValRecs;
-        case 2: return ll.mr_r_ValRecs;
-        case 3: return ll.mr_i_ValRecs;
-        case 5: return ll.mw_b_ValRecs;
-        case 6: return ll.mw_r_ValRecs;
-        case 7: return ll.mw_i_ValRecs;
-        case 8: return ll.ll_r_ValRecs;
-        case 9: return ll.ll_i_ValRecs;
-        case 10: return ll.ll_b_ValRecs;
-        case 11: return ll.ll_t_ValRecs;
-        case 12: return ll.ll_c_ValRecs;
-        case 13: return ll.cons_r_ValRecs;
-        case 14: return ll.cons_i_ValRecs;
-        case 15: return ll.cons_b_ValRecs;
-        case 16: return ll.cons_t_ValRecs;
-        case 17: return ll.cons_c_ValRecs;
+        case (int)Program.Ladder.ArrayData.Mr_b_array: return ll.mr_b_ValRecs;
+        case (int)Program.Ladder.ArrayData.Mr_r_array: return ll.mr_r_ValRecs;
+        case (int)Program.Ladder.ArrayData.Mr_i_array: return ll.mr_i_ValRecs;
+        case (int)Program.Ladder.ArrayData.Mw_b_array: return ll.mw_b_ValRecs;
+        case (int)Program.Ladder.ArrayData.Mw_r_array: return ll.mw_r_ValRecs;
+        case (int)Program.Ladder.ArrayData.Mw_i_array: return ll.mw_i_ValRecs;
+        case (int)Program.Ladder.ArrayData.Ll_r_array: return ll.ll_r_ValRecs;
+        case (int)Program.Ladder.ArrayData.Ll_i_array: return ll.ll_i_ValRecs;
+        case (int)Program.Ladder.ArrayData.Ll_b_array: return ll.ll_b_ValRecs;
+        case (int)Program.Ladder.ArrayData.Ll_t_array: return ll.ll_t_ValRecs;
+        case (int)Program.Ladder.ArrayData.Ll_c_array: return ll.ll_c_ValRecs;
+        case (int)Program.Ladder.ArrayData.Cons_r_array: return ll.cons_r_ValRecs;
+        case (int)Program.Ladder.ArrayData.Cons_i_array: return ll.cons_i_ValRecs;
+        case (int)Program.Ladder.ArrayData.Cons_b_array: return ll.cons_b_ValRecs;
+        case (int)Program.Ladder.ArrayData.Cons_t_array: return ll.cons_t_ValRecs;
+        case (int)Program.Ladder.ArrayData.Cons_c_array: return ll.cons_c_ValRecs;
         }
         return null;
     }
@@ -103,7 +103,7 @@ partial class Module1
     {
         if (v == null) return "-";
         int a = v.get_array_type();
-        if (a >= 13 && a <= 17) return "K" + a + "." + v.get_array_index();
+        if (a >= (int)Program.Ladder.ArrayData.Cons_r_array && a <= (int)Program.Ladder.ArrayData.Cons_c_array) return "K" + a + "." + v.get_array_index();
         if (a == (int)Program.Ladder.ArrayData.Unused_array) return v.get_MoeName().Replace("NOT FOUND: ", "");
         val_rec b = find_val_rec(a, v.get_array_index());
         if (b == null) return v.get_ArrayName();
@@ -117,7 +117,7 @@ partial class Module1
         foreach (int a in ll_file_tables)
         {
             val_rec[] tbl = GetValRecTable(a);
-            for (int i = 0; a < 13 && tbl != null && i < tbl.Length; i++)
+            for (int i = 0; a < (int)Program.Ladder.ArrayData.Cons_r_array && tbl != null && i < tbl.Length; i++)
             {
                 val_rec v = tbl[i];
                 if (v != null && (string.Equals(v.get_MoeName(), name, StringComparison.OrdinalIgnoreCase) ||
@@ -161,10 +161,10 @@ partial class Module1
         LLData ll = LLData.pLLData;
         switch (a)
         {
-        case 13: return ll.cons_r_Vals[i].ToString("R", CultureInfo.InvariantCulture);
-        case 14: return ll.cons_i_Vals[i].ToString();
-        case 15: return ll.cons_b_Vals[i].ToString();
-        case 16:
+        case (int)Program.Ladder.ArrayData.Cons_r_array: return ll.cons_r_Vals[i].ToString("R", CultureInfo.InvariantCulture);
+        case (int)Program.Ladder.ArrayData.Cons_i_array: return ll.cons_i_Vals[i].ToString();
+        case (int)Program.Ladder.ArrayData.Cons_b_array: return ll.cons_b_Vals[i].ToString();
+        case (int)Program.Ladder.ArrayData.Cons_t_array:
             time_rec* t = ll.cons_t_Vals + i;
             return string.Join(",", t->time_base, t->hour, t->min, t->sec, t->hund, t->ticks);
         default: return ll.cons_c_Vals[i].ToString();
@@ -176,10 +176,10 @@ partial class Module1
         LLData ll = LLData.pLLData;
         switch (a)
         {
-        case 13: ll.cons_r_Vals[i] = float.Parse(s, CultureInfo.InvariantCulture); break;
-        case 14: ll.cons_i_Vals[i] = int.Parse(s); break;
-        case 15: ll.cons_b_Vals[i] = int.Parse(s); break;
-        case 16:
+        case (int)Program.Ladder.ArrayData.Cons_r_array: ll.cons_r_Vals[i] = float.Parse(s, CultureInfo.InvariantCulture); break;
+        case (int)Program.Ladder.ArrayData.Cons_i_array: ll.cons_i_Vals[i] = int.Parse(s); break;
+        case (int)Program.Ladder.ArrayData.Cons_b_array: ll.cons_b_Vals[i] = int.Parse(s); break;
+        case (int)Program.Ladder.ArrayData.Cons_t_array:
             string[] f = s.Split(',');
             time_rec* t = ll.cons_t_Vals + i;
             t->time_base = sbyte.Parse(f[0]); t->hour = sbyte.Parse(f[1]); t->min = sbyte.Parse(f[2]);
@@ -215,9 +215,9 @@ partial class Module1
             {
                 val_rec v = tbl[i];
                 if (v == null) continue;
-                if (a <= 7 && v.hasMoeName()) fputstring(string.Format("M\t{0}\t{1}\t{2}", a, i, v.get_MoeName()), f);
+                if (a <= (int)Program.Ladder.ArrayData.Mw_i_array && v.hasMoeName()) fputstring(string.Format("M\t{0}\t{1}\t{2}", a, i, v.get_MoeName()), f);
                 if (v.hasDisplayName()) fputstring(string.Format("D\t{0}\t{1}\t{2}\t{3}", a, i, v.useDisplayName() ? 1 : 0, v.get_DisplayName()), f);
-                if (a >= 13 && v.hasArrayName()) fputstring(string.Format("K\t{0}\t{1}\t{2}\t{3}", a, i, ConsValueString(a, i), v.get_ArrayName()), f);
+                if (a >= (int)Program.Ladder.ArrayData.Cons_r_array && v.hasArrayName()) fputstring(string.Format("K\t{0}\t{1}\t{2}\t{3}", a, i, ConsValueString(a, i), v.get_ArrayName()), f);
             }
         }
         fputstring("###", f);
@@ -367,9 +367,9 @@ partial class Module1
                 int a = int.Parse(f[1]), i = int.Parse(f[2]);
                 // Timer and counter constants stay with the index of their timer or counter.
                 val_rec v = find_val_rec(a, i);
-                if (bImport && a == 13) v = GetUnusedRealConstant();
-                if (bImport && a == 14) v = GetUnusedIntConstant();
-                if (bImport && a == 15) v = GetUnusedBoolConstant();
+                if (bImport && a == (int)Program.Ladder.ArrayData.Cons_r_array) v = GetUnusedRealConstant();
+                if (bImport && a == (int)Program.Ladder.ArrayData.Cons_i_array) v = GetUnusedIntConstant();
+                if (bImport && a == (int)Program.Ladder.ArrayData.Cons_b_array) v = GetUnusedBoolConstant();
                 if (v == null) continue;
                 v.set_ArrayName(f[4]);
                 SetConsValue(a, v.get_array_index(), f[3]);

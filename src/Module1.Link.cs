@@ -276,7 +276,7 @@ partial class Module1
     internal static bool PrepareToLoad()
     {
         InitDnMovLists();
-        if (completeness_check() == 1)
+        if (completeness_check() == (int)LLData.CompletionCheckStatus.COMPLETENESS_CHECK_FAIL)
         {
             Error_Message("The ladder failed the completeness check, so it was not loaded.");
             return false;
@@ -292,9 +292,9 @@ partial class Module1
     {
         int type = inst.getInstValRec(iParam).get_array_type();
         int index = inst.getInstValRec(iParam).get_array_index();
-        if (type >= 13 && type <= 15 && index >= pConsCursors[type - 13])
+        if (type >= (int)Program.Ladder.ArrayData.Cons_r_array && type <= (int)Program.Ladder.ArrayData.Cons_b_array && index >= pConsCursors[type - (int)Program.Ladder.ArrayData.Cons_r_array])
         {
-            pConsCursors[3] |= (index != pConsCursors[type - 13]) ? 1 : 0;
+            pConsCursors[3] |= (index != pConsCursors[type - (int)Program.Ladder.ArrayData.Cons_r_array]) ? 1 : 0;
             CompactConstant(inst, iParam, pConsCursors, pConsCursors + 1, pConsCursors + 2);
         }
     }
@@ -397,12 +397,12 @@ partial class Module1
             return 0;
         }
         int type = pVal.get_array_type();
-        if (LLisFaultTolerant() && type >= 1 && type <= 3 && pVal.get_dn_index() != -1 && ayt(pVal.get_r_group(), pVal.get_dn_index()) != 0)
+        if (LLisFaultTolerant() && type >= (int)Program.Ladder.ArrayData.Mr_b_array && type <= (int)Program.Ladder.ArrayData.Mr_i_array && pVal.get_dn_index() != -1 && ayt(pVal.get_r_group(), pVal.get_dn_index()) != 0)
         {
             return ayt(pVal.get_r_group(), pVal.get_dn_index());
         }
         int field = 0;
-        if ((type == 11 || type == 12) && pVal.hasSuffixStr())
+        if ((type == (int)Program.Ladder.ArrayData.Ll_t_array || type == (int)Program.Ladder.ArrayData.Ll_c_array) && pVal.hasSuffixStr())
         {
             field = Array.IndexOf(new[] { "", "", "cur", "tar", "dn", "on", "rg", "rem" }, pVal.get_SuffixStr().ToLower()) & 15;
         }

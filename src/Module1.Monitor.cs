@@ -159,28 +159,28 @@ partial class Module1
         *iLen = 4;
         switch (pValRec.get_array_type())
         {
-            case 1: return (byte*)(l.mr_b_Vals + i);
-            case 2: return (byte*)(l.mr_r_Vals + i);
-            case 3: return (byte*)(l.mr_i_Vals + i);
-            case 5: return (byte*)(l.mw_b_Vals + i);
-            case 6: return (byte*)(l.mw_r_Vals + i);
-            case 7: return (byte*)(l.mw_i_Vals + i);
-            case 8: return (byte*)(l.ll_r_Vals + i);
-            case 9: return (byte*)(l.ll_i_Vals + i);
-            case 10: return (byte*)(l.ll_b_Vals + i);
-            case 11:
+            case (int)Program.Ladder.ArrayData.Mr_b_array: return (byte*)(l.mr_b_Vals + i);
+            case (int)Program.Ladder.ArrayData.Mr_r_array: return (byte*)(l.mr_r_Vals + i);
+            case (int)Program.Ladder.ArrayData.Mr_i_array: return (byte*)(l.mr_i_Vals + i);
+            case (int)Program.Ladder.ArrayData.Mw_b_array: return (byte*)(l.mw_b_Vals + i);
+            case (int)Program.Ladder.ArrayData.Mw_r_array: return (byte*)(l.mw_r_Vals + i);
+            case (int)Program.Ladder.ArrayData.Mw_i_array: return (byte*)(l.mw_i_Vals + i);
+            case (int)Program.Ladder.ArrayData.Ll_r_array: return (byte*)(l.ll_r_Vals + i);
+            case (int)Program.Ladder.ArrayData.Ll_i_array: return (byte*)(l.ll_i_Vals + i);
+            case (int)Program.Ladder.ArrayData.Ll_b_array: return (byte*)(l.ll_b_Vals + i);
+            case (int)Program.Ladder.ArrayData.Ll_t_array:
                 if (lAddr == (int)oo + i * 32) *iLen = 16;
                 return (byte*)(l.ll_t_Vals + i) + (lAddr - ((int)oo + i * 32));
-            case 12:
+            case (int)Program.Ladder.ArrayData.Ll_c_array:
                 if (lAddr == (int)om + i * 20) *iLen = 16;
                 return (byte*)(l.ll_c_Vals + i) + (lAddr - ((int)om + i * 20));
-            case 13: return (byte*)(l.cons_r_Vals + i);
-            case 14: return (byte*)(l.cons_i_Vals + i);
-            case 15: return (byte*)(l.cons_b_Vals + i);
-            case 16:
+            case (int)Program.Ladder.ArrayData.Cons_r_array: return (byte*)(l.cons_r_Vals + i);
+            case (int)Program.Ladder.ArrayData.Cons_i_array: return (byte*)(l.cons_i_Vals + i);
+            case (int)Program.Ladder.ArrayData.Cons_b_array: return (byte*)(l.cons_b_Vals + i);
+            case (int)Program.Ladder.ArrayData.Cons_t_array:
                 *iLen = Math.Min(getTimerByteSize(), sizeof(time_rec));
                 return (byte*)(l.cons_t_Vals + i);
-            case 17: return (byte*)(l.cons_c_Vals + i);
+            case (int)Program.Ladder.ArrayData.Cons_c_array: return (byte*)(l.cons_c_Vals + i);
         }
         return null;
     }
@@ -304,7 +304,7 @@ partial class Module1
         {
             return r_val.ToString("G7");
         }
-        int* rec = (type == 11) ? (int*)(LLData.pLLData.ll_t_Vals + idx) : (int*)(LLData.pLLData.ll_c_Vals + idx);
+        int* rec = (type == (int)Program.Ladder.ArrayData.Ll_t_array) ? (int*)(LLData.pLLData.ll_t_Vals + idx) : (int*)(LLData.pLLData.ll_c_Vals + idx);
         return string.Format("DN {0}  ON {1}  RG {2}  CUR {3}", rec[0] & 1, rec[1] & 1, rec[2] & 1, rec[3]);
     }
 

@@ -287,11 +287,11 @@ partial class Module1
         bool moved = false;
         for (; inst != null; inst = inst.getInst_right())
         {
-            if (inst.getInst_type() == 2 && inst.getInst_up() != null && AlignBranchColumns(inst))
+            if (inst.getInst_type() == (int)LLData.inst.endbranch && inst.getInst_up() != null && AlignBranchColumns(inst))
             {
                 moved = true;
             }
-            if (inst.getInst_type() == 1 && AlignAllBranchColumns(inst.getInst_down()))
+            if (inst.getInst_type() == clsInstruction.INST_SERIES && AlignAllBranchColumns(inst.getInst_down()))
             {
                 moved = true;
             }
@@ -317,9 +317,9 @@ partial class Module1
         }
         FindMaxLevel(inst, &max_level);
         // A leg closed by an end of branch (type 2) to the left of the box ends before it.
-        for (left = inst.getInst_left(); left != null && left.getInst_type() != 2; left = left.getInst_left())
+        for (left = inst.getInst_left(); left != null && left.getInst_type() != (int)LLData.inst.endbranch; left = left.getInst_left())
         {
-            if (left.getInst_type() == 1 && left.getInst_down() != null)
+            if (left.getInst_type() == (int)LLData.inst.startbranch && left.getInst_down() != null)
             {
                 if (left.getInst_down().getInst_level() <= max_level)
                 {
@@ -499,7 +499,7 @@ partial class Module1
                 distance = Math.Abs(inst.getInst_col() - col);
                 nearest = inst;
             }
-            if (inst.getInst_type() == 1)
+            if (inst.getInst_type() == clsInstruction.INST_SERIES)
             {
                 clsInstruction hit = FindHitInst(inst.getInst_down(), col, row, ref nearest, ref distance);
                 if (hit != null)
