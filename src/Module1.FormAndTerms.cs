@@ -206,24 +206,16 @@ partial class Module1
 
     unsafe internal static int QueryUser(String msg, String title)
     {
-        Int32 ret;
-
         // The form's answer is returned unchanged, so callers compare against whatever codes the
         // form's QueryUser produces.
-        ret = LLForm.pLLForm.QueryUser(msg, title);
-
-        return ret;
+        return LLForm.pLLForm.QueryUser(msg, title);
     }
 
     unsafe internal static int QueryUser(sbyte* szQuery, sbyte* szTitle)
     {
-        Int32 ret;
-
         // Raw pointers go straight to the form, so both strings must stay null-terminated and
         // valid for the whole call.
-        ret = LLForm.pLLForm.QueryUser(szQuery, szTitle);
-
-        return ret;
+        return LLForm.pLLForm.QueryUser(szQuery, szTitle);
     }
 
     unsafe internal static void TellUser(String msg, String title)
@@ -274,31 +266,19 @@ partial class Module1
 
     unsafe internal static sbyte* StringToASCIIZ(System.String S, sbyte* buff)
     {
-        sbyte* ret;
-
         // The caller's buffer and the form's result pointer are passed through, so the buffer must
         // be large enough for the form's conversion.
-        ret = LLForm.pLLForm.StringToASCIIZ(S, buff);
-
-        return ret;
+        return LLForm.pLLForm.StringToASCIIZ(S, buff);
     }
 
     unsafe internal static sbyte* StringToASCIIZ(System.String S)
     {
-        sbyte* ret;
-
-        ret = LLForm.pLLForm.StringToASCIIZ(S);
-
-        return ret;
+        return LLForm.pLLForm.StringToASCIIZ(S);
     }
 
     unsafe internal static System.String getRmtAddr()
     {
-        String ret;
-
-        ret = LLForm.pLLForm.portconfigRmtAddr;
-
-        return ret;
+        return LLForm.pLLForm.portconfigRmtAddr;
     }
 
     unsafe internal static void setRmtAddr(System.String ipaddr)
@@ -310,13 +290,9 @@ partial class Module1
     {
         LLForm form = LLForm.pLLForm;
 
-        sbyte* ret;
-
         // The address is converted again on every call from the form's current value, so a later
         // setRmtAddr is reflected in the next call's result.
-        ret = form.StringToASCIIZ(form.portconfigRmtAddr);
-
-        return ret;
+        return form.StringToASCIIZ(form.portconfigRmtAddr);
     }
 
     unsafe internal static void setszRmtAddr(sbyte* ipaddr)
@@ -328,11 +304,7 @@ partial class Module1
 
     unsafe internal static UInt32 getNetPort()
     {
-        UInt32 ret;
-
-        ret = LLForm.pLLForm.portconfigNetPort;
-
-        return ret;
+        return LLForm.pLLForm.portconfigNetPort;
     }
 
     unsafe internal static void setNetPort(UInt32 portnum)
@@ -342,11 +314,7 @@ partial class Module1
 
     unsafe internal static int getTimeOut()
     {
-        int ret;
-
-        ret = LLForm.pLLForm.portconfigTimeOut;
-
-        return ret;
+        return LLForm.pLLForm.portconfigTimeOut;
     }
 
     unsafe internal static void setTimeOut(UInt32 to)
@@ -357,11 +325,7 @@ partial class Module1
 
     unsafe internal static int getRequestRetries()
     {
-        int ret;
-
-        ret = LLForm.pLLForm.portconfigRequestRetries;
-
-        return ret;
+        return LLForm.pLLForm.portconfigRequestRetries;
     }
 
     unsafe internal static void setRequestRetries(UInt32 rt)
@@ -371,11 +335,7 @@ partial class Module1
 
     unsafe internal static bool getCheckComments()
     {
-        bool ret;
-
-        ret = LLForm.pLLForm.llformGetCheckComments();
-
-        return ret;
+        return LLForm.pLLForm.llformGetCheckComments();
     }
 
     unsafe internal static void setCheckComments([MarshalAs(UnmanagedType.U1)] bool val)
@@ -385,11 +345,7 @@ partial class Module1
 
     unsafe internal static bool getMatchWholeString()
     {
-        bool ret;
-
-        ret = LLForm.pLLForm.llformGetMatchWholeString();
-
-        return ret;
+        return LLForm.pLLForm.llformGetMatchWholeString();
     }
 
     unsafe internal static void setMatchWholeString([MarshalAs(UnmanagedType.U1)] bool val)
@@ -399,20 +355,12 @@ partial class Module1
 
     unsafe internal static bool getPageBreaksInPrintFile()
     {
-        bool ret;
-
-        ret = LLForm.pLLForm.llformGetPageBreaksInPrintFile();
-
-        return ret;
+        return LLForm.pLLForm.llformGetPageBreaksInPrintFile();
     }
 
     unsafe internal static System.String getControlApplicationDateStamp()
     {
-        String ret;
-
-        ret = LLForm.pLLForm.controlApplicationDateStamp;
-
-        return ret;
+        return LLForm.pLLForm.controlApplicationDateStamp;
     }
 
     unsafe internal static void setControlApplicationDateStamp(String ts)
@@ -422,13 +370,9 @@ partial class Module1
 
     unsafe internal static byte* getszControlApplicationDateStamp()
     {
-        byte* ret;
-
         // The form's sbyte* result is reinterpreted as byte*; the bytes are the same and only the
         // pointer type changes.
-        ret = (byte*)(LLForm.pLLForm.StringToASCIIZ(getControlApplicationDateStamp()));
-
-        return ret;
+        return (byte*)(LLForm.pLLForm.StringToASCIIZ(getControlApplicationDateStamp()));
     }
 
     unsafe internal static void setszControlApplicationDateStamp(sbyte* ts)
@@ -438,18 +382,12 @@ partial class Module1
 
     unsafe internal static int getNumDisplayRows()
     {
-        int ret;
-        ret = LLForm.pLLForm.getNumDisplayRows();
-
-        return ret;
+        return LLForm.pLLForm.getNumDisplayRows();
     }
 
     unsafe internal static int getNumDisplayColumns()
     {
-        int ret;
-        ret = LLForm.pLLForm.getNumDisplayColumns();
-
-        return ret;
+        return LLForm.pLLForm.getNumDisplayColumns();
     }
 
     unsafe internal static void setNumDisplayRows(int nrows)
@@ -464,10 +402,7 @@ partial class Module1
 
     unsafe internal static bool IsMonitoring()
     {
-        bool ret;
-
-        ret = LLForm.pLLForm.IsMonitoring();
-        return ret;
+        return LLForm.pLLForm.IsMonitoring();
     }
 
     unsafe internal static void setIsMonitoring([MarshalAs(UnmanagedType.U1)] bool b)
@@ -477,11 +412,7 @@ partial class Module1
 
     unsafe internal static bool IsEditMode()
     {
-        bool ret;
-
-        ret = LLForm.pLLForm.IsEditMode();
-
-        return ret;
+        return LLForm.pLLForm.IsEditMode();
     }
 
     unsafe internal static void setEditMode([MarshalAs(UnmanagedType.U1)] bool b)
@@ -491,9 +422,7 @@ partial class Module1
 
     unsafe internal static bool TunedSomeConstantsSinceSave()
     {
-        bool ret;
-        ret = LLForm.pLLForm.TunedSomeConstantsSinceSave();
-        return ret;
+        return LLForm.pLLForm.TunedSomeConstantsSinceSave();
     }
 
     unsafe internal static void setTunedSomeConstantsSinceSave([MarshalAs(UnmanagedType.U1)] bool b)
@@ -503,9 +432,7 @@ partial class Module1
 
     unsafe internal static bool AnyInstructionLocked()
     {
-        bool ret;
-        ret = LLForm.pLLForm.AnyInstructionLocked();
-        return ret;
+        return LLForm.pLLForm.AnyInstructionLocked();
     }
 
     unsafe internal static void setAnyInstructionLocked([MarshalAs(UnmanagedType.U1)] bool b)
@@ -515,8 +442,7 @@ partial class Module1
 
     unsafe internal static bool AppChangedSinceMonRev()
     {
-        bool ret = LLForm.pLLForm.AppChangedSinceMonRev();
-        return ret;
+        return LLForm.pLLForm.AppChangedSinceMonRev();
     }
 
     unsafe internal static void setAppChangedSinceMonRev([MarshalAs(UnmanagedType.U1)] bool b)
@@ -526,9 +452,7 @@ partial class Module1
 
     unsafe internal static bool AppChangedSinceSave()
     {
-        bool ret;
-        ret = LLForm.pLLForm.AppChangedSinceSave();
-        return ret;
+        return LLForm.pLLForm.AppChangedSinceSave();
     }
 
     unsafe internal static void setAppChangedSinceSave([MarshalAs(UnmanagedType.U1)] bool b)
@@ -538,8 +462,7 @@ partial class Module1
 
     unsafe internal static int RunTries()
     {
-        int ret = LLForm.pLLForm.RunTries();
-        return ret;
+        return LLForm.pLLForm.RunTries();
     }
 
     unsafe internal static void setRunTries(int n)
@@ -671,30 +594,26 @@ partial class Module1
 
     unsafe internal static bool do_search_string([MarshalAs(UnmanagedType.U1)] bool bInvokeDialog)
     {
-        bool ret;
         // Forwards to the three-argument overload with no search string and no output-only filter.
-        ret = do_search_string(null, false, bInvokeDialog);
-        return ret;
+        return do_search_string(null, false, bInvokeDialog);
     }
 
     unsafe internal static bool do_search_string(sbyte* SearchStr, [MarshalAs(UnmanagedType.U1)] bool bOutputOnly)
     {
-        bool ret;
         // Forwards to the three-argument overload with the dialog turned off.
-        ret = do_search_string(SearchStr, bOutputOnly, false);
-        return ret;
+        return do_search_string(SearchStr, bOutputOnly, false);
     }
 
     /// <summary>
     /// Returns true as soon as any of the first ll_b_Cnt entries of ll_b_Vals has a bit inside mask
-    /// 0x000F0000 set; a count of zero returns false.
+    /// LOCK_BITS (0x000F0000) set; a count of zero returns false.
     /// </summary>
     unsafe internal static bool any_inst_locked()
     {
         /* if instruction was locked by user, don't bother */
         for (int i = 0; i < LLData.pLLData.ll_b_Cnt; i++)
         {
-            if ((LLData.pLLData.ll_b_Vals[i] & 0x000F0000) != 0)
+            if ((LLData.pLLData.ll_b_Vals[i] & LOCK_BITS) != 0)
             {
                 return true;
             }
@@ -731,19 +650,15 @@ partial class Module1
 
     unsafe internal static int ayc(sbyte* _String)
     {
-        int ret;
         // A fixed buffer size of 256 is passed, so the string and its terminator must fit in 256
         // bytes.
-        ret = _strupr_s(_String, 256);
-        return ret;
+        return _strupr_s(_String, 256);
     }
 
     unsafe internal static sbyte* strstr(sbyte* _Str, sbyte* _SubStr)
     {
-        sbyte* ret;
         // Returns whatever azt returns for the two strings.
-        ret = azt(_Str, _SubStr);
-        return ret;
+        return azt(_Str, _SubStr);
     }
 
     /// <summary>
@@ -1027,14 +942,14 @@ partial class Module1
     }
 
     /// <summary>
-    /// For an OR instruction (type 1), decides whether it leads to an output: the cached flag
-    /// first, then a direct output on its right, then outputs below it, then outputs below its
-    /// right neighbour.
+    /// For an OR instruction (type 1, INST_SERIES), decides whether it leads to an output: the
+    /// cached flag first, then a direct output on its right, then outputs below it, then outputs
+    /// below its right neighbour.
     /// </summary>
     unsafe internal static bool ayo(clsInstruction instnode)
     {
         /* Return false if we don't have an OR */
-        if (instnode == null || instnode.getInst_type() != 1)
+        if (instnode == null || instnode.getInst_type() != clsInstruction.INST_SERIES)
         {
             return false;
         }
@@ -1184,9 +1099,10 @@ partial class Module1
     }
 
     /// <summary>
-    /// True only when the term has a node whose first value record has array type 3, 7 or 9 and
-    /// carries a suffix string; ayy counts such terms as two table slots instead of one. A term
-    /// without a node, such as a temporary output from ayp, gives false.
+    /// True only when the term has a node whose first value record has array type 3, 7 or 9
+    /// (Mr_i_array, Mw_i_array or Ll_i_array) and carries a suffix string; ayy counts such terms
+    /// as two table slots instead of one. A term without a node, such as a temporary output from
+    /// ayp, gives false.
     /// </summary>
     internal static bool ayx(termtype term)
     {
@@ -1198,9 +1114,9 @@ partial class Module1
             {
                 switch (val.get_array_type())
                 {
-                case 3:
-                case 7:
-                case 9:
+                case (byte)Program.Ladder.ArrayData.Mr_i_array:
+                case (byte)Program.Ladder.ArrayData.Mw_i_array:
+                case (byte)Program.Ladder.ArrayData.Ll_i_array:
                     {
                         if (val.hasSuffixStr() == true)
                         {
@@ -1229,9 +1145,9 @@ partial class Module1
 
         rung_type currung = null;
         termtype curoutput;
-        termtype outputterm;
+        termtype andterm;
 
-        outputterm = null;
+        andterm = null;
         curoutput = null;
         ss = 0;
         ld_sz = 0;
@@ -1251,10 +1167,10 @@ partial class Module1
             // that group's terms, so every condition term is counted once.
             while (curterm != null)
             {
-                outputterm = curterm;
-                while (outputterm != null)
+                andterm = curterm;
+                while (andterm != null)
                 {
-                    if (ayx(outputterm))
+                    if (ayx(andterm))
                     {
                         ss += 2;
                     }
@@ -1262,7 +1178,7 @@ partial class Module1
                     {
                         ss += 1;
                     }
-                    outputterm = outputterm.andp;
+                    andterm = andterm.andp;
                 }
                 curterm = curterm.orp;
             }
@@ -1287,25 +1203,25 @@ partial class Module1
                 {
                 case 4:
                 case 5:
-                case 6:
-                case 7:
+                case (int)LLData.inst.latch:
+                case (int)LLData.inst.unlatch:
                 case 8:
-                case 14:
-                case 21:
+                case InstrTyp.RESET:
+                case InstrTyp.CLEAR:
                     break;
 
-                case 9:
-                case 10:
-                case 11:
-                case 12:
-                case 13:
+                case InstrTyp.TRUE_TIMER:
+                case InstrTyp.FALSE_TIMER:
+                case InstrTyp.ACCUM_TIMER:
+                case InstrTyp.COUNT_UP:
+                case InstrTyp.COUNT_DOWN:
                     ld_sz += 2;
                     break;
 
-                case 15:
-                case 16:
-                case 17:
-                case 18:
+                case InstrTyp.ADD:
+                case InstrTyp.SUBTRACT:
+                case InstrTyp.MULTIPLY:
+                case InstrTyp.DIVIDE:
                 case 22:
                 case 23:
                 case 24:
@@ -1316,24 +1232,24 @@ partial class Module1
                 case 30:
                 case 31:
                 case 34:
-                case 36:
-                case 37:
-                case 38:
-                case 39:
-                case 40:
-                case 41:
+                case (int)en_INST_TYPES.Left_Shift:
+                case (int)en_INST_TYPES.Right_Shift:
+                case (int)en_INST_TYPES.Left_Wrap:
+                case (int)en_INST_TYPES.Right_Wrap:
+                case (int)en_INST_TYPES.CLSS:
+                case (int)en_INST_TYPES.CHSS:
                     ss += 2;
                     break;
 
-                case 19:
-                case 20:
+                case InstrTyp.NEGATE:
+                case InstrTyp.SQUARE_ROOT:
                 case 25:
                 case 33:
                     ss += 1;
                     break;
 
                 case 32:
-                case 35:
+                case (int)en_INST_TYPES.Compare_Masked:
                     ss += 3;
                     break;
 

@@ -88,38 +88,38 @@ partial class Module1
 
 		switch(type)
 		{
-		case 1:
-		case 2:
+		case (int)LLData.inst.startbranch:
+		case (int)LLData.inst.endbranch:
 			temp=0;
 			break;
 
 		case 3:
 		case 4:
 		case 5:
-		case 6:
-		case 7:
+		case (int)LLData.inst.latch:
+		case (int)LLData.inst.unlatch:
 		case 8:
-		case 14:
-		case 21:
+		case InstrTyp.RESET:
+		case InstrTyp.CLEAR:
 			temp=1;
 			break;
 
-		case 9:
-		case 10:
-		case 11:
-		case 12:
-		case 13:
-		case 19:
-		case 20:
+		case InstrTyp.TRUE_TIMER:
+		case InstrTyp.FALSE_TIMER:
+		case InstrTyp.ACCUM_TIMER:
+		case InstrTyp.COUNT_UP:
+		case InstrTyp.COUNT_DOWN:
+		case InstrTyp.NEGATE:
+		case InstrTyp.SQUARE_ROOT:
 		case 25:
 		case 33:
 			temp=2;
 			break;
 
-		case 15:
-		case 16:
-		case 17:
-		case 18:
+		case InstrTyp.ADD:
+		case InstrTyp.SUBTRACT:
+		case InstrTyp.MULTIPLY:
+		case InstrTyp.DIVIDE:
 		case 22:
 		case 23:
 		case 24:
@@ -130,15 +130,15 @@ partial class Module1
 		case 30:
 		case 31:
 		case 34:
-		case 36:
-		case 37:
-		case 38:
-		case 39:
+		case (int)en_INST_TYPES.Left_Shift:
+		case (int)en_INST_TYPES.Right_Shift:
+		case (int)en_INST_TYPES.Left_Wrap:
+		case (int)en_INST_TYPES.Right_Wrap:
 			temp=3;
 			break;
 
 		case 32:
-		case 35:
+		case (int)en_INST_TYPES.Compare_Masked:
 			temp=4;
 			break;
 		default:
@@ -361,11 +361,10 @@ partial class Module1
     internal static int main(string[] args)
     {
         // The form's message loop runs until the window closes; the return value is always 0.
-        int retCode = 0;
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
         Application.Run(new LLForm());
-        return(retCode);
+        return(0);
 	}
 
 	// Adds a valrec to the monitor update array unless it is already there
@@ -444,7 +443,7 @@ partial class Module1
 		}
 
 		// The right chain is collected before this instruction's own value, then the down chain,
-		// which is followed only for type 1 instructions.
+		// which is followed only for type 1 (INST_SERIES) instructions.
 		CollectInstMonitorVals(rung, inst.getInst_right());
 		// Branch instructions carry no value to monitor, so only non-branch instructions add their
 		// val_recs: the instruction's own and those of its operands.
@@ -456,7 +455,7 @@ partial class Module1
 			}
 		}
 
-		if (inst.getInst_type() == 1)
+		if (inst.getInst_type() == clsInstruction.INST_SERIES)
 		{
 			CollectInstMonitorVals(rung, inst.getInst_down());
 		}
@@ -471,8 +470,7 @@ partial class Module1
 		}
 		// The rung's row count is returned so BuildMonitorUpdateList can advance its screen row
 		// past this rung.
-		int t = rung.getRung_rowcnt();
-		return t;
+		return rung.getRung_rowcnt();
 	}
 
 	internal static void InitConsData()
@@ -555,7 +553,7 @@ partial class Module1
 		{
 			int arraytype = pValRec.get_array_type();
 			int arrayindex = pValRec.get_array_index();
-			if (arraytype == 11) { tmr = (LLData.pLLData.ll_t_Vals + arrayindex); }
+			if (arraytype == (int)Program.Ladder.ArrayData.Ll_t_array) { tmr = (LLData.pLLData.ll_t_Vals + arrayindex); }
 
 			// Any ch other than 68, 82 or 79 gives false.
 			if (ch == 68) { if ((tmr->status & 1) != 0) { return true; } }
@@ -569,13 +567,13 @@ partial class Module1
 	internal static unsafe bool get_counter_bool_out(val_rec pValRec, sbyte ch)
 	{
 		// Same as get_timer_bool_out, but reads a counter record from ll_c_Vals, taken only when
-		// the array type is 12.
+		// the array type is 12 (Ll_c_array).
 		counter_rec* tmr = null;
 		if (pValRec != null)
 		{
 			int arraytype = pValRec.get_array_type();
 			int arrayindex = pValRec.get_array_index();
-			if (arraytype == 12) { tmr = (LLData.pLLData.ll_c_Vals + arrayindex); }
+			if (arraytype == (int)Program.Ladder.ArrayData.Ll_c_array) { tmr = (LLData.pLLData.ll_c_Vals + arrayindex); }
 
 			if (ch == 68) { if ((tmr->status & 1) != 0) { return true; } }
 			else if (ch == 82) { if ((tmr->int_state & 1) != 0) { return true; } }
@@ -592,10 +590,10 @@ partial class Module1
 	/// </summary>
 	internal static unsafe bool GetIntValue(int arraytype, int arrayindex, int* i_val)
 	{
-		if (arraytype == 3) { i_val[0] = LLData.pLLData.mr_i_Vals[arrayindex]; return(true); }
-		else if (arraytype == 7) { i_val[0] = LLData.pLLData.mw_i_Vals[arrayindex]; return(true); }
-		else if (arraytype == 9) { i_val[0] = LLData.pLLData.ll_i_Vals[arrayindex]; return(true); }
-		else if (arraytype == 14) { i_val[0] = LLData.pLLData.cons_i_Vals[arrayindex]; return(true); }
+		if (arraytype == (int)Program.Ladder.ArrayData.Mr_i_array) { i_val[0] = LLData.pLLData.mr_i_Vals[arrayindex]; return(true); }
+		else if (arraytype == (int)Program.Ladder.ArrayData.Mw_i_array) { i_val[0] = LLData.pLLData.mw_i_Vals[arrayindex]; return(true); }
+		else if (arraytype == (int)Program.Ladder.ArrayData.Ll_i_array) { i_val[0] = LLData.pLLData.ll_i_Vals[arrayindex]; return(true); }
+		else if (arraytype == (int)Program.Ladder.ArrayData.Cons_i_array) { i_val[0] = LLData.pLLData.cons_i_Vals[arrayindex]; return(true); }
 		else { return(false); }
 	}
 
@@ -604,16 +602,16 @@ partial class Module1
 	/// </summary>
 	internal static unsafe bool GetRealValue(int arraytype, int arrayindex, float* r_val)
 	{
-		if (arraytype == 2) { r_val[0] = LLData.pLLData.mr_r_Vals[arrayindex]; return(true); }
-		else if (arraytype == 6) { r_val[0] = LLData.pLLData.mw_r_Vals[arrayindex]; return(true); }
-		else if (arraytype == 8) { r_val[0] = LLData.pLLData.ll_r_Vals[arrayindex]; return(true); }
-		else if (arraytype == 13) { r_val[0] = LLData.pLLData.cons_r_Vals[arrayindex]; return (true); }
+		if (arraytype == (int)Program.Ladder.ArrayData.Mr_r_array) { r_val[0] = LLData.pLLData.mr_r_Vals[arrayindex]; return(true); }
+		else if (arraytype == (int)Program.Ladder.ArrayData.Mw_r_array) { r_val[0] = LLData.pLLData.mw_r_Vals[arrayindex]; return(true); }
+		else if (arraytype == (int)Program.Ladder.ArrayData.Ll_r_array) { r_val[0] = LLData.pLLData.ll_r_Vals[arrayindex]; return(true); }
+		else if (arraytype == (int)Program.Ladder.ArrayData.Cons_r_array) { r_val[0] = LLData.pLLData.cons_r_Vals[arrayindex]; return (true); }
 		else { return (false); }
 	}
 
 	/// <summary>
 	/// Reports a boolean value and whether it is locked; locked is cleared first, so only type 10
-	/// can set it. For an unknown type, false is returned and IsTrue is left unwritten.
+	/// (Ll_b_array) can set it. For an unknown type, false is returned and IsTrue is left unwritten.
 	/// </summary>
 	internal static unsafe bool GetBoolValue(int arraytype, int arrayindex, bool* IsTrue, bool* locked)
 	{
@@ -621,26 +619,26 @@ partial class Module1
 		locked[0] = false;
 		switch(arraytype)
 		{
-		case 1:
+		case (int)Program.Ladder.ArrayData.Mr_b_array:
 			b_val = LLData.pLLData.mr_b_Vals[arrayindex];
 			break;
-		case 5:
+		case (int)Program.Ladder.ArrayData.Mw_b_array:
 			b_val = LLData.pLLData.mw_b_Vals[arrayindex];
 			break;
-		case 10:
+		case (int)Program.Ladder.ArrayData.Ll_b_array:
 			b_val = LLData.pLLData.ll_b_Vals[arrayindex];
-			// Any bit of the 983040 mask marks an ll_b_Vals entry as locked.
-			if ((b_val & 983040) != 0) { locked[0] = true; } else { locked[0] = false; }
+			// Any bit of the LOCK_BITS mask (983040) marks an ll_b_Vals entry as locked.
+			if ((b_val & LOCK_BITS) != 0) { locked[0] = true; } else { locked[0] = false; }
 			break;
-		case 15:
+		case (int)Program.Ladder.ArrayData.Cons_b_array:
 			b_val = LLData.pLLData.cons_b_Vals[arrayindex];
 			break;
 		default:
 			return false;
 		}
 
-		// The value counts as true when any of its low four bits (mask 15) is set.
-		if ((b_val & 15) != 0) { IsTrue[0] = true; } else { IsTrue[0] = false; }
+		// The value counts as true when any of its low four bits (mask VALUE_BITS, 15) is set.
+		if ((b_val & VALUE_BITS) != 0) { IsTrue[0] = true; } else { IsTrue[0] = false; }
 		return true;
 	}
 
@@ -724,8 +722,8 @@ partial class Module1
 
 	internal static void MarkInstValRecUsed(clsInstruction inst)
 	{
-		// Only val_recs of array type 10 are marked as used.
-		if ((inst.hasInstValRec(0) == true) && (inst.getInstValRec(0).get_array_type() == 10))
+		// Only val_recs of array type 10 (Ll_b_array) are marked as used.
+		if ((inst.hasInstValRec(0) == true) && (inst.getInstValRec(0).get_array_type() == (byte)Program.Ladder.ArrayData.Ll_b_array))
 		{
 			inst.getInstValRec(0).set_used(true);
 		}
@@ -759,8 +757,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static val_rec findValRecByName(String s)
 	{
-		val_rec val=LLData.pLLData.NameLookupTable.findValRecByName(s);
-		return (val);
+		return (LLData.pLLData.NameLookupTable.findValRecByName(s));
     }
 
 	//////////////////////////////////////////////////////////////////
@@ -771,8 +768,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static unsafe val_rec findValRecByName(sbyte* s)
     {
-		val_rec val=LLData.pLLData.NameLookupTable.findValRecByName(s);
-	    return (val);
+	    return (LLData.pLLData.NameLookupTable.findValRecByName(s));
     }
 
 	//////////////////////////////////////////////////////////////////
@@ -783,8 +779,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static val_rec findNthValRec(int n)
     {
-        val_rec val=LLData.pLLData.NameLookupTable.findNthValRec(n);
-	    return (val);	
+	    return (LLData.pLLData.NameLookupTable.findNthValRec(n));	
     }
 
 	//////////////////////////////////////////////////////////////////
@@ -795,8 +790,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static val_rec findNextValRec()
     {
-        val_rec val=LLData.pLLData.NameLookupTable.findNextValRec();
-	    return (val);	
+	    return (LLData.pLLData.NameLookupTable.findNextValRec());	
     }
 
 	//////////////////////////////////////////////////////////////////
@@ -806,8 +800,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static val_rec findNthValRecByType(sbyte type, int n)
     {
-    val_rec val=LLData.pLLData.NameLookupTable.findNthValRecByType(type,n);
-	return (val);	
+	return (LLData.pLLData.NameLookupTable.findNthValRecByType(type,n));	
     }
 
 	//////////////////////////////////////////////////////////////////
@@ -817,8 +810,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static val_rec findNextValRecByType(sbyte type)
     {
-        val_rec val=LLData.pLLData.NameLookupTable.findNextValRecByType(type);
-	    return (val);	
+	    return (LLData.pLLData.NameLookupTable.findNextValRecByType(type));	
     }
 
 	//////////////////////////////////////////////////////////////////
@@ -829,8 +821,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static bool addValRecLookupName(val_rec vrec, String s)
 	{
-        bool ret=LLData.pLLData.NameLookupTable.addValRecLookupName(vrec,s);
-        return (ret);
+        return (LLData.pLLData.NameLookupTable.addValRecLookupName(vrec,s));
 	}
 
 	//////////////////////////////////////////////////////////////////
@@ -841,8 +832,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static unsafe bool addValRecLookupName(val_rec vrec, sbyte* s)
 	{
-	    bool ret=LLData.pLLData.NameLookupTable.addValRecLookupName(vrec,s);
-	    return (ret);
+	    return (LLData.pLLData.NameLookupTable.addValRecLookupName(vrec,s));
     }
 
 	//////////////////////////////////////////////////////////////////
@@ -853,8 +843,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static bool removeValRecLookupName(String s)
     {
-        bool ret=LLData.pLLData.NameLookupTable.removeValRecLookupName(s);
-        return (ret);	
+        return (LLData.pLLData.NameLookupTable.removeValRecLookupName(s));	
     }
 
 	//////////////////////////////////////////////////////////////////
@@ -865,8 +854,7 @@ partial class Module1
 	//////////////////////////////////////////////////////////////////
 	internal static unsafe bool removeValRecLookupName(sbyte* s)
     {
-        bool ret=LLData.pLLData.NameLookupTable.removeValRecLookupName(s);
-        return (ret);	
+        return (LLData.pLLData.NameLookupTable.removeValRecLookupName(s));	
     }
  
     internal static IList getLookupNameList()
@@ -884,12 +872,8 @@ partial class Module1
 //////////////////////////////////////////////////////////////////
 internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 {
-	int iLength;
-	
 	// Sends iStrLen bytes from szPacket with flags 0 and returns whatever send returns.
-	iLength = send(nSocket, szPacket, iStrLen, 0);
-
-	return iLength;
+	return send(nSocket, szPacket, iStrLen, 0);
 }
 
 //////////////
@@ -1164,8 +1148,7 @@ internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 		// The instruction spans columns old_col_val to new_col_val, and it is tested against three
 		// boundaries at ana, (ana*2)+1 and (ana*3)+2.
 		int old_col_val = inst.getInst_col();
-		int old_colwidth = inst.getInst_colwidth();
-		int new_col_val = old_col_val + old_colwidth;
+		int new_col_val = old_col_val + inst.getInst_colwidth();
 
 		// now check and see if this instruction falls on any special boundary
 		int adj_amt = 0;
@@ -1203,9 +1186,9 @@ internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 		compare_cols(first_inst, inst.getInst_right());
 
 		// check out the objects below
-		if (inst.getInst_type() == 1)
+		if (inst.getInst_type() == clsInstruction.INST_SERIES)
 		{
-			// Only type 1 instructions have their down chain checked here.
+			// Only type 1 (INST_SERIES) instructions have their down chain checked here.
 			compare_cols(first_inst, inst.getInst_down());
 		}
 	}
@@ -1262,7 +1245,7 @@ internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 		determine_greatest_col(inst.getInst_right(), greatest_col);
 		
 		// check out the objects below
-		if (inst.getInst_type() == 1)
+		if (inst.getInst_type() == clsInstruction.INST_SERIES)
 		{
 			determine_greatest_col(inst.getInst_down(), greatest_col);
 		}
@@ -1312,7 +1295,7 @@ internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 	internal static unsafe void calc_num_bad_comments(rung_rec* rung)
     {
         // must be a comment rung, not a totally blank one
-		while(((rung_rec)(*rung)).isCommentRung())
+		while((*rung).isCommentRung())
 		{
 			// Each comment rung in the run gets axg when anc is 1 or axe(true) when anc is at
 			// least amz, then axb.
@@ -1327,12 +1310,12 @@ internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 			axb(*rung);
 
 			// Moves the caller's rung pointer forward through the run of comment rungs.
-			rung[0] = ((rung_rec)(*rung)).getNext_rung();
+			rung[0] = (*rung).getNext_rung();
         }
 
 		// Leaves the caller's pointer on the rung just before the first non-comment rung, so a
 		// loop that steps forward next lands on that rung.
-		rung[0] = ((rung_rec)(*rung)).getPrev_rung();
+		rung[0] = (*rung).getPrev_rung();
 	}
 
 
@@ -1388,7 +1371,7 @@ internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 		}
         
 		// Free struct
-        IDisposable disposable = ((object)xref) as IDisposable;
+        IDisposable disposable = xref as IDisposable;
         if (disposable != null)
         {
             disposable.Dispose();
@@ -1406,10 +1389,10 @@ internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 	{
 		if (pValRec != null)
 		{
-			// The two ranges together accept array types 1 through 12; any other type or a null
-			// val_rec gives false.
-			if ((pValRec.get_array_type() >= 1 && pValRec.get_array_type() <= 7) ||
-				(pValRec.get_array_type() >= 8 && pValRec.get_array_type() <= 12))
+			// The two ranges together accept array types 1 through 12 (Mr_b_array through Ll_c_array);
+			// any other type or a null val_rec gives false.
+			if ((pValRec.get_array_type() >= (byte)Program.Ladder.ArrayData.Mr_b_array && pValRec.get_array_type() <= (byte)Program.Ladder.ArrayData.Mw_i_array) ||
+				(pValRec.get_array_type() >= (byte)Program.Ladder.ArrayData.Ll_r_array && pValRec.get_array_type() <= (byte)Program.Ladder.ArrayData.Ll_c_array))
 			{
 				return (true);
 			}
@@ -1478,32 +1461,24 @@ internal static unsafe int EtherSend(uint nSocket, sbyte* szPacket, int iStrLen)
 
 	internal static int getMIN_FORM_COLUMNS()
     {
-		int MIN_FORM_COLUMNS = 60;
-
-        return(MIN_FORM_COLUMNS);
+        return(60);
     }
 
 	internal static int getMIN_FORM_LINES()
     {
-		int MIN_FORM_LINES = 15;
-
-        return(MIN_FORM_LINES);
+        return(15);
     }
 
 	internal static int getSCRIO_MAX_COLS()
     {
         // for some reason it is set to 256...don't know why..so I'll get a constant
         // for the rpc version
-		int SCRIO_MAX_COLS = 256;
-
-        return(SCRIO_MAX_COLS);
+        return(256);
     }
 
 	internal static int getSCRIO_MAX_ROWS()
     {
-        int SCRIO_MAX_ROWS = 128;
-
-        return(SCRIO_MAX_ROWS);
+        return(128);
     }
 
 //// Calling method on the LLForm object

@@ -117,7 +117,8 @@ partial class Module1
     /// <summary>
     /// MarkAllUsedValRecs clears every used and set flag (init_set_used) and marks the records the
     /// instructions read, so it runs before the outputs are marked set. An error record, a value
-    /// read but never written and a latch without its unlatch each give an error message and 1.
+    /// read but never written and a latch without its unlatch each give an error message and 1
+    /// (COMPLETENESS_CHECK_FAIL).
     /// </summary>
     internal static unsafe int completeness_check()
     {
@@ -130,23 +131,23 @@ partial class Module1
         TraverseAllInsts(&CCMarkInst);
         if (bCCFailed)
         {
-            return 1;
+            return (int)LLData.CompletionCheckStatus.COMPLETENESS_CHECK_FAIL;
         }
         pValRec = FindUsedUnsetValRec();
         if (pValRec != null)
         {
             Error_Message(string.Format("{0} is used but never set!", MakeCBNameString(pValRec)));
-            return 1;
+            return (int)LLData.CompletionCheckStatus.COMPLETENESS_CHECK_FAIL;
         }
         if (FindUnmatchedLatch(&pValRec))
         {
-            return 1;
+            return (int)LLData.CompletionCheckStatus.COMPLETENESS_CHECK_FAIL;
         }
         if (bCCWarnings)
         {
             ShowMultSetWarningWnd();
-            return 2;
+            return (int)LLData.CompletionCheckStatus.COMPLETENESS_CHECK_HAS_WARNINGS;
         }
-        return 0;
+        return (int)LLData.CompletionCheckStatus.COMPLETENESS_CHECK_OK;
     }
 }
