@@ -29,8 +29,8 @@ unsafe partial class Module1
 
         switch (type)
         {
-            case 2:
-            case 3:
+            case (int)Program.Ladder.ArrayData.Mr_r_array:
+            case (int)Program.Ladder.ArrayData.Mr_i_array:
                 {
                     return (true);
                 }
@@ -53,8 +53,8 @@ unsafe partial class Module1
 
         switch (type)
         {
-            case 1:
-            case 3:
+            case (int)Program.Ladder.ArrayData.Mr_b_array:
+            case (int)Program.Ladder.ArrayData.Mr_i_array:
                 {
                     return (true);
                 }
@@ -313,7 +313,6 @@ unsafe partial class Module1
         // an empty array and a negative cnt makes the array creation throw.
         Int32 i;
         val_rec[] sp = null;	/* ptr to val_rec[]	*/
-        String name;
 
         sp = new val_rec[cnt];
 
@@ -326,8 +325,7 @@ unsafe partial class Module1
             // With a name given, each element is named with its index in brackets, e.g. "T" gives
             // "T[0]", "T[1]", "T[2]"; with a null name the element names are left unset.
             if (arrayname != null) {
-                name = String.Format("{0}[{1}]", arrayname, i);
-                sp[i].set_ArrayName( name);
+                sp[i].set_ArrayName( String.Format("{0}[{1}]", arrayname, i));
             };
         }//for()
 
@@ -351,7 +349,7 @@ unsafe partial class Module1
 
         free_inst_tree(inst.getInst_right());
 
-        if (inst.getInst_type() == 1)
+        if (inst.getInst_type() == clsInstruction.INST_SERIES)
             free_inst_tree(inst.getInst_down());
 
 
@@ -590,7 +588,7 @@ unsafe partial class Module1
         // Frees every rung between the sentinels and leaves begin_Rung and end_Rung linked to each
         // other.
         rung_rec rung = null;
-        rung_rec next_rung = null;
+        rung_rec unlinked_rung = null;
 
 
         // Starts from the last real rung; unlink_rung hands back the predecessor, so the loop
@@ -598,11 +596,11 @@ unsafe partial class Module1
         rung = LLData.pLLData.end_Rung.getPrev_rung();
         while (rung != LLData.pLLData.begin_Rung)
         {
-            // The rung is kept in next_rung because unlink_rung returns its predecessor, and the
+            // The rung is kept in unlinked_rung because unlink_rung returns its predecessor, and the
             // rung must still be freed after it is unlinked.
-            next_rung = rung;
+            unlinked_rung = rung;
             rung = unlink_rung( rung);
-            deallocate_rung( next_rung);
+            deallocate_rung( unlinked_rung);
         }//while()
 
 
@@ -644,8 +642,7 @@ unsafe partial class Module1
     internal static rung_rec append_rung( [MarshalAs(UnmanagedType.U1)] Boolean comment)
     {
         // The new rung goes right after the current rung.
-        rung_rec rung = append_after_rung( LLData.pLLData.theScreen.getCur_rung(), comment, null);
-        return (rung);
+        return append_after_rung( LLData.pLLData.theScreen.getCur_rung(), comment, null);
     }
 
 
@@ -659,8 +656,7 @@ unsafe partial class Module1
     {
         // Inserting before the current rung is done by appending after its predecessor, so the
         // current rung must have one; begin_Rung always gives real rungs one.
-        rung_rec rung = append_after_rung( LLData.pLLData.theScreen.getCur_rung().getPrev_rung(), comment, null);
-        return (rung);
+        return append_after_rung( LLData.pLLData.theScreen.getCur_rung().getPrev_rung(), comment, null);
     }
 
 
@@ -710,7 +706,7 @@ unsafe partial class Module1
             inst.setInst_touched( AL2Const1.FALSE);
 
 
-            if (inst.getInst_type() == 1)
+            if (inst.getInst_type() == clsInstruction.INST_SERIES)
                 mark_as_untouched(inst.getInst_down());
 
 
@@ -758,7 +754,7 @@ unsafe partial class Module1
 
         // Columns use different rules than Rows. work the columns first.
 
-        if (inst.getInst_type() == 1)
+        if (inst.getInst_type() == clsInstruction.INST_SERIES)
             down_inst = find_column_level_inst( inst, inst.getInst_level());
 
 
@@ -794,11 +790,11 @@ unsafe partial class Module1
     /// </summary>
     internal static clsInstruction find_column_level_inst( clsInstruction inst, Int32 level)
     {
-        clsInstruction probe = null;
+        clsInstruction start_inst = null;
         clsInstruction element_ptr = null;
 
 
-        probe = inst;
+        start_inst = inst;
         // A type 1 instruction with nothing below it returns null at once.
         inst = inst.getInst_down();
         if (inst == null)
@@ -818,7 +814,7 @@ unsafe partial class Module1
         element_ptr = null;
         // Example: start A with B below it and C below B searches C's right, then B's right, and
         // stops when the climb reaches A.
-        while ((inst != probe) && (element_ptr == null))
+        while ((inst != start_inst) && (element_ptr == null))
         {
             element_ptr = find_row_level_inst(inst.getInst_right(), level);
             inst = inst.getInst_up();
@@ -852,7 +848,7 @@ unsafe partial class Module1
 
 
             // Columns first.
-            down_inst = ((inst.getInst_type() == 1) ? find_column_level_inst(inst, 1) : null);
+            down_inst = ((inst.getInst_type() == clsInstruction.INST_SERIES) ? find_column_level_inst(inst, 1) : null);
             // The column search itself also marks the outputs it meets, so outputs reached only
             // through a down chain are marked too.
             if (down_inst != null)
@@ -892,7 +888,7 @@ unsafe partial class Module1
 
 
         // Return TRUE only if it is an empty column.
-        if (inst.getInst_type() != 1)
+        if (inst.getInst_type() != (int)LLData.inst.startbranch)
         {
             return AL2Const1.FALSE;
         }//if()
@@ -924,7 +920,7 @@ unsafe partial class Module1
 
 
         // Return TRUE only if it is a return.
-        if (inst.getInst_type() != 2)
+        if (inst.getInst_type() != (int)LLData.inst.endbranch)
         {
             return AL2Const1.FALSE;
         }//if()
@@ -1237,7 +1233,7 @@ unsafe partial class Module1
             // A type 2 instruction in the middle of a vertical chain goes out by vertical
             // deletion, so the instructions above and below it are joined and nothing to its right
             // is removed.
-            if ((down != null) && (inst.getInst_type() == 2))
+            if ((down != null) && (inst.getInst_type() == (int)LLData.inst.endbranch))
             {
                 delete_vertical_inst(inst);
             }//if()
@@ -1313,7 +1309,7 @@ unsafe partial class Module1
         // inst must be in its own column and have something to its right.
 
         if ((up != null) && (down == null) && (nl == null) &&
-            ( right != null) && (right.getInst_type() == 1) && (right.getInst_up() == null) &&
+            ( right != null) && (right.getInst_type() == (int)LLData.inst.startbranch) && (right.getInst_up() == null) &&
             ( right.getInst_left() != null) && (right.getInst_down() != null))
         {
                 //  A
@@ -1564,7 +1560,7 @@ unsafe partial class Module1
 
 
         // if we delete something return to.
-        if (inst.getInst_type() == 1)
+        if (inst.getInst_type() == (int)LLData.inst.startbranch)
         {
             // Type 1 falls back to the rung's first instruction when no cursor target came back,
             // turns the redraw flag on and returns without setting the screen cursor, which the
@@ -1581,7 +1577,7 @@ unsafe partial class Module1
         }//if()
 
 
-        if (inst.getInst_type() == 2)
+        if (inst.getInst_type() == (int)LLData.inst.endbranch)
         {
             // Type 2 uses the shape-based removal and puts the cursor on its result.
             next_inst = bottom_up_return_compress(inst);
@@ -1650,11 +1646,8 @@ unsafe partial class Module1
     internal static Int32 getCurRungNumber()
     {
 
-        Int32 num;
-
         // A comment rung gives -1, the number link_new_rung gave it.
-        num = LLData.pLLData.theScreen.getCur_rung().getRung_num();
-        return (num);
+        return LLData.pLLData.theScreen.getCur_rung().getRung_num();
     }//getCurRungNumber()
 
 
@@ -1681,7 +1674,7 @@ unsafe partial class Module1
 
 
             // Columns can be below this inst as well.
-            if (inst.getInst_type() == 1)
+            if (inst.getInst_type() == clsInstruction.INST_SERIES)
                 delete_untouched_outputs(inst.getInst_down(), deleted);
         }//else
 
@@ -1719,8 +1712,7 @@ unsafe partial class Module1
         if ( inst.hasInstValRec(0) && inst.getInstValRec(0).hasArrayName())
         {
             // We are currently editing an array element.
-            Boolean canc = AL2Const1.TRUE;
-            return (canc);
+            return AL2Const1.TRUE;
         }//if()
 
 
@@ -1733,10 +1725,10 @@ unsafe partial class Module1
         {
             // Otherwise the screen's current instruction is deleted; whether it is a box
             // instruction is read first, because it is freed by the deletion.
-            Boolean type = LLData.pLLData.theScreen.getCur_inst().isBoxInst();
+            Boolean wasBoxInst = LLData.pLLData.theScreen.getCur_inst().isBoxInst();
             LLData.pLLData.theScreen.setCur_inst( delete_inst( LLData.pLLData.theScreen.getCur_inst()));
 
-            if (type == AL2Const1.TRUE)
+            if (wasBoxInst == AL2Const1.TRUE)
             {
                 // Column and row values are set up again only while the rung still has
                 // instructions.
@@ -1790,7 +1782,7 @@ unsafe partial class Module1
 
         // A type 1 instruction goes to the bottom of its down chain and continues only from the
         // right side of the bottom instruction.
-        if (inst.getInst_type() == 1)
+        if (inst.getInst_type() == (int)LLData.inst.startbranch)
         {
             if (inst.getInst_down() != null)
             {
@@ -1832,7 +1824,7 @@ unsafe partial class Module1
         }//if()
 
 
-        else if (inst.getInst_type() == 2)
+        else if (inst.getInst_type() == (int)LLData.inst.endbranch)
         {
             // Go to the bottom and check the whole column.
             if (inst.getInst_down() != null)

@@ -120,7 +120,7 @@ internal partial class Module1
 			{
 				CleanupModule(support, null);
 			}
-			aza(GetHandleString((k*)support), (Exception)null);
+			aza(GetHandleString((k*)support), null);
 		}
 	}
 
@@ -160,23 +160,19 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal static unsafe k* SetHandleString(k* handle, string t)
 	{
-		k* result;
 		IntPtr intPtr = new IntPtr(*(int*)handle);
 		GCHandle gchandle = (GCHandle)intPtr;
 		// The string is reachable through the handle until FreeHandle, so the unmanaged block can
 		// keep it without pinning.
 		gchandle.Target = t;
-		result = handle;
-		return result;
+		return handle;
 	}
 
 	internal static unsafe string GetHandleString(k* handle)
 	{
-		string result;
 		IntPtr intPtr = new IntPtr(*(int*)handle);
 		GCHandle gchandle = (GCHandle)intPtr;
-		result = (string)gchandle.Target;
-		return result;
+		return (string)gchandle.Target;
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
@@ -298,7 +294,6 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
 	{
-		bool flag = true;
 		int result;
 		delegate*<void> func2 = null;
 		if (func == null)
@@ -307,7 +302,7 @@ internal partial class Module1
 		}
 		else
 		{
-			if (TryEnterLock() == flag)
+			if (TryEnterLock())
 			{
 				try
 				{
@@ -400,11 +395,9 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal static unsafe int _initatexit_m()
 	{
-		bool flag = true;
 		Debug.Assert(AppDomain.CurrentDomain.IsDefaultAppDomain(), "This function must be called in the default domain");
 		int num = 0;
-		int result;
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
 			// 128 bytes hold 32 four-byte slots, which matches the starting capacity of 32 and an
 			// empty list where begin equals end.
@@ -414,26 +407,22 @@ internal partial class Module1
 			fx = 32u;
 			num = 1;
 		}
-		result = num;
-		return result;
+		return num;
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
 	internal static unsafe int _initatexit_app_domain()
 	{
-		bool flag = true;
-		int result;
 		// Same setup as _initatexit_m for the app-domain list; this one returns 1 even when the
 		// lock is not created.
-		if (InitializeLock() == flag)
+		if (InitializeLock())
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(intPtr.ToPointer());
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32u;
 		}
-		result = 1;
-		return result;
+		return 1;
 	}
 
 	[System.Diagnostics.DebuggerStepThrough]
@@ -445,12 +434,10 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal static unsafe delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
 	{
-		ModuleHandle moduleHandle = GetThisModuleHandle();
 		// The pointer value is read as a metadata token of this module, and the result is the
 		// native entry point of that method.
-		RuntimeMethodHandle runtimeMethodHandle = moduleHandle.ResolveMethodHandle((int)(void*)methodToken);
-		IntPtr functionPointer = runtimeMethodHandle.GetFunctionPointer();
-		return (delegate*<void*>)functionPointer.ToPointer();
+		RuntimeMethodHandle runtimeMethodHandle = GetThisModuleHandle().ResolveMethodHandle((int)(void*)methodToken);
+		return (delegate*<void*>)runtimeMethodHandle.GetFunctionPointer().ToPointer();
 	}
 
 	/// <summary>
@@ -471,13 +458,13 @@ internal partial class Module1
 		}
 		while (inst.getInst_right() != null)
 		{
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				FindDownBranchLength(inst, start_col, dn_bra_len);
 			}
 			inst = inst.getInst_right();
 		}
-		if (inst.getInst_type() == 1)
+		if (inst.getInst_type() == clsInstruction.INST_SERIES)
 		{
 			FindDownBranchLength(inst, start_col, dn_bra_len);
 		}
@@ -486,7 +473,7 @@ internal partial class Module1
 		{
 			return;
 		}
-		if (inst.getInst_type() == 2 && inst.getInst_up() != null)
+		if (inst.getInst_type() == (int)LLData.inst.endbranch && inst.getInst_up() != null)
 		{
 			return;
 		}
@@ -504,9 +491,9 @@ internal partial class Module1
 			}
 		}
 		int num2 = inst.getInst_col() + num + 2 - start_col;
-		if (num2 > *(int*)dn_bra_len)
+		if (num2 > *dn_bra_len)
 		{
-			*(int*)dn_bra_len = num2;
+			*dn_bra_len = num2;
 		}
 	}
 
@@ -523,7 +510,7 @@ internal partial class Module1
 			if (inst.isBranchInst())
 			{
 				inst.setInst_col(screen_col);
-				if (inst.getInst_type() == 1)
+				if (inst.getInst_type() == clsInstruction.INST_SERIES)
 				{
 					SetBranchColumns(inst.getInst_down(), screen_col);
 				}
@@ -560,7 +547,7 @@ internal partial class Module1
 		}
 		inst.setInst_col(inst.getInst_col() + add_col);
 		ShiftColumns(inst.getInst_right(), add_col);
-		if (inst.getInst_type() == 1)
+		if (inst.getInst_type() == clsInstruction.INST_SERIES)
 		{
 			ShiftColumns(inst.getInst_down(), add_col);
 		}
@@ -573,7 +560,7 @@ internal partial class Module1
 		bool result = false;
 		for (hTi = inst.getInst_up(); hTi != null; hTi = hTi.getInst_up())
 		{
-			if (inst.getInst_type() == 2 && hTi != null)
+			if (inst.getInst_type() == (int)LLData.inst.endbranch && hTi != null)
 			{
 				int num = inst.getInst_col() - hTi.getInst_col();
 				// A pair that is already aligned ends the walk at once and returns false.
@@ -646,20 +633,20 @@ internal partial class Module1
 	{
 		while (inst != null)
 		{
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				find_greatest_first_col(inst.getInst_down(), last_start_col, len);
 			}
 			if (inst.getInst_right() == null)
 			{
-				if (inst.getInst_col() > *(int*)last_start_col)
+				if (inst.getInst_col() > *last_start_col)
 				{
-					*(int*)last_start_col = inst.getInst_col();
+					*last_start_col = inst.getInst_col();
 				}
 				int num = inst.getInst_colwidth();
-				if (num > *(int*)len)
+				if (num > *len)
 				{
-					*(int*)len = num;
+					*len = num;
 				}
 			}
 			inst = inst.getInst_right();
@@ -674,7 +661,7 @@ internal partial class Module1
 	{
 		while (inst != null)
 		{
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				adjust_output_cols(inst.getInst_down(), last_col);
 			}
@@ -714,7 +701,7 @@ internal partial class Module1
 			rung.setRung_rowcnt(num);
 		}
 		SetInstructionRows(rung, inst.getInst_right(), screen_row);
-		if (inst.getInst_type() == 1)
+		if (inst.getInst_type() == clsInstruction.INST_SERIES)
 		{
 			SetInstructionRows(rung, inst.getInst_down(), screen_row);
 		}
@@ -734,7 +721,7 @@ internal partial class Module1
 		}
 		else
 		{
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == (int)LLData.inst.startbranch)
 			{
 				if (inst.getInst_down() != null)
 				{
@@ -744,9 +731,9 @@ internal partial class Module1
 					while (inst.getInst_down() != null)
 					{
 						inst = inst.getInst_down();
-						if (inst.getInst_level() > *(int*)max_level)
+						if (inst.getInst_level() > *max_level)
 						{
-							*(int*)max_level = inst.getInst_level();
+							*max_level = inst.getInst_level();
 						}
 					}
 					while (inst != hTi)
@@ -765,16 +752,16 @@ internal partial class Module1
 					result = FindDownConnection(inst.getInst_right(), dn_con, max_level);
 				}
 			}
-			else if (inst.getInst_type() == 2)
+			else if (inst.getInst_type() == (int)LLData.inst.endbranch)
 			{
 				if (inst.getInst_down() != null)
 				{
 					while (inst.getInst_down() != null)
 					{
 						inst = inst.getInst_down();
-						if (inst.getInst_level() > *(int*)max_level)
+						if (inst.getInst_level() > *max_level)
 						{
-							*(int*)max_level = inst.getInst_level();
+							*max_level = inst.getInst_level();
 						}
 					}
 					result = FindDownConnection(inst.getInst_right(), dn_con, max_level);
@@ -840,7 +827,7 @@ internal partial class Module1
 	{
 		while (inst != null)
 		{
-			if (inst.getInst_type() == 1 && inst.getInst_down() != null && inst.getInst_down().getInst_level() <= level)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES && inst.getInst_down() != null && inst.getInst_down().getInst_level() <= level)
 			{
 				RaiseLevels(inst.getInst_down(), level + 1);
 			}
@@ -853,11 +840,11 @@ internal partial class Module1
 	{
 		while (inst != null)
 		{
-			if (inst.getInst_type() == 2 && inst.getInst_up() != null)
+			if (inst.getInst_type() == (int)LLData.inst.endbranch && inst.getInst_up() != null)
 			{
 				AdjustLevelBelowUp(inst, adjusted);
 			}
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				AdjustBranchLevels(inst.getInst_down(), adjusted);
 			}
@@ -874,7 +861,7 @@ internal partial class Module1
 	{
 		while (inst != null)
 		{
-			if (inst.getInst_type() == 1 && inst.getInst_level() > 1 && inst.getInst_right() == null)
+			if (inst.getInst_type() == (int)LLData.inst.startbranch && inst.getInst_level() > 1 && inst.getInst_right() == null)
 			{
 				open_inst = inst;
 				break;
@@ -884,7 +871,7 @@ internal partial class Module1
 				open_inst = inst;
 				break;
 			}
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				find_open_branch(inst.getInst_down(), ref open_inst);
 			}
@@ -901,7 +888,7 @@ internal partial class Module1
 		while (inst != null)
 		{
 			inst.setInst_level(level);
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				SetLevels(inst.getInst_down(), level + 1);
 			}
@@ -924,7 +911,7 @@ internal partial class Module1
 		while (inst != null)
 		{
 			inst.setInst_level(level);
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				RaiseLevels(inst.getInst_down(), level + 1);
 			}
@@ -967,11 +954,11 @@ internal partial class Module1
 		}
 		while (hTi != null)
 		{
-			if (hTi.getInst_type() == 2 && hTi.getInst_up() != null)
+			if (hTi.getInst_type() == (int)LLData.inst.endbranch && hTi.getInst_up() != null)
 			{
 				AdjustLevelBelowUp(hTi, adjusted);
 			}
-			if (hTi.getInst_type() == 1)
+			if (hTi.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				AdjustLevelsFromRight(hTi.getInst_down(), adjusted);
 			}
@@ -995,14 +982,14 @@ internal partial class Module1
 			{
 				num2++;
 			}
-			if (num2 > *(int*)max_level)
+			if (num2 > *max_level)
 			{
-				*(int*)max_level = num2;
+				*max_level = num2;
 			}
 		}
-		else if (inst.getInst_level() > *(int*)max_level)
+		else if (inst.getInst_level() > *max_level)
 		{
-			*(int*)max_level = inst.getInst_level();
+			*max_level = inst.getInst_level();
 		}
 		FindMaxLevel(inst.getInst_right(), max_level);
 		clsInstruction hTi = inst.getInst_up();
@@ -1011,17 +998,17 @@ internal partial class Module1
 		// matter which leg inst is on.
 		for (clsInstruction hTi2 = inst.getInst_down(); hTi2 != null; hTi2 = hTi2.getInst_down())
 		{
-			if (hTi2.getInst_level() > *(int*)max_level)
+			if (hTi2.getInst_level() > *max_level)
 			{
-				*(int*)max_level = hTi2.getInst_level();
+				*max_level = hTi2.getInst_level();
 			}
 			FindMaxLevel(hTi2.getInst_right(), max_level);
 		}
 		while (hTi != null)
 		{
-			if (hTi.getInst_level() > *(int*)max_level)
+			if (hTi.getInst_level() > *max_level)
 			{
-				*(int*)max_level = hTi.getInst_level();
+				*max_level = hTi.getInst_level();
 			}
 			FindMaxLevel(hTi.getInst_right(), max_level);
 			hTi = hTi.getInst_up();
@@ -1036,7 +1023,7 @@ internal partial class Module1
 			{
 				aqo(inst, adjusted);
 			}
-			if (inst.getInst_type() == 1)
+			if (inst.getInst_type() == clsInstruction.INST_SERIES)
 			{
 				AdjustOutputs(inst.getInst_down(), adjusted);
 			}
@@ -1061,7 +1048,7 @@ internal partial class Module1
 			// For a type-2 instruction with a lower leg, any row above that leg's row counts,
 			// which covers the vertical link; otherwise the row must fall within rowheight - 1
 			// rows.
-			if (inst.getInst_type() != 2 || inst.getInst_down() == null || row >= inst.getInst_down().getInst_row())
+			if (inst.getInst_type() != (int)LLData.inst.endbranch || inst.getInst_down() == null || row >= inst.getInst_down().getInst_row())
 			{
 				if (row > num + (inst.getInst_rowheight() - 2))
 				{
@@ -1104,12 +1091,12 @@ internal partial class Module1
 	/// </summary>
 	internal static rung_rec FindRungAtRow(int row)
 	{
-		rung_rec beginRung = null;
-		beginRung = LLData.pLLData.theScreen.getTop_rung();
-		while (beginRung != null && beginRung != LLData.pLLData.end_Rung)
+		rung_rec rung = null;
+		rung = LLData.pLLData.theScreen.getTop_rung();
+		while (rung != null && rung != LLData.pLLData.end_Rung)
 		{
-			int num = beginRung.getRung_row();
-			if (beginRung != LLData.pLLData.begin_Rung)
+			int num = rung.getRung_row();
+			if (rung != LLData.pLLData.begin_Rung)
 			{
 				// Rungs are laid out in screen order, so once a rung starts below row, no later
 				// rung can match.
@@ -1117,29 +1104,29 @@ internal partial class Module1
 				{
 					break;
 				}
-				if (beginRung.isCommentRung())
+				if (rung.isCommentRung())
 				{
 					if (num == row)
 					{
-						return beginRung;
+						return rung;
 					}
 				}
-				else if (num + beginRung.getRung_rowcnt() - 1 >= row)
+				else if (num + rung.getRung_rowcnt() - 1 >= row)
 				{
-					return beginRung;
+					return rung;
 				}
 			}
-			if (beginRung == LLData.pLLData.theScreen.getBottom_rung())
+			if (rung == LLData.pLLData.theScreen.getBottom_rung())
 			{
 				// Past the bottom rung, the rung after it is drawn cut off down to the last row.
-				beginRung = beginRung.getNext_rung();
-				if (beginRung != LLData.pLLData.end_Rung && row <= getNumDisplayRows())
+				rung = rung.getNext_rung();
+				if (rung != LLData.pLLData.end_Rung && row <= getNumDisplayRows())
 				{
-					return beginRung;
+					return rung;
 				}
 				break;
 			}
-			beginRung = beginRung.getNext_rung();
+			rung = rung.getNext_rung();
 		}
 		return null;
 	}
@@ -1154,7 +1141,7 @@ internal partial class Module1
 		{
 			// rung stays set even when no instruction is hit, so callers can still use the rung on
 			// a false result.
-			inst = (clsInstruction)aqs(rung.getRung_firstinst(), col, row, foundExactLocation);
+			inst = aqs(rung.getRung_firstinst(), col, row, foundExactLocation);
 		}
 		bool result;
 		if (inst != null)
@@ -1257,43 +1244,37 @@ internal partial class Module1
 	internal static unsafe int wmemcpy_s(char* _S1, uint _N1, char* _S2, uint _N)
 	{
 		// Counts are given in chars and doubled into bytes, since each char is two bytes.
-		int result = memcpy_s(_S1, _N1 * 2u, _S2, _N * 2u);
-		return result;
+		return memcpy_s(_S1, _N1 * 2u, _S2, _N * 2u);
 	}
 
 	internal static unsafe sbyte* strchr(sbyte* _Str, int _Ch)
 	{
-		sbyte* result = azs(_Str, _Ch);
-		return result;
+		return azs(_Str, _Ch);
 	}
 
 	internal static unsafe int GetTime(int* _Time)
 	{
 		// _time32 returns the current time in seconds and also stores it through _Time when that
 		// pointer is not null.
-		int result = _time32(_Time);
-		return result;
+		return _time32(_Time);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool LLisSimplex()
 	{
-		bool result = ni;
-		return result;
+		return ni;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool LLisRedundant()
 	{
-		bool result = nh;
-		return result;
+		return nh;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool LLisFaultTolerant()
 	{
-		bool result = ng;
-		return result;
+		return ng;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1313,8 +1294,7 @@ internal partial class Module1
 
 	internal static uint MonRev()
 	{
-		uint result = mz;
-		return result;
+		return mz;
 	}
 
 	internal static void setMonRev(uint rev)
@@ -1324,8 +1304,7 @@ internal partial class Module1
 
 	internal static uint LoadRev()
 	{
-		uint result = na;
-		return result;
+		return na;
 	}
 
 	internal static void setLoadRev(uint rev)

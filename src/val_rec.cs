@@ -26,7 +26,7 @@ public class val_rec
 
 	public val_rec()
 	{
-		array_type = 0;
+		array_type = (byte)Program.Ladder.ArrayData.Noarray;
 		array_index = 0;
 		md_type = 0;
 		ArrayName = null;
@@ -34,7 +34,7 @@ public class val_rec
 		bUseDisplayName = false;
 		MoeName = null;
 		SuffixStr = null;
-		set = 0;
+		set = (int)Program.Ladder.ValRec.Clear;
 		used = false;
 		dn_index = -1;
 		dn_mov_next = null;
