@@ -1,8 +1,8 @@
 /*
- * Shows the controller's monitor revision and the status and revision of two control programs, and
- * lets the user load, run or stop each one. Update_AB_Dlg is the single refresh path: it asks
- * Module1 to re-read the controller state, then sets labels, button enablement and captions from
- * Module1's shared status fields. Every button handler follows the same order: it disables the
+ * Shows the monitor revision of the ladder being edited and the status and revision of two control
+ * programs, and lets the user load, run or stop each one. Update_AB_Dlg is the single refresh path:
+ * it asks Module1 to re-read the controller state, then sets labels, button enablement and captions
+ * from Module1's shared status fields. Every button handler follows the same order: it disables the
  * relevant buttons, shows a progress message, calls Module1, waits one second, refreshes through
  * Update_AB_Dlg, and then notifies the main form. Permission checks run last in each refresh, so
  * they can only disable buttons, never enable them.

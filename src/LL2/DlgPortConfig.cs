@@ -105,7 +105,7 @@ namespace LL2
             // not parsed.
             if ((this.tbRemoteIPAddr.Text == "") || (this.tbRemoteIPAddr.Text == "0.0.0.0"))
             {
-                this.errorProvider.SetError((Control)this.tbRemoteIPAddr, "Must specify a valid nnn.nnn.nnn.nnn IP Address");
+                this.errorProvider.SetError(this.tbRemoteIPAddr, "Must specify a valid nnn.nnn.nnn.nnn IP Address");
                 flag = true;
             }
             try
@@ -119,7 +119,7 @@ namespace LL2
                 }
                 else
                 {
-                    this.errorProvider.SetError((Control)this.tbPortNum, "Must be a non-zero 16-bit unsigned integer value");
+                    this.errorProvider.SetError(this.tbPortNum, "Must be a non-zero 16-bit unsigned integer value");
                     flag = true;
                 }
             }
@@ -228,211 +228,91 @@ namespace LL2
             this.buttonHelp = new Button();
             ((ISupportInitialize)this.errorProvider).BeginInit();
             base.SuspendLayout();
-            Point point = new Point {
-                X = 0x1b,
-                Y = 200
-            };
-            this.buttonOK.Location = point;
+            this.buttonOK.Location = new Point(0x1b, 200);
             this.buttonOK.Name = "buttonOK";
-            Size size = new Size {
-                Width = 60,
-                Height = 30
-            };
-            this.buttonOK.Size = size;
+            this.buttonOK.Size = new Size(60, 30);
             this.buttonOK.TabIndex = 0;
             this.buttonOK.Text = "OK";
             this.buttonOK.UseVisualStyleBackColor = true;
             this.buttonOK.Click += new EventHandler(this.buttonOK_Click);
             this.buttonCancel.DialogResult = DialogResult.Cancel;
-            Point point2 = new Point {
-                X = 0x71,
-                Y = 200
-            };
-            this.buttonCancel.Location = point2;
+            this.buttonCancel.Location = new Point(0x71, 200);
             this.buttonCancel.Name = "buttonCancel";
-            Size size2 = new Size {
-                Width = 60,
-                Height = 30
-            };
-            this.buttonCancel.Size = size2;
+            this.buttonCancel.Size = new Size(60, 30);
             this.buttonCancel.TabIndex = 1;
             this.buttonCancel.Text = "Cancel";
             this.buttonCancel.UseVisualStyleBackColor = true;
             this.label1.AutoSize = true;
-            Point point3 = new Point {
-                X = 1,
-                Y = 7
-            };
-            this.label1.Location = point3;
+            this.label1.Location = new Point(1, 7);
             this.label1.Name = "label1";
-            Size size3 = new Size {
-                Width = 0x7f,
-                Height = 13
-            };
-            this.label1.Size = size3;
+            this.label1.Size = new Size(0x7f, 13);
             this.label1.TabIndex = 2;
             this.label1.Text = "Application Time Stamp:  ";
             this.lblAppTimeStamp.AutoSize = true;
-            Point point4 = new Point {
-                X = 0x7e,
-                Y = 7
-            };
-            this.lblAppTimeStamp.Location = point4;
+            this.lblAppTimeStamp.Location = new Point(0x7e, 7);
             this.lblAppTimeStamp.Name = "lblAppTimeStamp";
-            Size size4 = new Size {
-                Width = 15,
-                Height = 13
-            };
-            this.lblAppTimeStamp.Size = size4;
+            this.lblAppTimeStamp.Size = new Size(15, 13);
             this.lblAppTimeStamp.TabIndex = 3;
             this.lblAppTimeStamp.Text = "ts";
-            Point point5 = new Point {
-                X = 0x8d,
-                Y = 0x25
-            };
-            this.tbRemoteIPAddr.Location = point5;
+            this.tbRemoteIPAddr.Location = new Point(0x8d, 0x25);
             this.tbRemoteIPAddr.Name = "tbRemoteIPAddr";
-            Size size5 = new Size {
-                Width = 0x5d,
-                Height = 20
-            };
-            this.tbRemoteIPAddr.Size = size5;
+            this.tbRemoteIPAddr.Size = new Size(0x5d, 20);
             this.tbRemoteIPAddr.TabIndex = 4;
             this.tbRemoteIPAddr.Text = "0.0.0.0";
-            Point point6 = new Point {
-                X = 0x8d,
-                Y = 0x4c
-            };
-            this.tbPortNum.Location = point6;
+            this.tbPortNum.Location = new Point(0x8d, 0x4c);
             this.tbPortNum.Name = "tbPortNum";
-            Size size6 = new Size {
-                Width = 0x5d,
-                Height = 20
-            };
-            this.tbPortNum.Size = size6;
+            this.tbPortNum.Size = new Size(0x5d, 20);
             this.tbPortNum.TabIndex = 5;
             this.tbPortNum.Text = "0";
             this.label2.AutoSize = true;
-            Point point7 = new Point {
-                X = 0x2a,
-                Y = 40
-            };
-            this.label2.Location = point7;
+            this.label2.Location = new Point(0x2a, 40);
             this.label2.Name = "label2";
-            Size size7 = new Size {
-                Width = 0x62,
-                Height = 13
-            };
-            this.label2.Size = size7;
+            this.label2.Size = new Size(0x62, 13);
             this.label2.TabIndex = 6;
             this.label2.Text = "Remote IP Address";
             this.label2.TextAlign = ContentAlignment.MiddleRight;
             this.label3.AutoSize = true;
-            Point point8 = new Point {
-                X = 0x23,
-                Y = 0x4f
-            };
-            this.label3.Location = point8;
+            this.label3.Location = new Point(0x23, 0x4f);
             this.label3.Name = "label3";
-            Size size8 = new Size {
-                Width = 0x6a,
-                Height = 13
-            };
-            this.label3.Size = size8;
+            this.label3.Size = new Size(0x6a, 13);
             this.label3.TabIndex = 7;
             this.label3.Text = "Remote Port Number";
             this.label4.AutoSize = true;
-            Point point9 = new Point {
-                X = 0x76,
-                Y = 0x3a
-            };
-            this.label4.Location = point9;
+            this.label4.Location = new Point(0x76, 0x3a);
             this.label4.Name = "label4";
-            Size size9 = new Size {
-                Width = 0x70,
-                Height = 13
-            };
-            this.label4.Size = size9;
+            this.label4.Size = new Size(0x70, 13);
             this.label4.TabIndex = 8;
             this.label4.Text = "e.g.  nnn.nnn.nnn.nnn";
             this.label5.AutoSize = true;
-            Point point10 = new Point {
-                X = 0x76,
-                Y = 0x63
-            };
-            this.label5.Location = point10;
+            this.label5.Location = new Point(0x76, 0x63);
             this.label5.Name = "label5";
-            Size size10 = new Size {
-                Width = 0x67,
-                Height = 13
-            };
-            this.label5.Size = size10;
+            this.label5.Size = new Size(0x67, 13);
             this.label5.TabIndex = 9;
             this.label5.Text = "e.g.   (1024 - 65535)";
             this.errorProvider.ContainerControl = this;
             this.label6.AutoSize = true;
-            Point point11 = new Point {
-                X = 0x59,
-                Y = 0x87
-            };
-            this.label6.Location = point11;
+            this.label6.Location = new Point(0x59, 0x87);
             this.label6.Name = "label6";
-            Size size11 = new Size {
-                Width = 0x60,
-                Height = 13
-            };
-            this.label6.Size = size11;
+            this.label6.Size = new Size(0x60, 13);
             this.label6.TabIndex = 10;
             this.label6.Text = "TimeOut (seconds)";
-            Point point12 = new Point {
-                X = 0xba,
-                Y = 0x84
-            };
-            this.tbTimeOut.Location = point12;
+            this.tbTimeOut.Location = new Point(0xba, 0x84);
             this.tbTimeOut.Name = "tbTimeOut";
-            Size size12 = new Size {
-                Width = 0x30,
-                Height = 20
-            };
-            this.tbTimeOut.Size = size12;
+            this.tbTimeOut.Size = new Size(0x30, 20);
             this.tbTimeOut.TabIndex = 11;
             this.label7.AutoSize = true;
-            Point point13 = new Point {
-                X = 0x65,
-                Y = 0xa1
-            };
-            this.label7.Location = point13;
+            this.label7.Location = new Point(0x65, 0xa1);
             this.label7.Name = "label7";
-            Size size13 = new Size {
-                Width = 0x53,
-                Height = 13
-            };
-            this.label7.Size = size13;
+            this.label7.Size = new Size(0x53, 13);
             this.label7.TabIndex = 12;
             this.label7.Text = "Request Retries";
-            Point point14 = new Point {
-                X = 0xba,
-                Y = 0x9e
-            };
-            this.tbReqRetries.Location = point14;
+            this.tbReqRetries.Location = new Point(0xba, 0x9e);
             this.tbReqRetries.Name = "tbReqRetries";
-            Size size14 = new Size {
-                Width = 0x30,
-                Height = 20
-            };
-            this.tbReqRetries.Size = size14;
+            this.tbReqRetries.Size = new Size(0x30, 20);
             this.tbReqRetries.TabIndex = 13;
-            Point point15 = new Point {
-                X = 0xca,
-                Y = 200
-            };
-            this.buttonHelp.Location = point15;
+            this.buttonHelp.Location = new Point(0xca, 200);
             this.buttonHelp.Name = "buttonHelp";
-            Size size15 = new Size {
-                Width = 0x3c,
-                Height = 30
-            };
-            this.buttonHelp.Size = size15;
+            this.buttonHelp.Size = new Size(0x3c, 30);
             this.buttonHelp.TabIndex = 14;
             this.buttonHelp.Text = "Help";
             this.buttonHelp.UseVisualStyleBackColor = true;
@@ -441,11 +321,7 @@ namespace LL2
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = this.buttonCancel;
-            Size size16 = new Size {
-                Width = 0x124,
-                Height = 0xf8
-            };
-            this.ClientSize = size16;
+            this.ClientSize = new Size(0x124, 0xf8);
             this.Controls.Add(this.buttonHelp);
             this.Controls.Add(this.tbReqRetries);
             this.Controls.Add(this.label7);
@@ -475,20 +351,17 @@ namespace LL2
 
         public uint getPortNumber()
         {
-            uint num;
-            return (uint) (num = this.portnum);
+            return this.portnum;
         }
 
         public int getPortTimeOut()
         {
-            int num;
-            return (int) (num = this.timeout);
+            return this.timeout;
         }
 
         public int getReqRetries()
         {
-            int num;
-            return (int) (num = this.reqRetries);
+            return this.reqRetries;
         }
 
         /// <summary>
@@ -496,8 +369,7 @@ namespace LL2
         /// </summary>
         public string getRemoteIPAddr()
         {
-            string str;
-            return (string) (str = this.tbRemoteIPAddr.Text);
+            return this.tbRemoteIPAddr.Text;
         }
 
         public void setControlApplicationTimeStampLabel(string ts)

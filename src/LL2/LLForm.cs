@@ -208,11 +208,7 @@ namespace LL2
             ToolStripMenuItem help = this.AddMenu(this.menuStrip.Items, "&Help");
             this.AddItem(help, "&Help Topics", Keys.F1, delegate (object sender, EventArgs e) { Help.ShowHelp(this, this.llHelpProvider.HelpNamespace); });
 
-            Size size = new Size {
-                Width = (int)(this.cellWidth * 80) + this.vScrollBar.Width + 2,
-                Height = (int)(this.cellHeight * 30) + 50
-            };
-            this.ClientSize = size;
+            this.ClientSize = new Size((int)(this.cellWidth * 80) + this.vScrollBar.Width + 2, (int)(this.cellHeight * 30) + 50);
             this.Controls.Add(this.screenBox);
             this.Controls.Add(this.vScrollBar);
             this.Controls.Add(this.statusStrip);
@@ -224,11 +220,7 @@ namespace LL2
             this.FormClosing += new FormClosingEventHandler(this.LLForm_FormClosing);
             base.ResumeLayout(false);
             base.PerformLayout();
-            Size min = new Size {
-                Width = this.Width - this.screenBox.Width + (int)(this.cellWidth * Module1.getMIN_FORM_COLUMNS()) + 1,
-                Height = this.Height - this.screenBox.Height + (int)(this.cellHeight * Module1.getMIN_FORM_LINES()) + 1
-            };
-            this.MinimumSize = min;
+            this.MinimumSize = new Size(this.Width - this.screenBox.Width + (int)(this.cellWidth * Module1.getMIN_FORM_COLUMNS()) + 1, this.Height - this.screenBox.Height + (int)(this.cellHeight * Module1.getMIN_FORM_LINES()) + 1);
         }
 
         private ToolStripMenuItem AddMenu(ToolStripItemCollection items, string text)
@@ -267,7 +259,7 @@ namespace LL2
         /// </summary>
         private static readonly string[] instGroups = { "&Contacts and Outputs", "&Timers and Counters", "&Math", "&Bitwise", "C&ompare", "Mo&ve and Shift" };
         private static readonly int[][] instGroupTypes = {
-            new int[] { 3, 4, 5, 6, 7, 8 }, new int[] { 9, 10, 11, 12, 13, 14 }, new int[] { 15, 16, 17, 18, 19, 20, 21 },
+            new int[] { 3, 4, 5, 6, 7, 8 }, new int[] { InstrTyp.TRUE_TIMER, InstrTyp.FALSE_TIMER, InstrTyp.ACCUM_TIMER, InstrTyp.COUNT_UP, InstrTyp.COUNT_DOWN, InstrTyp.RESET }, new int[] { InstrTyp.ADD, InstrTyp.SUBTRACT, InstrTyp.MULTIPLY, InstrTyp.DIVIDE, InstrTyp.NEGATE, InstrTyp.SQUARE_ROOT, InstrTyp.CLEAR },
             new int[] { 22, 23, 24, 25 }, new int[] { 26, 27, 28, 29, 30, 31, 32, 35, 40, 41 }, new int[] { 33, 34, 36, 37, 38, 39 } };
 
         private void FillInstTypeMenu(ToolStripMenuItem menu, Func<int, bool> command)

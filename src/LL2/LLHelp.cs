@@ -41,10 +41,10 @@ namespace LL2
 
         // Instruction types 3 (NORM OPEN) to 41 (HSS) each have a section "Instruction<type>";
         // any other type opens the list of all instructions.
-        public static string InstructionReference(int instIndex)
+        public static string InstructionReference(int instType)
         {
-            if (instIndex >= 3 && instIndex <= (int)en_INST_TYPES.CHSS)
-                return "Instruction" + instIndex.ToString();
+            if (instType >= 3 && instType <= (int)en_INST_TYPES.CHSS)
+                return "Instruction" + instType.ToString();
             return "InstructionReference";
         }
 
