@@ -15,8 +15,8 @@ internal partial class Module1
     /// <summary>
     /// Sums the string as character pairs, the first of each pair weighted by 16, then writes the
     /// two's complement of that sum's low byte as two characters after the data and re-terminates.
-    /// The buffer needs room for three more bytes. An empty string returns 23 and leaves the buffer
-    /// untouched.
+    /// The buffer needs room for three more bytes. A string shorter than two characters returns 23
+    /// and leaves the buffer untouched.
     /// </summary>
     internal static unsafe ushort AppendHexChecksum(byte* szBuff)
     {
@@ -42,11 +42,9 @@ internal partial class Module1
                 {
                     break;
                 }
-                byte b = *ptr;
-                num2 = (ushort)(num2 + HexDigitToValue(b) * 16);
+                num2 = (ushort)(num2 + HexDigitToValue(*ptr) * 16);
                 ptr++;
-                byte b2 = *ptr;
-                num2 += HexDigitToValue(b2);
+                num2 += HexDigitToValue(*ptr);
                 ptr++;
             }
             // Negating makes data plus checksum add up to zero in the low byte, the test
@@ -94,11 +92,9 @@ internal partial class Module1
                 {
                     break;
                 }
-                byte b = *ptr;
-                num2 = (ushort)(num2 + HexDigitToValue(b) * 16);
+                num2 = (ushort)(num2 + HexDigitToValue(*ptr) * 16);
                 ptr++;
-                byte b2 = *ptr;
-                num2 += HexDigitToValue(b2);
+                num2 += HexDigitToValue(*ptr);
                 ptr++;
             }
             // Only the low byte is compared because the checksum was made from the low byte alone.
@@ -292,10 +288,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe uint TimeRecToSeconds(time_rec* pTimeVal)
     {
-        uint result;
-        uint num = *(byte*)pTimeVal * 31536000U + *(ushort*)((byte*)pTimeVal + 6) * 86400U + *((byte*)pTimeVal + 1) * 3600U + *((byte*)pTimeVal + 2) * 60U + *((byte*)pTimeVal + 3);
-        result = num;
-        return result;
+        return *(byte*)pTimeVal * 31536000U + *(ushort*)((byte*)pTimeVal + 6) * 86400U + *((byte*)pTimeVal + 1) * 3600U + *((byte*)pTimeVal + 2) * 60U + *((byte*)pTimeVal + 3);
     }
     /// <summary>
     /// Rewrites two zero-terminated lists of 8-byte entries in place. A list ends at the first
@@ -571,7 +564,7 @@ internal partial class Module1
         // the table is closed and counted.
         for (int i = 0; i <= numvals; i++)
         {
-            if (i < numvals && tbl[i].get_set() != 0)
+            if (i < numvals && tbl[i].get_set() != (int)Program.Ladder.ValRec.Clear)
             {
                 if (num2 == -1)
                 {
@@ -587,8 +580,7 @@ internal partial class Module1
                 num2 = -1;
             }
         }
-        int result = num;
-        return result;
+        return num;
     }
     /// <summary>
     /// Returns 0 unless LLisRedundant(). Otherwise it is a fixed 12 bytes plus the run cost of
@@ -645,7 +637,7 @@ internal partial class Module1
         nz = (uint)(*(int*)((byte*)ptr + 24));
         nm = (uint)(*(int*)((byte*)ptr + 28));
         nl = (uint)(*(int*)((byte*)ptr + 32));
-        setLoadRev((uint)(*(int*)((byte*)ptr + 36)));
+        setLoadRev((uint)(*(int*)((byte*)ptr + (int)AddrIdx.REV * 4)));
     }
     /// <summary>
     /// Writes the current bases and LoadRev() at the offsets SelectAddresses reads, so storing into
@@ -662,7 +654,7 @@ internal partial class Module1
         *(int*)((byte*)pAddresses + 24) = (int)nz;
         *(int*)((byte*)pAddresses + 28) = (int)nm;
         *(int*)((byte*)pAddresses + 32) = (int)nl;
-        *(int*)((byte*)pAddresses + 36) = (int)LoadRev();
+        *(int*)((byte*)pAddresses + (int)AddrIdx.REV * 4) = (int)LoadRev();
     }
     /// <summary>
     /// Scans from the end for the last record with an array name and returns its index plus one, or
@@ -678,8 +670,7 @@ internal partial class Module1
                 return (uint)(i + 1);
             }
         }
-        uint result = 0U;
-        return result;
+        return 0U;
     }
     internal static uint GetUsedConsICount()
     {
@@ -690,8 +681,7 @@ internal partial class Module1
                 return (uint)(i + 1);
             }
         }
-        uint result = 0U;
-        return result;
+        return 0U;
     }
     internal static uint GetUsedConsBCount()
     {
@@ -702,8 +692,7 @@ internal partial class Module1
                 return (uint)(i + 1);
             }
         }
-        uint result = 0U;
-        return result;
+        return 0U;
     }
     internal static uint GetUsedConsTCount()
     {
@@ -714,8 +703,7 @@ internal partial class Module1
                 return (uint)(i + 1);
             }
         }
-        uint result = 0U;
-        return result;
+        return 0U;
     }
     internal static uint GetUsedConsCCount()
     {
@@ -726,8 +714,7 @@ internal partial class Module1
                 return (uint)(i + 1);
             }
         }
-        uint result = 0U;
-        return result;
+        return 0U;
     }
     /// <summary>
     /// Visits every rung after begin_Rung, which is never passed itself, and hands each rung's
@@ -777,7 +764,7 @@ internal partial class Module1
         int type = inst.getInstValRec(iParam).get_array_type();
         switch (type)
         {
-            case 13:
+            case (int)Program.Ladder.ArrayData.Cons_r_array:
                 // When the constant is already at the cursor nothing is swapped, but the cursor
                 // still advances so the next constant lands in the following slot.
                 if (*GlobalRCurIndex != array_index)
@@ -791,7 +778,7 @@ internal partial class Module1
                 }
                 (*GlobalRCurIndex)++;
                 break;
-            case 14:
+            case (int)Program.Ladder.ArrayData.Cons_i_array:
                 if (*GlobalICurIndex != array_index)
                 {
                     int num2 = *(int*)((byte*)LLData.pLLData.cons_i_Vals + *GlobalICurIndex * 4);
@@ -801,7 +788,7 @@ internal partial class Module1
                 }
                 (*GlobalICurIndex)++;
                 break;
-            case 15:
+            case (int)Program.Ladder.ArrayData.Cons_b_array:
                 if (*GlobalBCurIndex != array_index)
                 {
                     int num3 = *(int*)((byte*)LLData.pLLData.cons_b_Vals + *GlobalBCurIndex * 4);
@@ -819,13 +806,11 @@ internal partial class Module1
     /// </summary>
     internal static int getDnMovCnt(int rg)
     {
-        int num = LLData.pLLData.theComp_dn_mov_cnt[rg];
-        return num;
+        return LLData.pLLData.theComp_dn_mov_cnt[rg];
     }
     internal static val_rec getDnMovRoot(int rg)
     {
-        val_rec result = LLData.pLLData.theComp_dn_mov_root[rg];
-        return result;
+        return LLData.pLLData.theComp_dn_mov_root[rg];
     }
     /// <summary>
     /// Resets slots 0 to 8: counts go to -1, and root and last to null. Every mr_b, mr_r and mr_i
@@ -874,47 +859,47 @@ internal partial class Module1
         for (int i = 0; i <= LLData.pLLData.mw_b_Cnt; i++)
         {
             LLData.pLLData.mw_b_ValRecs[i].set_used(false);
-            LLData.pLLData.mw_b_ValRecs[i].set_set(0);
+            LLData.pLLData.mw_b_ValRecs[i].set_set((int)Program.Ladder.ValRec.Clear);
         }
         for (int i = 0; i <= LLData.pLLData.mw_r_Cnt; i++)
         {
             LLData.pLLData.mw_r_ValRecs[i].set_used(false);
-            LLData.pLLData.mw_r_ValRecs[i].set_set(0);
+            LLData.pLLData.mw_r_ValRecs[i].set_set((int)Program.Ladder.ValRec.Clear);
         }
         for (int i = 0; i <= LLData.pLLData.mw_i_Cnt; i++)
         {
             LLData.pLLData.mw_i_ValRecs[i].set_used(false);
-            LLData.pLLData.mw_i_ValRecs[i].set_set(0);
+            LLData.pLLData.mw_i_ValRecs[i].set_set((int)Program.Ladder.ValRec.Clear);
             if (LLData.pLLData.mw_i_ValRecs[i].hasNextSuffixValRec())
             {
                 for (val_rec val_rec = LLData.pLLData.mw_i_ValRecs[i].getNextSuffixValRec(); val_rec != null; val_rec = val_rec.getNextSuffixValRec())
                 {
                     val_rec.set_used(false);
-                    val_rec.set_set(0);
+                    val_rec.set_set((int)Program.Ladder.ValRec.Clear);
                 }
             }
         }
         for (int i = 0; i < LLData.pLLData.ll_b_Cnt; i++)
         {
             LLData.pLLData.ll_b_ValRecs[i].set_used(false);
-            LLData.pLLData.ll_b_ValRecs[i].set_set(0);
+            LLData.pLLData.ll_b_ValRecs[i].set_set((int)Program.Ladder.ValRec.Clear);
         }
         for (int i = 0; i < LLData.pLLData.ll_r_Cnt; i++)
         {
             LLData.pLLData.ll_r_ValRecs[i].set_used(false);
-            LLData.pLLData.ll_r_ValRecs[i].set_set(0);
+            LLData.pLLData.ll_r_ValRecs[i].set_set((int)Program.Ladder.ValRec.Clear);
         }
         for (int i = 0; i < LLData.pLLData.ll_i_Cnt; i++)
         {
             val_rec val_rec2 = LLData.pLLData.ll_i_ValRecs[i];
             val_rec2.set_used(false);
-            val_rec2.set_set(0);
+            val_rec2.set_set((int)Program.Ladder.ValRec.Clear);
             if (val_rec2.hasNextSuffixValRec())
             {
                 for (val_rec val_rec = val_rec2.getNextSuffixValRec(); val_rec != null; val_rec = val_rec.getNextSuffixValRec())
                 {
                     val_rec.set_used(false);
-                    val_rec.set_set(0);
+                    val_rec.set_set((int)Program.Ladder.ValRec.Clear);
                 }
             }
         }
@@ -922,13 +907,13 @@ internal partial class Module1
         {
             val_rec val_rec2 = LLData.pLLData.ll_t_ValRecs[i];
             val_rec2.set_used(false);
-            val_rec2.set_set(0);
+            val_rec2.set_set((int)Program.Ladder.ValRec.Clear);
             if (val_rec2.hasNextSuffixValRec())
             {
                 for (val_rec val_rec = val_rec2.getNextSuffixValRec(); val_rec != null; val_rec = val_rec.getNextSuffixValRec())
                 {
                     val_rec.set_used(false);
-                    val_rec.set_set(0);
+                    val_rec.set_set((int)Program.Ladder.ValRec.Clear);
                 }
             }
         }
@@ -936,13 +921,13 @@ internal partial class Module1
         {
             val_rec val_rec2 = LLData.pLLData.ll_c_ValRecs[i];
             val_rec2.set_used(false);
-            val_rec2.set_set(0);
+            val_rec2.set_set((int)Program.Ladder.ValRec.Clear);
             if (val_rec2.hasNextSuffixValRec())
             {
                 for (val_rec val_rec = val_rec2.getNextSuffixValRec(); val_rec != null; val_rec = val_rec.getNextSuffixValRec())
                 {
                     val_rec.set_used(false);
-                    val_rec.set_set(0);
+                    val_rec.set_set((int)Program.Ladder.ValRec.Clear);
                 }
             }
         }
@@ -960,41 +945,39 @@ internal partial class Module1
             val_rec val_rec = LLData.pLLData.mw_b_ValRecs[i];
             // Set value 2 is reported as latched without an unlatch, and 3 as the reverse. Other
             // nonzero values are not reported.
-            if (val_rec.get_set() == 2 || val_rec.get_set() == 3)
+            if (val_rec.get_set() == (int)Program.Ladder.ValRec.Set || val_rec.get_set() == (int)Program.Ladder.ValRec.Unset)
             {
                 string text = "";
-                if (val_rec.get_set() == 2)
+                if (val_rec.get_set() == (int)Program.Ladder.ValRec.Set)
                 {
                     text = string.Format("{0} was latched but not unlatched!", val_rec.get_ArrayName());
                 }
-                if (val_rec.get_set() == 3)
+                if (val_rec.get_set() == (int)Program.Ladder.ValRec.Unset)
                 {
                     text = string.Format("{0} was unlatched but not latched!", val_rec.get_ArrayName());
                 }
                 Error_Message(text);
                 *pReturn = val_rec;
-                bool result = true;
-                return result;
+                return true;
             }
         }
         for (int i = 0; i < LLData.pLLData.ll_b_Cnt; i++)
         {
             val_rec val_rec = LLData.pLLData.ll_b_ValRecs[i];
-            if (val_rec.get_set() == 2 || val_rec.get_set() == 3)
+            if (val_rec.get_set() == (int)Program.Ladder.ValRec.Set || val_rec.get_set() == (int)Program.Ladder.ValRec.Unset)
             {
                 string text = "";
-                if (val_rec.get_set() == 2)
+                if (val_rec.get_set() == (int)Program.Ladder.ValRec.Set)
                 {
                     text = string.Format("{0} was latched but not unlatched!", val_rec.get_ArrayName());
                 }
-                if (val_rec.get_set() == 3)
+                if (val_rec.get_set() == (int)Program.Ladder.ValRec.Unset)
                 {
                     text = string.Format("{0} was unlatched but not latched!", val_rec.get_ArrayName());
                 }
                 Error_Message(text);
                 *pReturn = val_rec;
-                bool result = true;
-                return result;
+                return true;
             }
         }
         *pReturn = null;

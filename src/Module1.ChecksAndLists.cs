@@ -39,7 +39,7 @@ partial class Module1
         for (i = 1; i <= LLData.pLLData.mw_b_Cnt; i++)
         {
             val_rec = LLData.pLLData.mw_b_ValRecs[i];
-            if (val_rec.get_used() && val_rec.get_set() == 0)
+            if (val_rec.get_used() && val_rec.get_set() == (int)Program.Ladder.ValRec.Clear)
             {
                 return val_rec;
             }
@@ -47,7 +47,7 @@ partial class Module1
         for (i = 1; i <= LLData.pLLData.mw_r_Cnt; i++)
         {
             val_rec = LLData.pLLData.mw_r_ValRecs[i];
-            if (val_rec.get_used() && val_rec.get_set() == 0)
+            if (val_rec.get_used() && val_rec.get_set() == (int)Program.Ladder.ValRec.Clear)
             {
                 return val_rec;
             }
@@ -57,7 +57,7 @@ partial class Module1
             val_rec = LLData.pLLData.mw_i_ValRecs[i];
             // An int record with any nonzero set state is skipped whole, and so are its suffix
             // records.
-            if (val_rec.get_set() != 0)
+            if (val_rec.get_set() != (int)Program.Ladder.ValRec.Clear)
                 continue;
             // When an unset int record has suffix records, only the suffixes are tested and the
             // parent's own used flag is ignored; a record without suffixes is tested directly.
@@ -65,7 +65,7 @@ partial class Module1
             {
                 for (suffixRec = val_rec.getNextSuffixValRec(); suffixRec != null; suffixRec = suffixRec.getNextSuffixValRec())
                 {
-                    if (suffixRec.get_used() && suffixRec.get_set() == 0)
+                    if (suffixRec.get_used() && suffixRec.get_set() == (int)Program.Ladder.ValRec.Clear)
                     {
                         return suffixRec;
                     }
@@ -79,7 +79,7 @@ partial class Module1
         for (i = 0; i < LLData.pLLData.ll_b_Cnt; i++)
         {
             val_rec = LLData.pLLData.ll_b_ValRecs[i];
-            if (val_rec.get_used() && val_rec.get_set() == 0)
+            if (val_rec.get_used() && val_rec.get_set() == (int)Program.Ladder.ValRec.Clear)
             {
                 return val_rec;
             }
@@ -87,7 +87,7 @@ partial class Module1
         for (i = 0; i < LLData.pLLData.ll_r_Cnt; i++)
         {
             val_rec = LLData.pLLData.ll_r_ValRecs[i];
-            if (val_rec.get_used() && val_rec.get_set() == 0)
+            if (val_rec.get_used() && val_rec.get_set() == (int)Program.Ladder.ValRec.Clear)
             {
                 return val_rec;
             }
@@ -95,13 +95,13 @@ partial class Module1
         for (i = 0; i < LLData.pLLData.ll_i_Cnt; i++)
         {
             val_rec = LLData.pLLData.ll_i_ValRecs[i];
-            if (val_rec.get_set() != 0)
+            if (val_rec.get_set() != (int)Program.Ladder.ValRec.Clear)
                 continue;
             if (val_rec.hasNextSuffixValRec())
             {
                 for (suffixRec = val_rec.getNextSuffixValRec(); suffixRec != null; suffixRec = suffixRec.getNextSuffixValRec())
                 {
-                    if (suffixRec.get_used() && suffixRec.get_set() == 0)
+                    if (suffixRec.get_used() && suffixRec.get_set() == (int)Program.Ladder.ValRec.Clear)
                     {
                         return suffixRec;
                     }
@@ -117,7 +117,7 @@ partial class Module1
             val_rec = LLData.pLLData.ll_t_ValRecs[i];
             // Timer and counter records are tested on their own first, and then their suffix
             // chains are walked.
-            if (val_rec.get_used() && val_rec.get_set() == 0)
+            if (val_rec.get_used() && val_rec.get_set() == (int)Program.Ladder.ValRec.Clear)
             {
                 return val_rec;
             }
@@ -126,7 +126,7 @@ partial class Module1
                 suffixRec = val_rec.getNextSuffixValRec();
                 while (suffixRec != null)
                 {
-                    if (suffixRec.get_used() && val_rec.get_set() == 0)
+                    if (suffixRec.get_used() && val_rec.get_set() == (int)Program.Ladder.ValRec.Clear)
                     {
                         return suffixRec;
                     }
@@ -137,7 +137,7 @@ partial class Module1
         for (i = 0; i < LLData.pLLData.ll_c_Cnt; i++)
         {
             val_rec = LLData.pLLData.ll_c_ValRecs[i];
-            if (val_rec.get_used() && val_rec.get_set() == 0)
+            if (val_rec.get_used() && val_rec.get_set() == (int)Program.Ladder.ValRec.Clear)
             {
                 return val_rec;
             }
@@ -146,7 +146,7 @@ partial class Module1
                 suffixRec = val_rec.getNextSuffixValRec();
                 while (suffixRec != null)
                 {
-                    if (suffixRec.get_used() && val_rec.get_set() == 0)
+                    if (suffixRec.get_used() && val_rec.get_set() == (int)Program.Ladder.ValRec.Clear)
                     {
                         return suffixRec;
                     }
@@ -165,7 +165,7 @@ partial class Module1
     {
         if (pValRec != null && pValRec.get_dn_index() == -1)
         {
-            if (pValRec.get_array_type() == 1 || pValRec.get_array_type() == 2 || pValRec.get_array_type() == 3)
+            if (pValRec.get_array_type() == (int)Program.Ladder.ArrayData.Mr_b_array || pValRec.get_array_type() == (int)Program.Ladder.ArrayData.Mr_r_array || pValRec.get_array_type() == (int)Program.Ladder.ArrayData.Mr_i_array)
             {
                 int r_group = pValRec.get_r_group();
                 // r_group indexes the theComp_dn_mov_* arrays, so values outside 0..8 are reported
@@ -222,7 +222,7 @@ partial class Module1
     {
         val_rec pValRec;
         bool result;
-        if (inst.getInst_type() == 14 || inst.getInst_type() == 21)
+        if (inst.getInst_type() == InstrTyp.RESET || inst.getInst_type() == InstrTyp.CLEAR)
         {
             result = true;
         }
@@ -232,33 +232,33 @@ partial class Module1
             int setState = pValRec.get_set();
             // Records of array type 12 skip every conflict check and always reach set_set(1)
             // below.
-            if (pValRec.get_array_type() != 12)
+            if (pValRec.get_array_type() != (int)Program.Ladder.ArrayData.Ll_c_array)
             {
                 // Types 6 and 7 are a pair that may each write the same record once. Trace: state
                 // 0 goes to 2 on a type 6, and a later type 7 moves it to 4. A second type 6 then
                 // sees 4 and warns. A record already at state 1 warns for either type.
-                if (inst.getInst_type() == 6)
+                if (inst.getInst_type() == (int)LLData.inst.latch)
                 {
-                    if (setState == 1)
+                    if (setState == (int)Program.Ladder.ValRec.Used)
                     {
                         AddMultSetWarning(pValRec);
                         result = false;
                     }
                     else
                     {
-                        if (setState == 4 || setState == 2)
+                        if (setState == (int)Program.Ladder.ValRec.Update || setState == (int)Program.Ladder.ValRec.Set)
                         {
                             AddMultSetWarning(pValRec);
                             result = false;
                         }
-                        else if (setState == 3)
+                        else if (setState == (int)Program.Ladder.ValRec.Unset)
                         {
-                            pValRec.set_set(4);
+                            pValRec.set_set((int)Program.Ladder.ValRec.Update);
                             result = true;
                         }
                         else
                         {
-                            pValRec.set_set(2);
+                            pValRec.set_set((int)Program.Ladder.ValRec.Set);
                             result = true;
                         }
                     }
@@ -267,28 +267,28 @@ partial class Module1
                     // are not marked used here.
                     return result;
                 }
-                else if (inst.getInst_type() == 7)
+                else if (inst.getInst_type() == (int)LLData.inst.unlatch)
                 {
-                    if (setState == 1)
+                    if (setState == (int)Program.Ladder.ValRec.Used)
                     {
                         AddMultSetWarning(pValRec);
                         result = false;
                     }
                     else
                     {
-                        if (setState == 4 || setState == 3)
+                        if (setState == (int)Program.Ladder.ValRec.Update || setState == (int)Program.Ladder.ValRec.Unset)
                         {
                             AddMultSetWarning(pValRec);
                             result = false;
                         }
-                        else if (setState == 2)
+                        else if (setState == (int)Program.Ladder.ValRec.Set)
                         {
-                            pValRec.set_set(4);
+                            pValRec.set_set((int)Program.Ladder.ValRec.Update);
                             result = true;
                         }
                         else
                         {
-                            pValRec.set_set(3);
+                            pValRec.set_set((int)Program.Ladder.ValRec.Unset);
                             result = true;
                         }
                     }
@@ -298,7 +298,7 @@ partial class Module1
                 {
                     // Any other instruction type needs state 0. A record already written in any
                     // way is reported and left unchanged, and the operands are not marked.
-                    if (setState != 0)
+                    if (setState != (int)Program.Ladder.ValRec.Clear)
                     {
                         AddMultSetWarning(pValRec);
                         result = false;
@@ -306,7 +306,7 @@ partial class Module1
                     }
                 }
             }
-            pValRec.set_set(1);
+            pValRec.set_set((int)Program.Ladder.ValRec.Used);
             // Starts at 1 because operand 0 is the output that was just set.
             MarkInstValRecsUsed(inst, 1);
             result = true;
@@ -318,7 +318,7 @@ partial class Module1
     {
         for (int valnum = 0; inst.hasInstValRec(valnum); valnum++)
         {
-            if (inst.getInstValRec(valnum).get_array_type() == 255)
+            if (inst.getInstValRec(valnum).get_array_type() == (int)Program.Ladder.ArrayData.Unused_array)
             {
                 Error_Message(string.Format("{0} is an error!", inst.get_Entry(valnum)));
                 return false;
@@ -332,8 +332,7 @@ partial class Module1
     /// </summary>
     internal static unsafe int CopyName(d.cf* _Dest, sbyte* _Source)
     {
-        int result = Module1.strcpy_s((sbyte*)_Dest, 0x50u, _Source);
-        return result;
+        return Module1.strcpy_s((sbyte*)_Dest, 0x50u, _Source);
     }
     /// <summary>
     /// Converts a name to uppercase in place within the same 80-byte limit and returns the
@@ -341,8 +340,7 @@ partial class Module1
     /// </summary>
     internal static unsafe int UpperName(d.cf* _String)
     {
-        int result = Module1._strupr_s((sbyte*)_String, 0x50u);
-        return result;
+        return Module1._strupr_s((sbyte*)_String, 0x50u);
     }
     /// <summary>
     /// Draws one full-width frame row at column 1: type 1 is the titled top rail, 2 the end rail, 3
@@ -469,7 +467,6 @@ partial class Module1
     {
         int col = lf_side;
         *row = *row + 1;
-        int fill;
         if (*row <= Module1.getNumDisplayRows())
         {
             Module1.goto_col_row(col, *row);
@@ -488,9 +485,8 @@ partial class Module1
                 {
                     promptFill = rt_side - col;
                 }
-                int padding = promptFill;
-                Module1.scrio_putchfill(' ', padding);
-                col = col + padding;
+                Module1.scrio_putchfill(' ', promptFill);
+                col = col + promptFill;
             }
         }
         *row = *row + 1;
@@ -514,9 +510,8 @@ partial class Module1
         {
             valueFill = rt_side - col;
         }
-        fill = valueFill;
-        Module1.scrio_putchfill(' ', fill);
-        col += fill;
+        Module1.scrio_putchfill(' ', valueFill);
+        col += valueFill;
     }
     /// <summary>
     /// For a record of array type 10, sets the low four bits of the 4-byte entry in ll_b_Vals at
@@ -540,7 +535,7 @@ partial class Module1
         bool hasDown = inst.getInst_down() != null;
         bool hasUp = inst.getInst_up() != null;
         bool hasRight = inst.getInst_right() != null;
-        if (inst.getInst_type() == 1)
+        if (inst.getInst_type() == (int)LLData.inst.startbranch)
         {
             if (inst.getInst_level() == 1)
             {
@@ -665,8 +660,7 @@ partial class Module1
                     // the linked instruction, stopping at the bottom of the display.
                     while (nextRow <= Module1.getNumDisplayRows() && nextRow <= inst.getInst_down().getInst_row())
                     {
-                        rightCol = nextRow;
-                        Module1.goto_col_row(inst_col, rightCol);
+                        Module1.goto_col_row(inst_col, nextRow);
                         nextRow++;
                         Module1.scrio_RUNG_DOWNONLY();
                     }
@@ -676,7 +670,7 @@ partial class Module1
             {
                 Module1.ass(inst, rung, valOffset);
             }
-            if (inst.getInst_type() == 1 && nextRow <= Module1.getNumDisplayRows())
+            if (inst.getInst_type() == clsInstruction.INST_SERIES && nextRow <= Module1.getNumDisplayRows())
             {
                 Module1.DrawInstChain(rung, inst.getInst_down());
             }
@@ -690,10 +684,10 @@ partial class Module1
     internal static void DrawRungRails(int row, int num, int last_col)
     {
         int endRow = row + num;
-        int railRow = row + 1;
+        int rungRow = row + 1;
         for (int curRow = row; curRow < endRow && curRow <= Module1.getNumDisplayRows(); curRow++)
         {
-            if (curRow == railRow)
+            if (curRow == rungRow)
             {
                 Module1.DrawRailRow(3, curRow, last_col);
             }
@@ -757,9 +751,8 @@ partial class Module1
         dlgGetInputString = new LL2.DlgGetInputString();
         dlgGetInputString.setPrompt(szPrompt);
         dlgGetInputString.setStringValue(szStr);
-        System.Windows.Forms.DialogResult dialogResult = dlgGetInputString.ShowDialog();
         bool result;
-        if (dialogResult == System.Windows.Forms.DialogResult.Cancel)
+        if (dlgGetInputString.ShowDialog() == System.Windows.Forms.DialogResult.Cancel)
         {
             result = false;
         }
@@ -810,8 +803,7 @@ partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool TuneConstantOnly()
     {
-        bool result = Module1.bTuneConstantOnly;
-        return result;
+        return Module1.bTuneConstantOnly;
     }
     internal static void setTuneConstantOnly([MarshalAs(UnmanagedType.U1)] bool b)
     {
@@ -935,8 +927,7 @@ partial class Module1
         {
             name = string.Format("{0}:{1}", moeName, suffix);
         }
-        string result = name;
-        return result;
+        return name;
     }
     /// <summary>
     /// Adds w_cnt consecutive records, starting at index ulI1, to parameter iParam. A record is
@@ -948,7 +939,7 @@ partial class Module1
         uint i1 = ulI1;
         for (uint count = 0u; count < w_cnt; count++)
         {
-            if ((bAddSet && ValRecs[(int)i1].get_set() != 0) || (bAddUnSet && ValRecs[(int)i1].get_set() == 0))
+            if ((bAddSet && ValRecs[(int)i1].get_set() != (int)Program.Ladder.ValRec.Clear) || (bAddUnSet && ValRecs[(int)i1].get_set() == (int)Program.Ladder.ValRec.Clear))
             {
                 dlg.InstrParamAddComboItem(iParam, Module1.MakeCBNameString(ValRecs[(int)i1]), ValRecs[(int)i1]);
             }
@@ -956,15 +947,15 @@ partial class Module1
         }
     }
     /// <summary>
-    /// Here w_cnt is an end index and not a count, so the loop covers ulI1 to w_cnt-1; this matches
-    /// AddVals only when ulI1 is 0. The filter tests the parent record. Each match adds three
-    /// items, dn, rg and on, with the matching suffix record as item data.
+    /// Unlike AddVals, the bound endIndex is an end index and not a count, so the loop covers ulI1
+    /// to endIndex-1; this matches AddVals only when ulI1 is 0. The filter tests the parent record.
+    /// Each match adds three items, dn, rg and on, with the matching suffix record as item data.
     /// </summary>
-    internal static void AddBoolSuffixVals(LL2.DlgInstrValues dlg, int iParam, val_rec[] ValRecs, uint ulI1, uint w_cnt, [MarshalAs(UnmanagedType.U1)] bool bAddSet, [MarshalAs(UnmanagedType.U1)] bool bAddUnSet)
+    internal static void AddBoolSuffixVals(LL2.DlgInstrValues dlg, int iParam, val_rec[] ValRecs, uint ulI1, uint endIndex, [MarshalAs(UnmanagedType.U1)] bool bAddSet, [MarshalAs(UnmanagedType.U1)] bool bAddUnSet)
     {
-        for (uint i1 = ulI1; i1 < w_cnt; i1++)
+        for (uint i1 = ulI1; i1 < endIndex; i1++)
         {
-            if ((bAddSet && ValRecs[(int)i1].get_set() != 0) || (bAddUnSet && ValRecs[(int)i1].get_set() == 0))
+            if ((bAddSet && ValRecs[(int)i1].get_set() != (int)Program.Ladder.ValRec.Clear) || (bAddUnSet && ValRecs[(int)i1].get_set() == (int)Program.Ladder.ValRec.Clear))
             {
                 dlg.InstrParamAddComboItem(iParam, Module1.MakeCBSuffixNameString(ValRecs[(int)i1], "dn"), Module1.find_suffix_val_rec(ValRecs[(int)i1], "dn"));
                 dlg.InstrParamAddComboItem(iParam, Module1.MakeCBSuffixNameString(ValRecs[(int)i1], "rg"), Module1.find_suffix_val_rec(ValRecs[(int)i1], "rg"));
@@ -976,11 +967,11 @@ partial class Module1
     /// Same end-index loop and parent filter as AddBoolSuffixVals, adding the tar, cur and rem
     /// suffix records.
     /// </summary>
-    internal static void AddIntSuffixVals(LL2.DlgInstrValues dlg, int iParam, val_rec[] ValRecs, uint ulI1, uint w_cnt, [MarshalAs(UnmanagedType.U1)] bool bAddSet, [MarshalAs(UnmanagedType.U1)] bool bAddUnSet)
+    internal static void AddIntSuffixVals(LL2.DlgInstrValues dlg, int iParam, val_rec[] ValRecs, uint ulI1, uint endIndex, [MarshalAs(UnmanagedType.U1)] bool bAddSet, [MarshalAs(UnmanagedType.U1)] bool bAddUnSet)
     {
-        for (uint i1 = ulI1; i1 < w_cnt; i1++)
+        for (uint i1 = ulI1; i1 < endIndex; i1++)
         {
-            if ((bAddSet && ValRecs[(int)i1].get_set() != 0) || (bAddUnSet && ValRecs[(int)i1].get_set() == 0))
+            if ((bAddSet && ValRecs[(int)i1].get_set() != (int)Program.Ladder.ValRec.Clear) || (bAddUnSet && ValRecs[(int)i1].get_set() == (int)Program.Ladder.ValRec.Clear))
             {
                 dlg.InstrParamAddComboItem(iParam, Module1.MakeCBSuffixNameString(ValRecs[(int)i1], "tar"), Module1.find_suffix_val_rec(ValRecs[(int)i1], "tar"));
                 dlg.InstrParamAddComboItem(iParam, Module1.MakeCBSuffixNameString(ValRecs[(int)i1], "cur"), Module1.find_suffix_val_rec(ValRecs[(int)i1], "cur"));
@@ -1062,28 +1053,23 @@ partial class Module1
     /// </summary>
     internal static string AddNextUnSetLLBoolVal(LL2.DlgInstrValues dlg, int iParam)
     {
-        string text = Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_b_ValRecs, LLData.pLLData.ll_b_Cnt);
-        return text;
+        return Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_b_ValRecs, LLData.pLLData.ll_b_Cnt);
     }
     internal static string AddNextUnSetLLIntVal(LL2.DlgInstrValues dlg, int iParam)
     {
-        string text = Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_i_ValRecs, LLData.pLLData.ll_i_Cnt);
-        return text;
+        return Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_i_ValRecs, LLData.pLLData.ll_i_Cnt);
     }
     internal static string AddNextUnSetLLRealVal(LL2.DlgInstrValues dlg, int iParam)
     {
-        string text = Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_r_ValRecs, LLData.pLLData.ll_r_Cnt);
-        return text;
+        return Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_r_ValRecs, LLData.pLLData.ll_r_Cnt);
     }
     internal static string AddNextUnSetLLTimerVal(LL2.DlgInstrValues dlg, int iParam)
     {
-        string text = Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_t_ValRecs, LLData.pLLData.ll_t_Cnt);
-        return text;
+        return Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_t_ValRecs, LLData.pLLData.ll_t_Cnt);
     }
     internal static string AddNextUnSetLLCounterVal(LL2.DlgInstrValues dlg, int iParam)
     {
-        string text = Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_c_ValRecs, LLData.pLLData.ll_c_Cnt);
-        return text;
+        return Module1.AddNextUnSetLLVal(dlg, iParam, LLData.pLLData.ll_c_ValRecs, LLData.pLLData.ll_c_Cnt);
     }
     /// <summary>
     /// Lists the tar, cur and rem suffixes of the ll timer records whose own set state is nonzero.

@@ -16,8 +16,8 @@ internal partial class Module1
     #region Ladder Editor Functions
 
     /// <summary>
-    /// Offers every counter record, scanning from index 0 across ll_c_Cnt entries; the two flags
-    /// are the reverse of the Set variants.
+    /// Offers the dn, rg and on suffixes of the counter records whose set state is 0, scanning from
+    /// index 0 across ll_c_Cnt entries; the two flags are the reverse of the Set variants.
     /// </summary>
     internal static void AddAllUnSetBoolCounterLLSuffixVals( LL2.DlgInstrValues dlg, int iParam )
     {
@@ -25,8 +25,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Offers every timer record over the whole 0..ll_t_Cnt range; only the final two flags differ
-    /// from AddAllUnSetBoolTimerLLSuffixVals.
+    /// Offers the dn, rg and on suffixes of the timer records whose set state is nonzero, over
+    /// indexes 0..ll_t_Cnt-1; only the final two flags differ from
+    /// AddAllUnSetBoolTimerLLSuffixVals.
     /// </summary>
     internal static void AddAllSetBoolTimerLLSuffixVals( LL2.DlgInstrValues dlg, int iParam )
     {
@@ -327,8 +328,7 @@ internal partial class Module1
         dlgPortConfig.setPortTimeOut(getTimeOut());
         dlgPortConfig.setReqRetries(getRequestRetries());
 
-        DialogResult rtnVal = dlgPortConfig.ShowDialog();
-        if ( rtnVal == DialogResult.Cancel )
+        if ( dlgPortConfig.ShowDialog() == DialogResult.Cancel )
         {
             dlgPortConfig.Dispose();
             return false;
@@ -1073,9 +1073,7 @@ internal partial class Module1
         {
             return;
         }
-        int idx = i_num_ptr[0]++;
-        inst.setInst_inum(idx)
-            ;
+        inst.setInst_inum( i_num_ptr[0]++ );
         NumberInsts( inst.getInst_right(), i_num_ptr );
 
         if ( inst.getInst_type() == (int)LLData.inst.startbranch )
@@ -1103,7 +1101,7 @@ internal partial class Module1
     /// </summary>
     internal static clsInstruction FindInstByNumber( clsInstruction inst, int i_num )
     {
-        clsInstruction lastInst = null;
+        clsInstruction found = null;
 
         if ( inst == null )
         {
@@ -1113,12 +1111,12 @@ internal partial class Module1
         {
             return inst;
         }
-        lastInst = FindInstByNumber( inst.getInst_right(), i_num );
-        if ( lastInst == null )
+        found = FindInstByNumber( inst.getInst_right(), i_num );
+        if ( found == null )
         {
-            lastInst = FindInstByNumber( inst.getInst_down(), i_num );
+            found = FindInstByNumber( inst.getInst_down(), i_num );
         }
-        return lastInst;
+        return found;
     }
 
     /// <summary>
@@ -1185,33 +1183,33 @@ internal partial class Module1
 /* ========================================================================== */
     internal static clsInstruction testcount( rung_rec rung, clsInstruction firstinst )
     {
-        clsInstruction retInst;
+        clsInstruction curInst;
         int branchlevel;
         clsInstruction exit = null;
 
         clsInstruction rtnInst = null;
 
-        retInst = null;
+        curInst = null;
 
         branchlevel = 0;
 
         // Walks the rung left to right and recurses into each branch's down chain. The result of
         // each nested call is discarded.
-        for ( retInst = firstinst; retInst != null; retInst = retInst.getInst_right() )
+        for ( curInst = firstinst; curInst != null; curInst = curInst.getInst_right() )
         {
-            switch ( retInst.getInst_type() )
+            switch ( curInst.getInst_type() )
             {
             case (int)LLData.inst.startbranch :
                 branchlevel++;
-                rtnInst = testcount( rung, retInst.getInst_down() );
+                rtnInst = testcount( rung, curInst.getInst_down() );
                 break;
             case (int)LLData.inst.endbranch :
                 branchlevel--;
                 // An endbranch counts only when it is the last instruction of the walked chain;
                 // that instruction is returned, otherwise the result is null.
-                if ( retInst.getInst_right() == null )
+                if ( curInst.getInst_right() == null )
                 {
-                    exit = retInst;
+                    exit = curInst;
                 }
                 break;
             default :
@@ -1232,7 +1230,7 @@ internal partial class Module1
 
         // Starts after the begin_Rung sentinel and stops at end_Rung, so neither sentinel is
         // tested. Comment rungs have no instructions to walk.
-        for ( trung = LLData.pLLData.begin_Rung.getNext_rung(); trung != null && (object)trung != (object)LLData.pLLData.end_Rung; trung = trung.getNext_rung() )
+        for ( trung = LLData.pLLData.begin_Rung.getNext_rung(); trung != null && trung != LLData.pLLData.end_Rung; trung = trung.getNext_rung() )
         {
             if ( trung.isCommentRung() ) continue;
             testcount( trung, trung.getRung_firstinst() );
@@ -1247,7 +1245,7 @@ internal partial class Module1
     internal static unsafe bool ReadControlApplicationDateStamp( sbyte* in_line )
     {
         int i;
-        bool debugOut = false;
+        bool hasColon = false;
 
         /* Control Application:  11/20/2009 8:36:30 */
 
@@ -1255,16 +1253,16 @@ internal partial class Module1
 
         /* now look for ending quote and check if contains last modified info */
         i = 0;
-        // The search begins one character past the opening quote, and the closing quote is
+        // The search skips the first character after the opening quote, and the closing quote is
         // overwritten with 0 so the stamp ends there in the caller's buffer.
         while ( in_line[++i] != '"' )
         {
-            if ( in_line[i] == ':' ) debugOut = true;
+            if ( in_line[i] == ':' ) hasColon = true;
         }
         in_line[i] = 0;
 
         setszControlApplicationDateStamp(in_line);
-        return debugOut;
+        return hasColon;
     }
 
     /// <summary>
