@@ -198,36 +198,36 @@ public abstract partial class clsInstruction
         // all become inst_add_sub_mul_div.
         switch (instype)
         {
-            case 1:
-            case 2:
+            case (int)LLData.inst.startbranch:
+            case (int)LLData.inst.endbranch:
                 return new inst_begin_end_branch(instype);
             case 3:
             case 4:
                 return new inst_normally_open_or_closed(instype);
             case 5:
-            case 6:
-            case 7:
+            case (int)LLData.inst.latch:
+            case (int)LLData.inst.unlatch:
                 return new inst_relay_latch_unlatch(instype);
             case 8:
                 return new inst_one_shot(instype);
-            case 9:
-            case 10:
-            case 11:
+            case InstrTyp.TRUE_TIMER:
+            case InstrTyp.FALSE_TIMER:
+            case InstrTyp.ACCUM_TIMER:
                 return new inst_true_false_accum_timer(instype);
-            case 12:
-            case 13:
+            case InstrTyp.COUNT_UP:
+            case InstrTyp.COUNT_DOWN:
                 return new inst_up_down_counter(instype);
-            case 14:
+            case InstrTyp.RESET:
                 return new inst_reset(instype);
-            case 15:
-            case 16:
-            case 17:
-            case 18:
+            case InstrTyp.ADD:
+            case InstrTyp.SUBTRACT:
+            case InstrTyp.MULTIPLY:
+            case InstrTyp.DIVIDE:
                 return new inst_add_sub_mul_div(instype);
-            case 19:
-            case 20:
+            case InstrTyp.NEGATE:
+            case InstrTyp.SQUARE_ROOT:
                 return new inst_negate_squareroot(instype);
-            case 21:
+            case InstrTyp.CLEAR:
                 return new inst_clear(instype);
             case 22:
             case 23:
@@ -248,15 +248,15 @@ public abstract partial class clsInstruction
                 return new inst_move(instype);
             case 34:
                 return new inst_move_masked(instype);
-            case 35:
+            case (int)en_INST_TYPES.Compare_Masked:
                 return new inst_compare_masked(instype);
-            case 36:
-            case 37:
-            case 38:
-            case 39:
+            case (int)en_INST_TYPES.Left_Shift:
+            case (int)en_INST_TYPES.Right_Shift:
+            case (int)en_INST_TYPES.Left_Wrap:
+            case (int)en_INST_TYPES.Right_Wrap:
                 return new inst_shift_wrap_left_right(instype);
-            case 40:
-            case 41:
+            case (int)en_INST_TYPES.CLSS:
+            case (int)en_INST_TYPES.CHSS:
                 return new inst_lss_hss(instype);
             default:
                 // An unknown type is reported through SystemError_Message but still yields an
@@ -278,7 +278,7 @@ public abstract partial class clsInstruction
     [return: MarshalAs(UnmanagedType.U1)]
     public static bool isBranchInst(int instype) // kind of confusing that we have one of each..
     {
-        return (instype == 1 || instype == 2);
+        return (instype == (int)LLData.inst.startbranch || instype == (int)LLData.inst.endbranch);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -400,7 +400,7 @@ public abstract partial class clsInstruction
     {
         // Both parameterless forms look up the name or symbol for the current type through the
         // virtual per-type overload.
-        return getInstrName((int)getInst_type());
+        return getInstrName(getInst_type());
     }
 
     public virtual string getInstrSymbol(int instype )
@@ -410,13 +410,13 @@ public abstract partial class clsInstruction
 
     public string getInstrSymbol()
     {
-        return getInstrSymbol((int)getInst_type());
+        return getInstrSymbol(getInst_type());
     }
 
     public virtual int getInstrSymbolLength()
     {
         // The length is measured on the symbol for the current type.
-        return getInstrSymbol((int)getInst_type()).Length;
+        return getInstrSymbol(getInst_type()).Length;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -685,47 +685,47 @@ public abstract partial class clsInstruction
                 dlg.InstrTypeAddComboItem(getInstrName(4), 4);
                 break;
             case 5:
-            case 6:
-            case 7:
+            case (int)LLData.inst.latch:
+            case (int)LLData.inst.unlatch:
             case 8:
                 dlg.InstrTypeAddComboItem(getInstrName(5), 5);
-                dlg.InstrTypeAddComboItem(getInstrName(6), 6);
-                dlg.InstrTypeAddComboItem(getInstrName(7), 7);
+                dlg.InstrTypeAddComboItem(getInstrName((int)LLData.inst.latch), (int)LLData.inst.latch);
+                dlg.InstrTypeAddComboItem(getInstrName((int)LLData.inst.unlatch), (int)LLData.inst.unlatch);
                 dlg.InstrTypeAddComboItem(getInstrName(8), 8);
                 break;
-            case 9:
-            case 10:
-            case 11:
-                dlg.InstrTypeAddComboItem(getInstrName(9), 9);
-                dlg.InstrTypeAddComboItem(getInstrName(10), 10);
-                dlg.InstrTypeAddComboItem(getInstrName(11), 11);
+            case InstrTyp.TRUE_TIMER:
+            case InstrTyp.FALSE_TIMER:
+            case InstrTyp.ACCUM_TIMER:
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.TRUE_TIMER), InstrTyp.TRUE_TIMER);
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.FALSE_TIMER), InstrTyp.FALSE_TIMER);
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.ACCUM_TIMER), InstrTyp.ACCUM_TIMER);
                 break;
-            case 12:
-            case 13:
-                dlg.InstrTypeAddComboItem(getInstrName(12), 12);
-                dlg.InstrTypeAddComboItem(getInstrName(13), 13);
+            case InstrTyp.COUNT_UP:
+            case InstrTyp.COUNT_DOWN:
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.COUNT_UP), InstrTyp.COUNT_UP);
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.COUNT_DOWN), InstrTyp.COUNT_DOWN);
                 break;
-            case 14:
-                dlg.InstrTypeAddComboItem(getInstrName(14), 14);
+            case InstrTyp.RESET:
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.RESET), InstrTyp.RESET);
                 break;
-            case 15:
-            case 16:
-            case 17:
-            case 18:
-                dlg.InstrTypeAddComboItem(getInstrName(15), 15);
-                dlg.InstrTypeAddComboItem(getInstrName(16), 16);
-                dlg.InstrTypeAddComboItem(getInstrName(17), 17);
-                dlg.InstrTypeAddComboItem(getInstrName(18), 18);
+            case InstrTyp.ADD:
+            case InstrTyp.SUBTRACT:
+            case InstrTyp.MULTIPLY:
+            case InstrTyp.DIVIDE:
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.ADD), InstrTyp.ADD);
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.SUBTRACT), InstrTyp.SUBTRACT);
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.MULTIPLY), InstrTyp.MULTIPLY);
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.DIVIDE), InstrTyp.DIVIDE);
                 break;
-            case 19:
-            case 20:
+            case InstrTyp.NEGATE:
+            case InstrTyp.SQUARE_ROOT:
             case 33:
                 dlg.InstrTypeAddComboItem(getInstrName(33), 33);
-                dlg.InstrTypeAddComboItem(getInstrName(19), 19);
-                dlg.InstrTypeAddComboItem(getInstrName(20), 20);
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.NEGATE), InstrTyp.NEGATE);
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.SQUARE_ROOT), InstrTyp.SQUARE_ROOT);
                 break;
-            case 21:
-                dlg.InstrTypeAddComboItem(getInstrName(21), 21);
+            case InstrTyp.CLEAR:
+                dlg.InstrTypeAddComboItem(getInstrName(InstrTyp.CLEAR), InstrTyp.CLEAR);
                 break;
             case 22:
             case 23:
@@ -756,17 +756,17 @@ public abstract partial class clsInstruction
             case 34:
                 dlg.InstrTypeAddComboItem(getInstrName(34), 34);
                 break;
-            case 35:
-                dlg.InstrTypeAddComboItem(getInstrName(35), 35);
+            case (int)en_INST_TYPES.Compare_Masked:
+                dlg.InstrTypeAddComboItem(getInstrName((int)en_INST_TYPES.Compare_Masked), (int)en_INST_TYPES.Compare_Masked);
                 break;
-            case 36:
-            case 37:
-            case 38:
-            case 39:
-                dlg.InstrTypeAddComboItem(getInstrName(36), 36);
-                dlg.InstrTypeAddComboItem(getInstrName(37), 37);
-                dlg.InstrTypeAddComboItem(getInstrName(38), 38);
-                dlg.InstrTypeAddComboItem(getInstrName(39), 39);
+            case (int)en_INST_TYPES.Left_Shift:
+            case (int)en_INST_TYPES.Right_Shift:
+            case (int)en_INST_TYPES.Left_Wrap:
+            case (int)en_INST_TYPES.Right_Wrap:
+                dlg.InstrTypeAddComboItem(getInstrName((int)en_INST_TYPES.Left_Shift), (int)en_INST_TYPES.Left_Shift);
+                dlg.InstrTypeAddComboItem(getInstrName((int)en_INST_TYPES.Right_Shift), (int)en_INST_TYPES.Right_Shift);
+                dlg.InstrTypeAddComboItem(getInstrName((int)en_INST_TYPES.Left_Wrap), (int)en_INST_TYPES.Left_Wrap);
+                dlg.InstrTypeAddComboItem(getInstrName((int)en_INST_TYPES.Right_Wrap), (int)en_INST_TYPES.Right_Wrap);
                 break;
         }
     }
@@ -839,7 +839,7 @@ public abstract partial class clsInstruction
             // inclusive stay editable and get focus; every other parameter is disabled.
             if (Module1.TuneConstantOnly()) // tune constants only
             {
-                if ((p.get_array_type() < 13) || (p.get_array_type() > 17))
+                if ((p.get_array_type() < (byte)Program.Ladder.ArrayData.Cons_r_array) || (p.get_array_type() > (byte)Program.Ladder.ArrayData.Cons_c_array))
                     dlg.InstrParamEnable(iParam, false);
                     
                 else
@@ -915,28 +915,28 @@ public abstract partial class clsInstruction
 
     public virtual void DlgOnInstrTypeChanged(DlgInstrValues dlg)
     {
-        int newVal;
-        int oldVal;
+        int newType;
+        int oldType;
 
         // Picking the type that is already current does nothing, so reselecting an item does not
         // clear operand 0.
-        newVal = dlg.InstrTypeGetSelectedValue();
+        newType = dlg.InstrTypeGetSelectedValue();
 
         // Do not want a constant instruction.
-        if (getInst_type() == newVal)
+        if (getInst_type() == newType)
             return;
 
         /* verify if allowed */
-        if (!isValidTypeChange(newVal))
+        if (!isValidTypeChange(newType))
         {
             return;
         }
         // The new type is stored at once, before any validation of the fields. A refused change
         // returns earlier and leaves the type untouched.
-        oldVal = getInst_type();
-        setInst_type(newVal);
+        oldType = getInst_type();
+        setInst_type(newType);
         /* update operand 0 combo list */
-        if ( (oldVal == 7) || (newVal == 7) )
+        if ( (oldType == (int)LLData.inst.unlatch) || (newType == (int)LLData.inst.unlatch) )
         {
             // The operand 0 list is rebuilt here only when type 7 is involved, using the
             // new/existing flag saved by EditInstrFields.

@@ -811,17 +811,13 @@ public class inst_reset : clsInstruction
     {
         // "RESET" is returned for every type code, so unlike the other classes this never yields
         // the error text.
-        String s = ("RESET");
-
-        return(s);
+        return("RESET");
     }
 
     public override String getInstrSymbol(int instype)
     {
         // "(RST)" is five characters, matching the 5 from getInstrSymbolLength.
-        String s = ("(RST)");
-
-        return(s);
+        return("(RST)");
     }
    
 

@@ -43,14 +43,12 @@ public class inst_compare_masked : clsInstruction
     public override bool restoreFromInstrClone()
     {
         inst_compare_masked inst;
-        bool functionReturnValue;
 
         // If the base restore fails, the slots are left untouched and false goes back to the
         // caller.
         if (base.restoreFromInstrClone() == false)
         {
-            functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
 
         // The cast assumes the clone was made from an inst_compare_masked; any other type held in
@@ -64,8 +62,7 @@ public class inst_compare_masked : clsInstruction
         pValRec2 = inst.pValRec2;
         pValRec3 = inst.pValRec3;
 
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     //
@@ -134,57 +131,43 @@ public class inst_compare_masked : clsInstruction
     {
         // Compare masked is drawn as a box and counted as an output, is none of the normal, timer,
         // counter or branch kinds, and uses bit/hex display.
-        bool functionReturnValue;
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isOutputInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isNormalInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isTimerInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isCounterInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBitHexDisplayInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBranchInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     public override string getInstrName(int instype)
@@ -223,27 +206,21 @@ public class inst_compare_masked : clsInstruction
 
     public override int getInstrSymbolLength()
     {
-        int functionReturnValue;
         // Four characters, the length of "(CM)"; this length takes no type code, so it has to fit
         // every symbol the class returns.
-        functionReturnValue = 4;
-        return functionReturnValue;
+        return 4;
     }
 
     public override int getInst_ColValueOffset()
     {
-        int functionReturnValue;
-        functionReturnValue = 2;
-        return functionReturnValue;
+        return 2;
     }
 
     public override string getDisplayPrompt()
     {
-        string functionReturnValue;
         // No display prompt here, unlike the shift and LSS/HSS classes, which return
         // sPrompt_display.
-        functionReturnValue = inst_Prompts.p.sBlank;
-        return functionReturnValue;
+        return inst_Prompts.p.sBlank;
     }
 
     public override string getOperPrompt(int iParam)
@@ -354,12 +331,10 @@ public class inst_shift_wrap_left_right : clsInstruction
     public override bool restoreFromInstrClone()
     {
         inst_shift_wrap_left_right inst;
-        bool functionReturnValue;
 
         if (base.restoreFromInstrClone() == false)
         {
-            functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
 
         // Same cast rule as the other classes: instClone must be an inst_shift_wrap_left_right or
@@ -371,8 +346,7 @@ public class inst_shift_wrap_left_right : clsInstruction
         pValRec1 = inst.pValRec1;
         pValRec2 = inst.pValRec2;
 
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     public override val_rec getInstValRec(int iParam)
@@ -423,57 +397,43 @@ public class inst_shift_wrap_left_right : clsInstruction
     public override bool isBoxInst()
     {
         // Same traits as compare masked: box, output and bit/hex display are true, the rest false.
-        bool functionReturnValue;
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isOutputInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isNormalInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isTimerInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isCounterInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBitHexDisplayInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBranchInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     public override string getInstrName(int instype)
@@ -538,24 +498,18 @@ public class inst_shift_wrap_left_right : clsInstruction
 
     public override int getInstrSymbolLength()
     {
-        int functionReturnValue;
-        functionReturnValue = 4;
-        return functionReturnValue;
+        return 4;
     }
 
     public override int getInst_ColValueOffset()
     {
-        int functionReturnValue;
-        functionReturnValue = 2;
-        return functionReturnValue;
+        return 2;
     }
 
     public override string getDisplayPrompt()
     {
-        string functionReturnValue;
         // Unlike compare masked, the shift instructions return a display prompt.
-        functionReturnValue = inst_Prompts.p.sPrompt_display;
-        return functionReturnValue;
+        return inst_Prompts.p.sPrompt_display;
     }
 
     public override string getOperPrompt(int iParam)
@@ -654,12 +608,10 @@ public class inst_lss_hss : clsInstruction
     public override bool restoreFromInstrClone()
     {
         inst_lss_hss inst;
-        bool functionReturnValue;
 
         if (base.restoreFromInstrClone() == false)
         {
-            functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
 
         // The cast throws if instClone holds any class other than inst_lss_hss.
@@ -669,8 +621,7 @@ public class inst_lss_hss : clsInstruction
         pValRec1 = inst.pValRec1;
         pValRec2 = inst.pValRec2;
 
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     public override val_rec getInstValRec(int iParam)
@@ -719,58 +670,44 @@ public class inst_lss_hss : clsInstruction
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBoxInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isOutputInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isNormalInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isTimerInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isCounterInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBitHexDisplayInst()
     {
         // False here, unlike the other two box classes, which both report bit/hex display.
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBranchInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     public override string getInstrName(int instype)
@@ -816,25 +753,19 @@ public class inst_lss_hss : clsInstruction
 
     public override int getInstrSymbolLength()
     {
-        int functionReturnValue;
         // Five characters, the length of both "(LSS)" and "(HSS)", one more than the other box
         // classes.
-        functionReturnValue = 5;
-        return functionReturnValue;
+        return 5;
     }
 
     public override int getInst_ColValueOffset()
     {
-        int functionReturnValue;
-        functionReturnValue = 2;
-        return functionReturnValue;
+        return 2;
     }
 
     public override string getDisplayPrompt()
     {
-        string functionReturnValue;
-        functionReturnValue = inst_Prompts.p.sPrompt_display;
-        return functionReturnValue;
+        return inst_Prompts.p.sPrompt_display;
     }
 
     public override string getOperPrompt(int iParam)
@@ -920,29 +851,25 @@ public class inst_begin_end_branch : clsInstruction
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool restoreFromInstrClone()
     {
-        bool functionReturnValue;
         inst_begin_end_branch inst = null;
 
         if (base.restoreFromInstrClone() == false)
         {
-            functionReturnValue = false;
-            return functionReturnValue;
+            return false;
         }
 
         // The cast still throws if instClone holds another class, but nothing is copied because
         // there are no slots.
         inst = (inst_begin_end_branch)instClone;
 
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     public override val_rec getInstValRec(int iParam)
     {
         // Always null for any index, so termtype accessors on a branch node return null rather
         // than throwing.
-        val_rec functionReturnValue = null;
-        return functionReturnValue;
+        return null;
     }
 
     /// <summary>
@@ -955,111 +882,83 @@ public class inst_begin_end_branch : clsInstruction
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBoxInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isOutputInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isNormalInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isTimerInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isCounterInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBitHexDisplayInst()
     {
-        bool functionReturnValue;
-        functionReturnValue = false;
-        return functionReturnValue;
+        return false;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public override bool isBranchInst()
     {
-        bool functionReturnValue;
         // The only true trait; box, output, normal, timer, counter and bit/hex display are all
         // false.
-        functionReturnValue = true;
-        return functionReturnValue;
+        return true;
     }
 
     public override string getInstrName(int instype)
     {
-        string functionReturnValue;
         // Name and symbol ignore the type code and always return the error texts.
-        functionReturnValue = "InstrName Error";
-        return functionReturnValue;
+        return "InstrName Error";
     }
 
     public override string getInstrSymbol(int instype)
     {
-        string functionReturnValue;
-        functionReturnValue = "InstrSymbol Error";
-        return functionReturnValue;
+        return "InstrSymbol Error";
     }
 
     public override int getInstrSymbolLength()
     {
-        int functionReturnValue;
         // Symbol length 1 and column offset 0, against 4 or 5 and 2 for the box classes.
-        functionReturnValue = 1;
-        return functionReturnValue;
+        return 1;
     }
 
     public override int getInst_ColValueOffset()
     {
-        int functionReturnValue;
-        functionReturnValue = 0;
-        return functionReturnValue;
+        return 0;
     }
 
     public override string getDisplayPrompt()
     {
-        string functionReturnValue;
         // Both prompts are sBlank for every index, and the prompt index is always 0.
-        functionReturnValue = inst_Prompts.p.sBlank;
-        return functionReturnValue;
+        return inst_Prompts.p.sBlank;
     }
 
     public override string getOperPrompt(int iParam)
     {
-        string functionReturnValue;
-        functionReturnValue = inst_Prompts.p.sBlank;
-        return functionReturnValue;
+        return inst_Prompts.p.sBlank;
     }
 
     public override int getOperPromptIndex(int iParam)
     {
-        int functionReturnValue;
-        functionReturnValue = 0;
-        return functionReturnValue;
+        return 0;
     }
 
     /// <summary>
